@@ -1,0 +1,8 @@
+using Lorneren;
+using CytaVan;
+
+
+namespace Lorneren {
+    public class TObjectData {
+    }
+}

@@ -1,0 +1,29 @@
+// buff_Skillactication_up.cs
+using CytaVan;
+using UnityEngine;
+
+public class buff_Skillactication_up : EKUnitStatus
+{
+    protected override void _Start()
+    {
+        base._Start();
+    }
+    
+    protected override void _Apply(EKUnitStatusData attribute)
+    {
+        base._Apply(attribute);
+        owner.statusMessage.ShowMessage(EKUnitStatusMessage.MessageType.buff_Skillactication_up);
+        // Sums this entry's power; _Clear subtracts it when the entry goes.
+        power += attribute.power;
+    }
+
+    protected override void _Clear(EKUnitStatusData attribute)
+    {
+        power -= attribute.power;
+    }
+
+    protected override void _End()
+    {
+        base._End();
+    }
+}

@@ -1,0 +1,31 @@
+// buff_Speed_up.cs
+using CytaVan;
+using UnityEngine;
+
+public class buff_Speed_up : EKUnitStatus
+{
+    protected override void _Start()
+    {
+        base._Start();
+    }
+    
+    protected override void _Apply(EKUnitStatusData attribute)
+    {
+        base._Apply(attribute);
+        owner.statusMessage.ShowMessage(EKUnitStatusMessage.MessageType.buff_Speed_up);
+        // Animation speed is reapplied so the change shows on the unit. It runs before power is
+        // added.
+        owner.animator.ApplyAnimationSpeed();//버프//디버프//스테이터스 이펙트 관련.
+        power += attribute.power;
+    }
+
+    protected override void _Clear(EKUnitStatusData attribute)
+    {
+        power -= attribute.power;
+    }
+
+    protected override void _End()
+    {
+        base._End();
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+public class dhUISpriteButton : MonoBehaviour {
+	public UIButton Button;
+	public UISprite Sprite;
+}
