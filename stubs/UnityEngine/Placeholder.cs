@@ -1,0 +1,2 @@
+// Stand-in for Unity (placeholder so the stubs library builds).
+namespace UnityEngine { }
