@@ -247,7 +247,7 @@ public class AdvertisementManager : MonoBehaviour
 
                 if (GoogleMobileAd.controller != null)
                 {
-                    if (adData.adForm == AdvertisementData.AdForm.RewardedVideo)
+                    if (adData.adForm == AdvertisementData.AdForm.Reward)
                     {
                         GoogleMobileAd.controller.SetRewardedVideoAdUnitID(adData.UnitID);
                         GoogleMobileAd.LoadRewardedVideo();

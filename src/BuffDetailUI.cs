@@ -113,7 +113,7 @@ public class BuffDetailUI : MonoBehaviour
 		for (int i = 0; i < m_cells.Count; ++i)
 		{
 			// The first hidden cell is reused; the pool only grows when every cell is shown.
-			if (BuffDetailCell.Status.Hide == m_cells[i].status)
+			if (BuffDetailCell.Status.Cache == m_cells[i].status)
 			{
 				return m_cells[i];
 			}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lorneren.UI;
 
 /// <summary>
 /// Shows the price for the next inventory slot upgrade, or the max marker once no more upgrades

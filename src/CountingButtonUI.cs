@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lorneren.UI;
 
 /// <summary>
 /// Quantity counter with tap and hold-to-repeat; values wrap between Min and Max.

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
-using Backend;
 using IgaworksUnityAOS;
 using MiniJSON;
 using Lorneren;
-using SA.Common.Pattern;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -376,7 +374,7 @@ public class DDUser : Nullable
 						// If the socket is still logged in, only the indicator and the pause are
 						// cleared. Otherwise the socket is dropped and reconnected before its own
 						// login.
-						if (DDWebSocket.status == DDWebSocket.ConnectStatus.Logined)
+						if (DDWebSocket.status == DDWebSocket.Status.Connect)
 						{
 							CommonIndicatorManager.instance.Hide();
 							BattleStage.Instance.isPause = false;
@@ -2737,7 +2735,7 @@ public class DDUser : Nullable
 			AdvertisementData advertisementData = AdvertisementTable.Datas[j];
 			if (advertisementData)
 			{
-				if (advertisementData.type == AdvertisementData.Type.GoldMine)
+				if (advertisementData.type == AdvertisementData.Type.GoldEgg)
 				{
 					if (advertisementData.Enabled)
 					{

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DD;
 
 /// <summary>
 /// Sends one request at a time: later calls wait in postQueue until the current reply has been
@@ -118,7 +117,7 @@ public class DDWWW : SA.Common.Pattern.Singleton<DDWWW>
         }
         headers["Content-Type"] = "application/json";
 
-        WWW web = new WWW(DD.Config.BASE_URL + url, data, headers);
+        WWW web = new WWW(Config.BASE_URL + url, data, headers);
         do
         {
             yield return null;
@@ -182,7 +181,7 @@ public class DDWWW : SA.Common.Pattern.Singleton<DDWWW>
                     if (isBase64String == false)
                         throw new System.Exception();
                     
-                    SourceData = DD.Util.Base64Decode(SourceData, System.Text.Encoding.UTF8);
+                    SourceData = Util.Base64Decode(SourceData, System.Text.Encoding.UTF8);
                 }
                 catch { }
             }
@@ -564,11 +563,11 @@ public class DDWWW : SA.Common.Pattern.Singleton<DDWWW>
         // A failed purchase sends nothing and never calls the callback.
         if (result.isSuccess)
         {
-            if (Config.store == Config.Store.Google)
+            if (Config.store == Config.Store.gplay)
             {
                 // Google receipts send the payload, token and order ID; iOS sends only its
                 // receipt.
-                DDWWW.Instance.Post(DD.Config.URL_PRODUCT_BUY, new Dictionary<string, object>()
+                DDWWW.Instance.Post(Config.URL_PRODUCT_BUY, new Dictionary<string, object>()
                 {
                     {"productId", shopData.id},
                     {"number", 1},
@@ -580,7 +579,7 @@ public class DDWWW : SA.Common.Pattern.Singleton<DDWWW>
             }
             else if (Config.store == Config.Store.App)
             {
-                DDWWW.Instance.Post(DD.Config.URL_PRODUCT_BUY, new Dictionary<string, object>()
+                DDWWW.Instance.Post(Config.URL_PRODUCT_BUY, new Dictionary<string, object>()
                 {
                     {"productId", shopData.id},
                     {"number", 1},

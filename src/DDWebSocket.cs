@@ -4,7 +4,6 @@ using UnityEngine;
 using System.IO;
 using System.Text;
 
-using notnull;
 using Lorneren;
 using Facebook.Unity;
 
@@ -140,7 +139,7 @@ public class DDWebSocket : UI_Singleton<DDWebSocket>
 							UI_Singleton<ChatUI>.Instance.Add(str);
 							// The board is shown only for elemental units at enchant exactly 10 or
 							// at 15 and above, e.g. 10, 15, 16 but not 11 to 14.
-							if (data.Elemental != ElementalType.None && (enchant == 10 || 15 <= enchant))
+							if (data.Elemental != Elemental.None && (enchant == 10 || 15 <= enchant))
 							{
 								UI_Singleton<EnchantBoardManager>.Instance.Show(str);
 							}

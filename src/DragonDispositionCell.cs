@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 public class DragonDispositionCell : MonoBehaviour
 {
-    [HideInInspector]
     public int index { get; protected set; }
 
     public UILabel m_enchantLabel;

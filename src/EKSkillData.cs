@@ -143,14 +143,14 @@ public class EKSkillData : Entity
         {
             get
             {
-                // Indexed by the current language, so the array must hold LangType.Total entries.
+                // Indexed by the current language, so the array must hold LangType.OutOfIndex entries.
                 return m_desc[(int)LangPack.langType];
             }
         }
 
         public Attribute(JSONObject data = null) : base(null)
         {
-            m_desc = new string[(int)LangPack.LangType.Total];
+            m_desc = new string[(int)LangPack.LangType.OutOfIndex];
             Init(data);
         }
 
@@ -173,7 +173,7 @@ public class EKSkillData : Entity
                 // Three column spellings are tried in order for each language: all lower case,
                 // capitalized, and the enum name as is. The text turns a literal \n into a newline
                 // and [.] into a comma.
-                for (LangPack.LangType lang = LangPack.LangType.KOR; lang < LangPack.LangType.Total; ++lang)
+                for (LangPack.LangType lang = LangPack.LangType.KOR; lang < LangPack.LangType.OutOfIndex; ++lang)
                 {
                     if (data.Get(string.Format("decript_{0}", lang.ToString().ToLower())) != null)
                     {
@@ -371,7 +371,7 @@ public class EKSkillData : Entity
     public EKSkillData(JSONObject data = null) : base(null)
     {
         mAttributes.Clear();
-        m_name = new string[(int)LangPack.LangType.Total];
+        m_name = new string[(int)LangPack.LangType.OutOfIndex];
 
         Init(data);
     }
@@ -382,7 +382,7 @@ public class EKSkillData : Entity
         {
             key = data.GetString("key");
 
-            for (LangPack.LangType lang = LangPack.LangType.KOR; lang < LangPack.LangType.Total; ++lang)
+            for (LangPack.LangType lang = LangPack.LangType.KOR; lang < LangPack.LangType.OutOfIndex; ++lang)
             {
                 if (data.Get(string.Format("name_{0}", lang.ToString().ToLower())) != null)
                 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI;
 using SA.Common.Pattern;
 using System.Collections;
 using System.Collections.Generic;

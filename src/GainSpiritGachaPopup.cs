@@ -1,11 +1,9 @@
 using UnityEngine;
 using System;
-using DragonDefense;
 using Lorneren;
 using Spine;
 using Spine.Unity;
 using System.Collections.Generic;
-using ObnoNia;
 
 /// <summary>
 /// Shows gacha results one spirit at a time; pivot indexes the spirit on screen and end is set once

@@ -833,7 +833,7 @@ public class GameLayer : UI_Singleton<GameLayer>
 
     private void ReleaseSelectCells()
     {
-        if (UI_Singleton<InventoryUI>.Instance.actionStatus != InventoryUI.ActionStatus.none)
+        if (UI_Singleton<InventoryUI>.Instance.actionStatus != InventoryUI.ActionStatus.None)
         {
             UI_Singleton<InventoryUI>.Instance.ReleaseSelectInventoryCell();
             UI_Singleton<InventoryUI>.Instance.HideActionMenu();

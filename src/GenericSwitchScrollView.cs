@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lorneren.UI;
 
 /// <summary>
 /// Two visible cells plus a spare that slides in from the side; m_pivot is the data index of the

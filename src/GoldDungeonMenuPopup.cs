@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DragonDefense;
 using Lorneren;
 
 /// <summary>

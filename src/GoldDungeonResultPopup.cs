@@ -3,9 +3,7 @@ using System;
 using Spine;
 using Spine.Unity;
 using System.Collections.Generic;
-using DragonDefense;
 using Lorneren;
-using ObnoNia;
 
 /// <summary>
 /// Summary of gold, diamonds and items gained in a gold dungeon run, built fresh on each call.

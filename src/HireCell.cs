@@ -116,13 +116,13 @@ public class HireCell : MonoBehaviour
 				// The free button keeps its disabled tint and is only disabled outright once no
 				// tries remain.
 				m_normalButton.EnabledColor = false;
-				m_normalButton.SetValue(string.Format(LangPack.Get(LangPack.ID.RecruitNormalButtonValue), m_data.remainPersuadeCount, DEFAULT_PERSUADE_CHANCE));
+				m_normalButton.SetValue(string.Format(LangPack.Get("RecruitNormalButtonValue"), m_data.remainPersuadeCount, DEFAULT_PERSUADE_CHANCE));
 				m_normalButton.Enabled = 0 < m_data.remainPersuadeCount;
             }
 
             if (m_normalValueLabel)
             {
-                m_normalValueLabel.text = string.Format(LangPack.Get(LangPack.ID.RecruitNormalButtonValue), m_data.remainPersuadeCount, DEFAULT_PERSUADE_CHANCE);
+                m_normalValueLabel.text = string.Format(LangPack.Get("RecruitNormalButtonValue"), m_data.remainPersuadeCount, DEFAULT_PERSUADE_CHANCE);
             }
 
             //특별버튼
@@ -261,7 +261,7 @@ public class HireCell : MonoBehaviour
                             {
                                 // The label reads m_data, which this reply does not update, so it
                                 // shows the count the card already held.
-                                m_normalValueLabel.text = string.Format(LangPack.Get(LangPack.ID.RecruitNormalButtonValue), m_data.remainPersuadeCount, DEFAULT_PERSUADE_CHANCE);
+                                m_normalValueLabel.text = string.Format(LangPack.Get("RecruitNormalButtonValue"), m_data.remainPersuadeCount, DEFAULT_PERSUADE_CHANCE);
                             }
 
                             ShowReadyEffect(success);
@@ -320,8 +320,8 @@ public class HireCell : MonoBehaviour
 
 			CommonDiamondConfirmPopupData dialogue = new CommonDiamondConfirmPopupData(
 				PriceType.diamond,
-				string.Format(LangPack.Get(LangPack.ID.RecruitSpecialConfirmDesc), m_unitData.name),
-				LangPack.Get(LangPack.ID.Recruit),
+				string.Format(LangPack.Get("RecruitSpecialConfirmDesc"), m_unitData.name),
+				LangPack.Get("Recruit"),
 				m_data.price,
 				string.Empty);
 
@@ -333,7 +333,7 @@ public class HireCell : MonoBehaviour
 				{
 					SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_fail.ToString(), false);
 
-					CommonConfirmPopupData data = new CommonConfirmPopupData(LangPack.Get(LangPack.ID.Notice), LangPack.Get(LangPack.ID.LackDiaDesc), LangPack.Get(LangPack.ID.GotoShop), LangPack.Get(LangPack.ID.Cancel), CommonConfirmPopup.Type.YesNo);
+					CommonConfirmPopupData data = new CommonConfirmPopupData(LangPack.Get("Notice"), LangPack.Get("LackDiaDesc"), LangPack.Get("GotoShop"), LangPack.Get("Cancel"), CommonConfirmPopup.Type.YesNo);
 					PopupUI.ShowPopup(PopupType.CommonConfirmPopup, data, delegate()
 					{
 						ShopPopupData shopPopupData = new ShopPopupData(ShopPopup.ShopTabMenu.Dia);
@@ -371,7 +371,7 @@ public class HireCell : MonoBehaviour
                                 
                                 if (m_normalValueLabel)
                                 {
-                                    m_normalValueLabel.text = string.Format(LangPack.Get(LangPack.ID.RecruitNormalButtonValue), m_data.remainPersuadeCount, DEFAULT_PERSUADE_CHANCE);
+                                    m_normalValueLabel.text = string.Format(LangPack.Get("RecruitNormalButtonValue"), m_data.remainPersuadeCount, DEFAULT_PERSUADE_CHANCE);
                                 }
 
                                 // A purchase always counts as success, so the ready and result

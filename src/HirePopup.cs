@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DragonDefense;
 using Lorneren;
-using ObnoNia;
 using Spine;
 using Spine.Unity;
 
@@ -28,7 +26,6 @@ public class HirePopup : PopupUI
 
 		private bool m_enabled = true;
 
-		[HideInInspector]
 		public bool Enabled {
 				get {
 						return m_enabled;

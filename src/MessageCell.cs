@@ -70,7 +70,7 @@ public class MessageCell : RHMonoBehaviour
             {
                 m_titleLabel.text = message.textChiT;
             }
-            else if(LangPack.langCode == LangPack.LangCode.kor && 0 < message.text.Length)
+            else if(LangPack.langCode == LangPack.LangCode.ko && 0 < message.text.Length)
             {
                 m_titleLabel.text = message.text;
             }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DD;
 
 /// <summary>
 /// Holds a request that arrived while another was in flight, so it can be replayed later with the

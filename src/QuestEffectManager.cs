@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using SA.Common.Pattern;
-using UI;
 using System.Collections.Generic;
 
 /// <summary>

@@ -88,7 +88,7 @@ public class RevivalPopup : PopupUI
                 {
                     m_popupData.dragonDetailPopup.Refresh();
                     // The effect plays only if the unit is actually back to normal.
-                    if(m_popupData.unit.lifeStatus == LifeStatus.Normal)
+                    if(m_popupData.unit.lifeStatus == Unit.LifeStatus.alive)
                         m_popupData.dragonDetailPopup.ShowRevivalEffect();
                 }
             });
@@ -105,7 +105,7 @@ public class RevivalPopup : PopupUI
                 if (m_popupData.dragonDetailPopup)
                 {
                     m_popupData.dragonDetailPopup.Refresh();
-                    if(m_popupData.unit.lifeStatus == LifeStatus.Normal)
+                    if(m_popupData.unit.lifeStatus == Unit.LifeStatus.alive)
                         m_popupData.dragonDetailPopup.ShowRevivalEffect();
                 }
             });
@@ -125,7 +125,7 @@ public class RevivalPopup : PopupUI
                 if (m_popupData.dragonDetailPopup)
                 {
                     m_popupData.dragonDetailPopup.Refresh();
-                    if (m_popupData.unit.lifeStatus == LifeStatus.Normal)
+                    if (m_popupData.unit.lifeStatus == Unit.LifeStatus.alive)
                         m_popupData.dragonDetailPopup.ShowRevivalEffect();
                 }
             });

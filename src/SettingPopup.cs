@@ -1,11 +1,7 @@
 using UnityEngine;
-using BillingAPI;
-using SimpleDataFormat;
-using STween.Easing;
 #if UNITY_IOS
 using UnityEngine.iOS;
 #endif
-using DragonNodeFramework ;
 
 public class SettingPopup : PopupUI 
 {

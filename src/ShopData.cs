@@ -59,6 +59,7 @@ public class ShopData : RHEntity
     public PriceType priceType { get; protected set; }
     public float Price { get; protected set; }
     public int PriceKRW { get; protected set; }
+    public int FlatPrice { get; protected set; }
     public string inappID { get; protected set; }
     public string oneInappID { get; protected set; }
     public string TagImageFile { get; protected set; }
@@ -141,6 +142,7 @@ public class ShopData : RHEntity
         priceType = Util.Parse<PriceType>(data.GetString("PriceType"));
         Price = data.GetFloat("Price");
         PriceKRW = data.GetInt("PriceKRW");
+        FlatPrice = data.GetInt("FlatPrice");
         inappID = data.GetString("inappID");
         oneInappID = data.GetString("oneInappID");
         TagImageFile = data.GetString("TagImageFile");

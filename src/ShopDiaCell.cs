@@ -58,7 +58,7 @@ public class ShopDiaCell : AbstractShopCell {
                         if (data.Get("success") != null && data.GetInt("success") == 1) {
                             // Analytics uses the Google order id on Google Play and the iOS plugin
                             // on the App store; other stores report nothing.
-                            if (Config.store == Config.Store.GooglePlay) {
+                            if (Config.store == Config.Store.gplay) {
                                 IgaworksUnityAOS.IgaworksUnityPluginAOS.Adbrix.purchase(result.Google_PurchaseInfo.OrderId, Data.inappID, Data.inappID, Data.PriceKRW, 1, IgaworksUnityAOS.IgaworksUnityPluginAOS.Adbrix.Currency.KR_KRW, string.Empty);
                             } else if (Config.store == Config.Store.App) {
                                 string currency = AdBrixPluginIOS.AdBrixCurrencyName(1);

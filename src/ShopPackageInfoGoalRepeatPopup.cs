@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DragonNodeFramework;
 
 /// <summary>
 /// Arguments for opening ShopPackageInfoGoalRepeatPopup: the shop entry and an optional callback

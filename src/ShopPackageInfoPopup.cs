@@ -1,10 +1,7 @@
 using UnityEngine;
-using BillingAPI;
-using STween.Easing;
 using System.Collections.Generic;
 using System;
 
-using DragonNodeFramework;
 
 /// <summary>
 /// Arguments for opening ShopPackageInfoPopup: the shop entry and an optional callback run after
@@ -132,33 +129,33 @@ public class ShopPackageInfoPopup : PopupUI
                 PackageData data = PackageTable.GetData(_popupData.shopData.RewardIDs[i]);
 
                 // PackageTable rows are dereferenced directly, so a missing reward id throws.
-                if (data.RewardType == MessageTakeType.diamond)
+                if (data.Type == MessageTakeType.diamond)
                 {
-                    existCrystal += data.RewardValue;
+                    existCrystal += data.Value;
                 }
-                else if (data.RewardType == MessageTakeType.item)
+                else if (data.Type == MessageTakeType.item)
                 {
-                    if (data.RewardValue == 1)
+                    if (data.Value == 1)
                     {
                         if (existItemDataID_1 == 0)
                         {
-                            existItemDataID_1 = data.RewardId;
+                            existItemDataID_1 = data.RewardID;
                         }
                         else
                         {
-                            if (existItemDataID_1 != data.RewardId)
+                            if (existItemDataID_1 != data.RewardID)
                             {
                                 if (existItemDataID_2 == 0)
                                 {
-                                    existItemDataID_2 = data.RewardId;
+                                    existItemDataID_2 = data.RewardID;
                                 }
                                 else
                                 {
-                                    if (existItemDataID_2 != data.RewardId)
+                                    if (existItemDataID_2 != data.RewardID)
                                     {
                                         if (existItemDataID_3 == 0)
                                         {
-                                            existItemDataID_3 = data.RewardId;
+                                            existItemDataID_3 = data.RewardID;
                                         }
                                     }
                                 }
@@ -166,9 +163,9 @@ public class ShopPackageInfoPopup : PopupUI
                         }
                     }
                 }
-                else if (data.RewardType == MessageTakeType.gold)
+                else if (data.Type == MessageTakeType.gold)
                 {
-                    existGold += data.RewardValue;
+                    existGold += data.Value;
                 }
             }
 
@@ -241,7 +238,7 @@ public class ShopPackageInfoPopup : PopupUI
 
             Product product = null;
             // Products is looked up both by key and by index; when the key is missing, the loop
-            // scans the entries with integer keys and matches them on productId.
+            // scans the entries with integer keys and matches them on productID.
             if (DDUser.Instance.Products.ContainsKey(m_popupData.shopData.id))
             {
                 product = DDUser.Instance.Products[m_popupData.shopData.id];
@@ -254,7 +251,7 @@ public class ShopPackageInfoPopup : PopupUI
                     {
                         Product _product = DDUser.Instance.Products[i];
 
-                        if (_product.productId == m_popupData.shopData.id)
+                        if (_product.productID == m_popupData.shopData.id)
                         {
                             product = _product;
                             break;
@@ -264,7 +261,7 @@ public class ShopPackageInfoPopup : PopupUI
             }
             
             {
-                bool isUnlimited = m_popupData.shopData.IsUnlimited;
+                bool isUnlimited = m_popupData.shopData.LimitCount <= 0;
                 
                 if (m_buyButton)
                 {
@@ -275,12 +272,12 @@ public class ShopPackageInfoPopup : PopupUI
 
                 if (m_unlimitLabel)
                 {
-                    m_unlimitLabel.cacheGameObject.SetActive(!isUnlimited && product != null && (product.buyCount >= m_popupData.shopData.LimitCount));
+                    m_unlimitLabel.cachedGameObject.SetActive(!isUnlimited && product != null && (product.buyCount >= m_popupData.shopData.LimitCount));
                 }
 
                 if (m_priceLabel)
                 {
-                    m_priceLabel.cacheGameObject.SetActive(isUnlimited || (product == null || (product != null && (product.buyCount < m_popupData.shopData.LimitCount))));
+                    m_priceLabel.cachedGameObject.SetActive(isUnlimited || (product == null || (product != null && (product.buyCount < m_popupData.shopData.LimitCount))));
                 }      
                 
                 // This checks m_receiveLabel but writes to m_limitCountLabel, so the count text
@@ -289,7 +286,7 @@ public class ShopPackageInfoPopup : PopupUI
                 {
                     // Day-limited packages, or ones not bought yet, show the remaining time;
                     // otherwise the label shows bought/limit, for example "2 / 5".
-                    if (m_popupData.shopData.TotalDays > 0)
+                    if (m_popupData.shopData.GetLimitDay() > 0)
                     {
                         m_limitCountLabel.text = GetLimitTimeText();
                     }
@@ -391,7 +388,7 @@ public class ShopPackageInfoPopup : PopupUI
 
     /// <summary>
     /// Builds the remaining-time text: days for day-limited packages, otherwise hours and minutes
-    /// from MaxDt and product.dt, which are seconds.
+    /// from the time left until the sale's DateEnd.
     /// </summary>
     public string GetLimitTimeText()
     {
@@ -407,7 +404,7 @@ public class ShopPackageInfoPopup : PopupUI
 
             if (product != null)
             {
-                if (m_popupData.shopData.TotalDays > 0)
+                if (m_popupData.shopData.GetLimitDay() > 0)
                 {
                     int maxDay = m_popupData.shopData.GetLimitDay();
                     
@@ -420,9 +417,9 @@ public class ShopPackageInfoPopup : PopupUI
                 }
                 else
                 {
-                    // Example: MaxDt 7200 and dt 1500 give 5700 seconds, which is 95 minutes,
+                    // Example: 5700 seconds left until DateEnd are 95 minutes,
                     // shown as 1 hour 35 minutes.
-                    int valminute = Mathf.FloorToInt((m_popupData.shopData.MaxDt - product.dt) / 60f);
+                    int valminute = Mathf.FloorToInt((float)(m_popupData.shopData.DateEnd - Timef.time).TotalMinutes);
                     int valhour = Mathf.FloorToInt( valminute / 60f );
 
                     if (valhour > 0)
@@ -437,15 +434,15 @@ public class ShopPackageInfoPopup : PopupUI
             }
             else
             {
-                if (m_popupData.shopData.TotalDays > 0)
+                if (m_popupData.shopData.GetLimitDay() > 0)
                 {
-                    limitTimeText = string.Format(LangPack.Get("LimitDays"), 0, m_popupData.shopData.TotalDays );
+                    limitTimeText = string.Format(LangPack.Get("LimitDays"), 0, m_popupData.shopData.GetLimitDay() );
                 }
                 else
                 {
-                    // Before purchase the full duration is passed as fractional hours, for example
+                    // Before purchase the full sale period is passed as fractional hours, for example
                     // 5400 seconds becomes 1.5, and no minutes argument is given.
-                    limitTimeText = string.Format(LangPack.Get("HoursRemaining"), ( m_popupData.shopData.MaxDt / 60f ) );
+                    limitTimeText = string.Format(LangPack.Get("HoursRemaining"), (float)(m_popupData.shopData.DateEnd - m_popupData.shopData.DateStart).TotalHours );
                 }
             }
         }

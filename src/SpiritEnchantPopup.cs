@@ -292,7 +292,7 @@ public class SpiritEnchantPopup : PopupUI
 						UI_Singleton<ChatUI>.Instance.AddLocal(string.Format(LangPack.Get("NoticeSelfEnchantSuccess"), m_popupData.spirit.SpiritData.ChatColor, m_popupData.spirit.SpiritData.name, m_memoryEnchant));
 						Invoke("Refresh", 0.3f);
 					}
-					else if(enchantSuccess == EnchantSuccessType.failed)
+					else if(enchantSuccess == EnchantSuccessType.fail)
 					{
 						SoundManager.instance.PlaySound(SoundManager.SoundType.effect, "reinforce_fail");
 

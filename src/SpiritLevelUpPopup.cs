@@ -128,7 +128,7 @@ public class SpiritLevelUpPopup : PopupUI
                 }
                 if (m_eggValueLabel)
                 {
-                    var have = DDUser.Instance.GetInventoryItemCount(Lorneren.Protocol.ItemType.EggPiece);
+                    var have = DDUser.Instance.GetInventoryItemCount(ItemType.EggPiece);
                     var need = levelupData ? materialData.GetValue(MessageTakeType.item, Config.ITEM_ID_EGG_PIECE) : 0;
                     m_eggValueLabel.text = string.Format(need > have ? "([E33131]{0}[-]/{1})" : "([21ff31]{0}[-]/{1})", have, need);
                     if (need > have)
@@ -139,7 +139,7 @@ public class SpiritLevelUpPopup : PopupUI
                 }
                 if (m_divineStoneValueLabel)
                 {
-                    var have = DDUser.Instance.GetInventoryItemCount(Lorneren.Protocol.ItemType.DivineStone);
+                    var have = DDUser.Instance.GetInventoryItemCount(ItemType.DivineStone);
                     var need = levelupData ? materialData.GetValue(MessageTakeType.item, Config.ITEM_ID_DIVINE_STONE) : 0;
                     m_divineStoneValueLabel.text = string.Format(need > have ? "([E33131]{0}[-]/{1})" : "([21ff31]{0}[-]/{1})", have, need);
                     if (need > have)

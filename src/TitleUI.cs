@@ -1,13 +1,10 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using Lorneren;
-using SA.Common.Pattern;
-using SA.Common.Models;
 using WebSocketSharp;
 
 
@@ -236,7 +233,7 @@ public class TitleUI : RHMonoBehaviour
 
         {
             // 화면꺼짐 방지 옵션 설정
-            Screen.sleepTimeout = PlayerPrefs.GetInt(PlayerInfoPopup.SAVE_SLEEP_TIMEOUT_KEY, 1) == 1 ? 
+            Screen.sleepTimeout = PlayerPrefs.GetInt(SettingPopup.SAVE_SLEEP_TIMEOUT_KEY, 1) == 1 ? 
                 SleepTimeout.NeverSleep : 
                 SleepTimeout.SystemSetting;
         }
@@ -639,7 +636,7 @@ public class TitleUI : RHMonoBehaviour
                 m_loadingPopup.HideUI();
             }
 
-            CommonConfirmPopupData popupData = new CommonConfirmPopupData(LangPack.Get("Notice"), LangPack.Get("AlertUpdateDesc"), LangPack.Get("Confirm"), string.Empty);
+            CommonConfirmPopupData popupData = new CommonConfirmPopupData(LangPack.Get("Notice"), LangPack.Get("AlertUpdateDesc"), LangPack.Get("Confirm"), string.Empty, CommonConfirmPopup.Type.Confirm);
 			PopupUI.ShowPopup(PopupType.CommonConfirmPopup, popupData , delegate 
 			{
                 if (Application.platform == RuntimePlatform.IPhonePlayer)

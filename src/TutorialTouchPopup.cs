@@ -568,7 +568,7 @@ public class TutorialTouchGuidePopup : PopupUI
             case 6:
                 if (m_selectInventoryCell && m_selectInventoryCell.Data && m_selectInventoryCell.Data.Unit)
                 {
-                    var popupData = new DragonEnchantPopupData(m_selectInventoryCell.Data.Unit);
+                    var popupData = new DragonEnchantPopupData(m_selectInventoryCell.Data.Unit, null);
                     m_popup = PopupUI.ShowPopup(PopupType.DragonEnchantPopup, popupData);
                 }
                 TutorialManager.Instance.CompleteTutorial();

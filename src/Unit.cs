@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorroRen;
 using System.Collections.Generic;
 using System;
 using System.Timers;
@@ -995,8 +994,8 @@ public class Unit : InventoryObject
 
     public void onHealing(ItemData itemdata)
     {
-        // Only recovery items heal. Other item types are ignored and raise no event.
-        if (ItemData.Type.Recovery == itemdata.itemType)
+        // Only HP potions heal. Other item types are ignored and raise no event.
+        if (ItemType.HpPotion == itemdata.itemType)
         {
             CurrentHP += itemdata.Value;
 

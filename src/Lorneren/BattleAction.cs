@@ -295,7 +295,7 @@ namespace Lorneren {
                                 TObject.CampType target = campType;
                                 // An Enemy-group boost goes to the opposite camp of the caster's;
                                 // any other group boosts the caster's own camp.
-                                if (skill.attributes[i].targetInfo.targetGroup == EKTargetGroup.Enemy) target = campType == TObject.CampType.Friendly ? TObject.CampType.Enemy : TObject.CampType.Friendly;
+                                if (skill.attributes[i].targetInfo.targetGroup == EKTargetGroup.Enemy) target = campType == TObject.CampType.Player ? TObject.CampType.Enemy : TObject.CampType.Player;
                                 BattleStage.Instance.ApplySkillBuff(skill.key, target, skill.attributes[i]);
                             }
                             break;

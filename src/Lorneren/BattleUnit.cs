@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Shared;
 using System.Collections;
 using System.Collections.Generic;
 using Spine;
@@ -118,11 +117,11 @@ namespace Lorneren
         {
             get
             {
-                // Outside PVP a unit can act when it is idle or its own data allows it, and it is
-                // not stunned, dead or inactive. In PVP it acts only when it is idle or has queued
-                // recorded commands, whatever its state.
+                // Outside PVP a unit can act when its action has started or its own data allows it,
+                // and it is not stunned, dead or inactive. In PVP it acts only when it is idle or has
+                // queued recorded commands, whatever its state.
                 if(!BattleStage.Instance.isPVPStage)
-                    return (currentAction.progress == BattleAction.Progress.End || battleUnitData.AvailableAction) && !isUnableAction;
+                    return (currentAction.progress == BattleAction.Progress.Start || battleUnitData.AvailableAction) && !isUnableAction;
                 else
                     return currentAction.progress == BattleAction.Progress.End || recordQueue.Count > 0;
             }
@@ -644,7 +643,7 @@ namespace Lorneren
 
             // Only living units are placed on the stage. A dead unit that is still active is
             // hidden.
-            if (unit.lifeStatus == LifeStatus.Idle)
+            if (unit.lifeStatus == Unit.LifeStatus.alive)
             {
                 base.ShowObject(position);
             }
@@ -905,7 +904,7 @@ namespace Lorneren
                 if(SetUnit(unit))
                 {
                     // The unit is sent back to idle only when something changed and it is alive.
-                    if (unit.lifeStatus == LifeStatus.Idle)
+                    if (unit.lifeStatus == Unit.LifeStatus.alive)
                         CFSM.SendFSMMessage(this, FSM_INPUT.FSM_INPUT_ID_IDLE);
                 }
             }
@@ -1021,7 +1020,7 @@ namespace Lorneren
 
         public bool ActionStart()
         {
-            if (currentAction.progress == BattleAction.Progress.Action)
+            if (currentAction.progress == BattleAction.Progress.Start)
             {
                 return true;
             }

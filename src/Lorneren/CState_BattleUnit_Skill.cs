@@ -74,7 +74,7 @@ namespace Lorneren
 			track = ownerUnit.animator.PlayAnimation(ownerUnit.unit.skillAnimatioin, false, 1.0f);
 			// Hit timing is started along with the animation, and StopHitAction in _StateEnd
 			// always cancels it.
-			ownerUnit.StartHitAction(ownerUnit.currentAction.hitTime, ownerUnit.currentAction.hitCount);
+			ownerUnit.StartHitAction(ownerUnit.currentAction.hitTime, ownerUnit.currentAction.hitCount, null);
 
 			if(track != null)
 			{

@@ -508,9 +508,9 @@ namespace Lorneren
 
                 ownerUnit.CheckActionTarget();
 
-                // The goal is picked on every call: with a target and no action in progress it is
+                // The goal is picked on every call: with a target and an action started it is
                 // the attack spot, otherwise formation. The target can therefore switch mid-walk.
-                if (ownerUnit.targetUnit != null && ownerUnit.currentAction.progress == BattleActionProgress.None)
+                if (ownerUnit.targetUnit != null && ownerUnit.currentAction.progress == BattleAction.Progress.Start)
                 {
                     // 공격 당하고 있고, 타겟이 존재한다면
                     m_warkInfo.movePosition = ownerUnit.attackPosition;
@@ -520,8 +520,8 @@ namespace Lorneren
                     ownerUnit.animator.SetAnimationSpeed(m_warkInfo.moveSpeed);
 
                     // The attack spot counts as reached once the unit is at or past it along x;
-                    // camp A advances toward +x, any other camp toward −x.
-                    if (ownerUnit.currentCamp == BattleCamp.A)
+                    // the player camp advances toward +x, any other camp toward −x.
+                    if (ownerUnit.currentCamp == TObject.CampType.Player)
                         complete = ownerUnit.cachedTransform.position.x >= ownerUnit.attackPosition.x;
                     else
                         complete = ownerUnit.cachedTransform.position.x <= ownerUnit.attackPosition.x;
@@ -560,14 +560,14 @@ namespace Lorneren
 
                 // PvP ignores whether a target exists; only the action progress chooses between
                 // the attack spot and formation.
-                if (ownerUnit.currentAction.progress == BattleActionProgress.None)
+                if (ownerUnit.currentAction.progress == BattleAction.Progress.Start)
                 {
                     m_warkInfo.movePosition = ownerUnit.attackPosition;
                     m_warkInfo.moveSpeed = DDVariable.ActionWalkSpeed;
                     ownerUnit.animator.SetAnimationSpeed(m_warkInfo.moveSpeed);
                     m_frontMove = true;
 
-                    if (ownerUnit.currentCamp == BattleCamp.A)
+                    if (ownerUnit.currentCamp == TObject.CampType.Player)
                         complete = ownerUnit.cachedTransform.position.x >= ownerUnit.attackPosition.x;
                     else
                         complete = ownerUnit.cachedTransform.position.x <= ownerUnit.attackPosition.x;

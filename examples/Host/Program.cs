@@ -1,0 +1,107 @@
+// The host example: does Unity's part for the game's scripts. It registers the "Splash" and "Lobby" scenes
+// (their root objects come from the view prefabs in Resources/Scene), loads "Splash", steps frames and feeds
+// taps as NGUI would call the buttons' handlers. `--script` runs a fixed session and prints what it saw.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Lorneren;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    // Root objects of the Lobby scene, in the order Unity would wake them.
+    static readonly string[] LobbyObjects = { "UIManager", "BattleStage", "GameLayer", "TitleUI", "StageUI", "InventoryUI",
+        "QuickSlotUI", "PvpUI", "ChatUI", "QuestUI", "SoundManager", "TutorialManager", "CommonIndicatorManager" };
+
+    public static void RegisterScenes()
+    {
+        EngineHost.Platform = RuntimePlatform.Android;
+        EngineHost.RegisterScene("Splash", () => Spawn("Splash"));
+        EngineHost.RegisterScene("Lobby", () => { foreach (var name in LobbyObjects) Spawn(name); });
+    }
+
+    static void Spawn(string name)
+    {
+        var prefab = Resources.Load<GameObject>("Scene/" + name);
+        var obj = prefab != null ? UnityEngine.Object.Instantiate(prefab) : null;
+        if (obj == null) { Debug.LogWarning("Host: no view prefab Scene/" + name); return; }
+        obj.name = name;
+    }
+
+    public static int Main(string[] args)
+    {
+        RegisterScenes();
+        SceneManager.LoadScene("Splash");
+        try
+        {
+            return args.Contains("--script") ? Script() : Interactive();
+        }
+        finally
+        {
+            EngineHost.SendApplicationQuit();
+        }
+    }
+
+    static void Fail(string why) { throw new Exception(why); }
+
+    // Taps the button whose object is called `name`: runs its onClick handlers as NGUI would.
+    public static bool Tap(string name)
+    {
+        var button = UnityEngine.Object.FindObjectsOfType<UIButton>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.name == name);
+        if (button == null) return false;
+        EventDelegate.Execute(button.onClick);
+        return true;
+    }
+
+    static int Script()
+    {
+        try
+        {
+            if (!EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<TitleUI>() != null, 20)) Fail("the splash screen never opened the Lobby");
+            var title = UnityEngine.Object.FindObjectOfType<TitleUI>();
+            EngineHost.RunFor(1);
+            Console.WriteLine("title: " + title.m_versionLabel.text + (title.m_touchObject.activeSelf ? ", touch to start" : ", sign-in buttons"));
+            if (title.m_touchObject.activeSelf) title.onClick();
+            else title.onClickGoogleLogin();
+            if (!EngineHost.RunUntil(() => PopupUI.popupStack.Any(p => p.popupType == PopupType.NicknamePopup) || !Singleton<DDWWW>.Instance.isLoading, 60))
+                Fail("sign-in never reached the nickname popup or the game");
+            if (Singleton<DDWWW>.Instance.isLoading)
+            {
+                var nickname = (NicknamePopup)PopupUI.popupStack.First(p => p.popupType == PopupType.NicknamePopup);
+                nickname.m_input.value = "Host" + (DateTime.Now.Ticks % 10000);
+                Console.WriteLine("nickname: " + nickname.m_input.value);
+                nickname.onClickOK();
+                if (!EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 60)) Fail("the game never started after the nickname");
+            }
+            EngineHost.RunFor(10);
+            var stage = BattleStage.Instance;
+            Console.WriteLine("wealth: gold " + Wealth.Instance.Gold + ", diamond " + Wealth.Instance.Diamond);
+            Console.WriteLine("stage: " + stage.stageData.id + " wave " + stage.CurrentWave + " status " + stage.status);
+            foreach (var unit in stage.PlayerUnits.Concat(stage.EnemyUnits))
+                Console.WriteLine("unit: " + unit.name + " hp " + unit.unitData.hp);
+            foreach (var line in UI_Singleton<ChatUI>.Instance.Lines) Console.WriteLine("chat: " + line);
+            return 0;
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("FAILED: " + e.Message);
+            return 1;
+        }
+    }
+
+    // Each line typed names a button to tap; "wait N" steps N seconds; "quit" ends.
+    static int Interactive()
+    {
+        Console.WriteLine("Type a button's name to tap it, 'wait N' to run N seconds, 'quit' to end.");
+        EngineHost.RunFor(3);
+        string line;
+        while ((line = Console.ReadLine()) != null && line != "quit")
+        {
+            if (line.StartsWith("wait ")) EngineHost.RunFor(float.Parse(line.Substring(5)));
+            else Console.WriteLine(Tap(line.Trim()) ? "tapped " + line : "no active button " + line);
+            EngineHost.RunFor(0.5f);
+        }
+        return 0;
+    }
+}

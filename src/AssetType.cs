@@ -1,0 +1,5 @@
+public enum AssetType
+{
+	Table,
+	AssetBundle,
+}

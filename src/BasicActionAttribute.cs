@@ -1,0 +1,5 @@
+public enum BasicActionAttribute
+{
+	Drain,
+	percent,
+}

@@ -1,0 +1,10 @@
+public enum BattleStatus
+{
+	Attacking,
+	Hitted,
+	CriHitted,
+	MultiHitted,
+	Skill,
+	ChangeHP,
+	Dead,
+}

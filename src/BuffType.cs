@@ -1,0 +1,21 @@
+public enum BuffType
+{
+	HP,
+	Attack,
+	Defence,
+	AttackSpeed,
+	PercentAttack,
+	PercentDefence,
+	Accuracy,
+	Evasion,
+	FixedDamage,
+	SkillActicationChance,
+	Enchant,
+	SpiritAttack,
+	SpiritHP,
+	TeamHP,
+	TeamAttack,
+	TeamDefence,
+	Max,
+	None,
+}

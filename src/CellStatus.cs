@@ -1,0 +1,5 @@
+public enum CellStatus
+{
+	Hide,
+	Show,
+}

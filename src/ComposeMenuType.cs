@@ -1,0 +1,6 @@
+public enum ComposeMenuType
+{
+	Message,
+	Collect,
+	Firend,
+}

@@ -1,0 +1,11 @@
+public enum EKActionType
+{
+	None,
+	Attack,
+	Heal,
+	Buff,
+	Debuff,
+	RemoveBuff,
+	RemoveDebuff,
+	Param,
+}

@@ -1,0 +1,6 @@
+public enum EKApplyType
+{
+	Time,
+	HitCount,
+	Turn,
+}

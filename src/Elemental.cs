@@ -1,0 +1,11 @@
+public enum Elemental
+{
+	Egg,
+	Fire,
+	Water,
+	Wind,
+	Earth,
+	Light,
+	Dark,
+	None,
+}

@@ -1,0 +1,6 @@
+public enum EnchantSuccessType
+{
+	success,
+	fail,
+	destroy,
+}

@@ -1,0 +1,5 @@
+public enum EnchantType
+{
+	None,
+	Jimon,
+}

@@ -1,0 +1,7 @@
+public enum InventoryCellDragonMode
+{
+	Normal,
+	EquipNotEnchant,
+	NotDisposition,
+	EquipNotEnchantAndNotDisposition,
+}

@@ -1,0 +1,20 @@
+public enum ItemType
+{
+	None,
+	Enchant,
+	Element,
+	ElementPiece,
+	EggPiece,
+	DivineStone,
+	DragonEgg,
+	Capture,
+	LuckyBox,
+	GatchaCharm,
+	SoulTicket,
+	HpPotion,
+	CurePotion,
+	Food,
+	ResurrectionScroll,
+	SkillUseConsumable,
+	CashSkillUseConsumable,
+}

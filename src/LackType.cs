@@ -1,0 +1,9 @@
+public enum LackType
+{
+	None,
+	EnchantPoint,
+	ExpPoint,
+	EggPiece,
+	DivineStone,
+	Item,
+}

@@ -1,0 +1,7 @@
+namespace Lorneren
+{
+	public enum EventType
+	{
+		None,
+	}
+}

@@ -1,0 +1,12 @@
+namespace Lorneren
+{
+	public enum LoginStatus
+	{
+		None,
+		Loging,
+		Login,
+		Success,
+		Fail,
+		DifferentVersion,
+	}
+}

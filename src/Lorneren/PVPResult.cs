@@ -1,0 +1,8 @@
+namespace Lorneren
+{
+	public enum PVPResult
+	{
+		win,
+		lose,
+	}
+}

@@ -1,0 +1,15 @@
+public enum MessageTakeType
+{
+	gold,
+	diamond,
+	item,
+	dragon,
+	interviewTicket,
+	recipeDragon,
+	gachaEgg,
+	fixedDragon,
+	coupon,
+	ad,
+	goldStageTicket,
+	infiniteTowerTicket,
+}

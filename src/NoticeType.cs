@@ -1,0 +1,9 @@
+public enum NoticeType
+{
+	enchant,
+	combineSuccess,
+	refreshMessage,
+	inspectMessage,
+	inspect,
+	enchantFailure,
+}

@@ -1,0 +1,5 @@
+public enum PriceType
+{
+	gold,
+	diamond,
+}

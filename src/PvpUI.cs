@@ -1,0 +1,139 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using SA.Common.Pattern;
+
+/// <summary>
+/// Colosseum matchmaking: random match with a bet, or a friendly room by code. A match found by the
+/// server is handed on through OnMatched.
+/// </summary>
+public class PvpUI : UI_Singleton<PvpUI>
+{
+    public enum Status
+    {
+        None,
+        Search,
+        CreateRoom,
+        Battle,
+    }
+
+    public GameObject m_roomObject;
+    public UILabel m_roomIdLabel;
+
+    public ColosseumMenuPopup MenuPopup;
+
+    public Status status { get; protected set; }
+
+    public BettingType bettingType { get; protected set; }
+
+    public event Action<JSONObject> OnMatched;
+
+    public void ShowMenuPopup()
+    {
+        status = Status.None;
+        showRoom(null);
+        if (!MenuPopup)
+        {
+            MenuPopup = PopupUI.ShowPopup(PopupType.ColosseumMenuPopup) as ColosseumMenuPopup;
+        }
+    }
+
+    public void HideMenuPopup()
+    {
+        if (MenuPopup)
+        {
+            MenuPopup.HideUI();
+        }
+        MenuPopup = null;
+    }
+
+    public void AllHide()
+    {
+        HideMenuPopup();
+        showRoom(null);
+        status = Status.None;
+    }
+
+    public bool ValidDispositionDragons()
+    {
+        return 0 < DDUser.Instance.GetDispositionDragonCount();
+    }
+
+    public void Search(BettingType bettingType, int value, Action<bool> callback)
+    {
+        if (!ValidDispositionDragons())
+        {
+            if (callback != null) callback(false);
+            return;
+        }
+        this.bettingType = bettingType;
+        status = Status.Search;
+        post(Config.URL_PVP_SEARCH, new Dictionary<string, object>() { { "bettingType", (int)bettingType }, { "value", value } }, callback);
+    }
+
+    public void CreateRoom(Action<bool> callback)
+    {
+        if (!ValidDispositionDragons())
+        {
+            if (callback != null) callback(false);
+            return;
+        }
+        status = Status.CreateRoom;
+        Singleton<DDWWW>.Instance.Post(Config.URL_PVP_CREATE_ROOM, null, delegate (DDWWW.HttpStatus httpStatus, JSONObject data)
+        {
+            bool success = data.GetInt("success") == 1;
+            JSONObject result = success ? data.GetJSONObject("result") : null;
+            if (result != null)
+            {
+                showRoom(result.GetString("roomId"));
+            }
+            else
+            {
+                status = Status.None;
+            }
+            if (callback != null) callback(success);
+        }, true);
+    }
+
+    public void JoinRoom(string roomId, Action<bool> callback)
+    {
+        bettingType = BettingType.None;
+        status = Status.Search;
+        post(Config.URL_PVP_JOIN_ROOM, new Dictionary<string, object>() { { "roomId", roomId } }, callback);
+    }
+
+    /// <summary>
+    /// Leaves a created room nobody has joined yet.
+    /// </summary>
+    public void onClickCancelRoom()
+    {
+        SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString());
+        ShowMenuPopup();
+    }
+
+    void post(string url, Dictionary<string, object> body, Action<bool> callback)
+    {
+        Singleton<DDWWW>.Instance.Post(url, body, delegate (DDWWW.HttpStatus httpStatus, JSONObject data)
+        {
+            bool success = data.GetInt("success") == 1;
+            status = success ? Status.Battle : Status.None;
+            if (success && OnMatched != null)
+            {
+                OnMatched(data.GetJSONObject("result"));
+            }
+            if (callback != null) callback(success);
+        }, true);
+    }
+
+    void showRoom(string roomId)
+    {
+        if (m_roomObject)
+        {
+            m_roomObject.SetActive(roomId != null);
+        }
+        if (m_roomIdLabel && roomId != null)
+        {
+            m_roomIdLabel.text = roomId;
+        }
+    }
+}

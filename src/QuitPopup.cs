@@ -1,0 +1,6 @@
+/// <summary>
+/// Asks before quitting; OK runs the quit action it was opened with, cancel only closes.
+/// </summary>
+public class QuitPopup : PopupUI
+{
+}

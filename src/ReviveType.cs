@@ -1,0 +1,7 @@
+public enum ReviveType
+{
+	diamond,
+	scroll,
+	gold,
+	time,
+}

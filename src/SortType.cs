@@ -1,0 +1,7 @@
+public enum SortType
+{
+	Default,
+	Dragon,
+	Item,
+	Material,
+}

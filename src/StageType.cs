@@ -1,0 +1,7 @@
+public enum StageType
+{
+	None,
+	Normal,
+	Gold,
+	Infinity,
+}

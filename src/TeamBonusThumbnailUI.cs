@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Icon and name of one team bonus (TeamBuff row).
+/// </summary>
+public class TeamBonusThumbnailUI : RHMonoBehaviour
+{
+    public UISprite m_iconSprite;
+    public UILabel m_nameLabel;
+
+    public void Show(int buffID)
+    {
+        TeamBuffData data = TeamBuffTable.GetData(buffID);
+        cacheGameObject.SetActive(data);
+        if (data)
+        {
+            if (m_iconSprite) m_iconSprite.spriteName = string.Format("teambonus_{0}", data.id);
+            if (m_nameLabel) m_nameLabel.text = data.name;
+        }
+    }
+
+    public void Hide()
+    {
+        cacheGameObject.SetActive(false);
+    }
+}

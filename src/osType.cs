@@ -1,0 +1,5 @@
+public enum osType
+{
+	android,
+	ios,
+}

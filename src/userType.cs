@@ -1,0 +1,8 @@
+public enum userType
+{
+	None,
+	guest,
+	facebook,
+	google,
+	apple,
+}

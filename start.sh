@@ -1,0 +1,12 @@
+#!/usr/bin/env bash
+# Starts the game: the server stand-in on 127.0.0.1:$GAME_SERVER_PORT and the host example against it.
+# Arguments go to the host example (`--script` runs the fixed session and exits).
+set -euo pipefail
+cd "$(dirname "$0")"
+export GAME_SERVER_PORT="${GAME_SERVER_PORT:-5080}"
+dotnet build Game.slnx -v q -nologo >/dev/null
+dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --port "$GAME_SERVER_PORT" &
+server=$!
+trap 'kill $server 2>/dev/null' EXIT
+for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/"$GAME_SERVER_PORT") 2>/dev/null && break; sleep 0.2; done
+dotnet examples/Host/bin/Debug/net10.0/Host.dll "$@"

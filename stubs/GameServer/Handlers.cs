@@ -1,0 +1,400 @@
+// Server stand-in: one handler per Config.URL_* name; each reply is computed from the request and the player's state.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+	public static partial class Handlers
+	{
+		static readonly Dictionary<string, Action<Call>> s_handlers = new Dictionary<string, Action<Call>>
+		{
+			{ "URL_CHECK_GUEST_LOGIN", c => c.Result["enabled"] = c.Request.Text("version") == Config.CURRENT_IOS_GUEST_VERSION },
+			{ "URL_USER_LOGIN", Login },
+			{ "URL_USER_NICKNAME", Nickname },
+			{ "URL_CHECK_SESSION", c => { } },
+			{ "URL_SETUP", Setup },
+			{ "URL_RESET", Reset },
+			{ "URL_REVIEW", c => { if (!c.Player.Review) { c.Player.Review = true; c.Player.Diamond += 50; } } },
+			{ "URL_TUTORIAL", c => c.Player.TutorialId = c.Request.GetInt("tutorialId") },
+			{ "URL_USER_INFO", c => { c.Result["user"] = c.Player.UserJson(); c.Result["wealth"] = c.Player.WealthJson(); } },
+			{ "URL_WEALTH", c => c.Result["wealth"] = c.Player.WealthJson() },
+			{ "URL_EVENT_GET", Events },
+			{ "URL_USER_BUFF", Buffs },
+			{ "URL_ATTEND", Attend },
+			{ "URL_GET_RECORD", Record },
+			{ "URL_ADVERTISEMENT", Advertisement },
+			{ "URL_BUY_INVENTORY_SLOT_PRICE", c => SlotPrice(c.Player, c.Result) },
+			{ "URL_INVENTORY_SLOT_COUNT", c => c.Result["slotCount"] = c.Player.SlotCount },
+			{ "URL_BUY_INVENTORY_SLOT", BuySlot },
+			{ "URL_GET_INVENTORY", c => c.Result["inventorys"] = c.Player.InventoryJson() },
+			{ "URL_SYNC_ITEM", SyncItems },
+			{ "URL_SYNC_SWAPSLOT", SyncSwap },
+		};
+
+		public static void Run(string name, Call call)
+		{
+			Action<Call> handler;
+			if (!s_handlers.TryGetValue(name, out handler))
+			{
+				Console.WriteLine("GameServer: no handler for {0}", name);
+				call.Fail(404);
+				return;
+			}
+			Player p = call.Player;
+			string wealth = p == null ? null : MiniJSON.Json.Serialize(p.WealthJson());
+			string user = p == null ? null : MiniJSON.Json.Serialize(p.UserJson());
+			handler(call);
+			p = call.Player;
+			if (p == null || call.Success != 1)
+			{
+				return;
+			}
+			if (0 < call.Changes.Count)
+			{
+				call.Result["inventorys"] = call.Changes.Cast<object>().ToList();
+			}
+			if (wealth != null && wealth != MiniJSON.Json.Serialize(p.WealthJson()))
+			{
+				call.Result["wealth"] = p.WealthJson();
+			}
+			if (user != null && user != MiniJSON.Json.Serialize(p.UserJson()) && !call.Result.ContainsKey("user"))
+			{
+				call.Result["user"] = p.UserJson();
+			}
+		}
+
+		static void Add(Dictionary<string, Action<Call>> more)
+		{
+			foreach (KeyValuePair<string, Action<Call>> pair in more)
+			{
+				s_handlers[pair.Key] = pair.Value;
+			}
+		}
+
+		static Handlers()
+		{
+			Add(Dragons);
+			Add(Items);
+			Add(Souls);
+			Add(Social);
+			Add(Shop);
+		}
+
+		/// <summary>Answers a request that can't be met: success 0 and a message the dispatcher shows.</summary>
+		static void Refuse(Call c, string message)
+		{
+			c.Fail(0);
+			c.Result["message"] = message;
+		}
+
+		// ---- accounts ----
+
+		public static int NextId = 1;
+		public static int NewTutorialId = -1;
+
+		static Player NewPlayer(string username, string userType)
+		{
+			Player p = new Player { Id = NextId++, Username = username, UserType = userType, StageId = Rules.FirstStageId, TutorialId = NewTutorialId };
+			List<Dictionary<string, object>> dragons = Tables.Rows("Dragon").Where(r => Tables.Int(r, "Grade") <= 1 || Tables.Rows("Dragon").Count <= 2).Take(2).ToList();
+			if (dragons.Count < 2)
+			{
+				dragons = Tables.Rows("Dragon").Take(2).ToList();
+			}
+			int slot = 0;
+			foreach (Dictionary<string, object> row in dragons)
+			{
+				foreach (Inv dragon in p.Add("dragon", Tables.Id(row), 1))
+				{
+					dragon.New = false;
+					p.CurrentDragonSlots[slot++] = dragon.Key;
+				}
+			}
+			Dictionary<string, object> potion = Tables.Rows("Item").FirstOrDefault(r => Tables.Bool(r, "QuickSlot"));
+			if (potion != null)
+			{
+				foreach (Inv item in p.Add("item", Tables.Id(potion), 10))
+				{
+					item.New = false;
+					p.ItemSlots[0] = item.Key;
+				}
+			}
+			if (0 < ItemIdOfType("Enchant"))
+			{
+				p.Add("item", ItemIdOfType("Enchant"), 5).ForEach(scroll => scroll.New = false);
+			}
+			p.Mails.Add(new Mail { Id = 1, TakeType = MessageTakeType.diamond, TakeNumber = 100, Text = "Welcome" });
+			Server.Players.Add(p);
+			return p;
+		}
+
+		/// <summary>Other players the server holds from the start (for rankings, friends and PvP).</summary>
+		public static void SeedBots()
+		{
+			for (int i = 1; i <= 3; i++)
+			{
+				Player bot = NewPlayer("bot" + i, "guest");
+				bot.Bot = true;
+				bot.Nickname = "Rival" + i;
+				bot.Level = 5 * i;
+				bot.PvpPoint = 900 + 100 * i;
+				bot.Win = 3 * i;
+				bot.Lose = 4 - i;
+				bot.TowerWave = 10 * i;
+				bot.TowerScore = 1000 * i;
+				bot.TotalWave = 20 * i;
+			}
+		}
+
+		static void Login(Call c)
+		{
+			string username = c.Request.Text("username");
+			string userType = c.Request.Text("userType");
+			if (c.Request.Text("version") != Config.CURRENT_GAME_VERSION)
+			{
+				c.Fail(504);
+				return;
+			}
+			if (string.IsNullOrEmpty(username))
+			{
+				Refuse(c, "username missing");
+				return;
+			}
+			Player p = Server.Players.FirstOrDefault(x => !x.Bot && x.Username == username && x.UserType == userType);
+			if (p == null)
+			{
+				p = NewPlayer(username, userType);
+				p.FriendRequests.UnionWith(Server.Players.Where(x => x.Bot).Take(1).Select(x => x.Id));
+			}
+			c.Player = p;
+			c.Result["login"] = string.IsNullOrEmpty(p.Nickname) ? 0 : 1;
+		}
+
+		static void Nickname(Call c)
+		{
+			string name = c.Request.Text("fullName").Trim();
+			if (name.Length == 0 || 12 < name.Length)
+			{
+				Refuse(c, "NicknameEmpty");
+			}
+			else if (Server.Players.Any(x => x != c.Player && x.Nickname == name))
+			{
+				Refuse(c, "NicknameDuplicate");
+			}
+			else
+			{
+				c.Player.Nickname = name;
+				c.Result["user"] = c.Player.UserJson();
+			}
+		}
+
+		static void Setup(Call c)
+		{
+			if (c.Request.Get("lang") != null)
+			{
+				c.Player.Lang = c.Request.Text("lang");
+			}
+			if (c.Request.Get("push") != null)
+			{
+				c.Player.Push = c.Request.GetBoolean("push");
+			}
+			c.Result["push"] = c.Player.Push;
+			c.Result["lang"] = c.Player.Lang;
+		}
+
+		static void Reset(Call c)
+		{
+			Server.Players.Remove(c.Player);
+			foreach (Player other in Server.Players)
+			{
+				other.Friends.Remove(c.Player.Id);
+				other.FriendRequests.Remove(c.Player.Id);
+			}
+		}
+
+		static void Events(Call c)
+		{
+			DateTime now = DateTime.UtcNow;
+			c.Result["events"] = Tables.Rows("Event").Select(r => (object)new Dictionary<string, object>
+			{
+				{ "id", Tables.Id(r) }, { "type", Tables.Str(r, "Type", "type") }, { "data", Tables.Str(r, "Data", "data") }, { "values", Tables.Str(r, "Values", "values") },
+				{ "rate", Tables.Int(r, "Rate", "rate") }, { "startTime", Player.Date(now.AddDays(-1)) }, { "endTime", Player.Date(now.AddDays(6)) },
+			}).ToList();
+		}
+
+		static void Buffs(Call c)
+		{
+			Dictionary<string, object> buff = new Dictionary<string, object>();
+			Player p = c.Player;
+			foreach (KeyValuePair<string, KeyValuePair<int, DateTime>> active in p.Buffs.Where(b => DateTime.UtcNow < b.Value.Value))
+			{
+				buff[active.Key] = new Dictionary<string, object> { { "value", active.Value.Key }, { "endTime", Player.Date(active.Value.Value) } };
+			}
+			c.Result["buff"] = buff;
+			List<object> teamBuff = new List<object>();
+			HashSet<int> placed = new HashSet<int>(p.CurrentDragonSlots.Values.Select(k => p.Find("dragon", k)).Where(d => d != null).Select(d => d.Id));
+			foreach (Dictionary<string, object> row in Tables.Rows("TeamBuff"))
+			{
+				List<int> need = Tables.Ints(row, "DragonIds", "Dragons", "DragonID");
+				if (0 < need.Count && need.All(placed.Contains))
+				{
+					teamBuff.Add(Tables.Id(row));
+				}
+			}
+			c.Result["teamBuff"] = teamBuff;
+		}
+
+		static void Attend(Call c)
+		{
+			Player p = c.Player;
+			DateTime today = DateTime.UtcNow.Date;
+			if (p.LastAttend < today)
+			{
+				c.Result["duration"] = p.LastAttend == today.AddDays(-1) ? p.AttendanceCount + 1 : 1;
+				p.LastAttend = today;
+				p.AttendanceCount++;
+				List<Dictionary<string, object>> rows = Tables.Rows("Attendance");
+				if (0 < rows.Count)
+				{
+					Dictionary<string, object> row = rows[(p.AttendanceCount - 1) % rows.Count];
+					MessageTakeType type;
+					if (!Enum.TryParse(Tables.Str(row, "RewardType"), true, out type))
+					{
+						type = (MessageTakeType)Tables.Int(row, "RewardType");
+					}
+					int before = (int)p.Gold;
+					Grant(c, type, Tables.Int(row, "RewardId"), Math.Max(1, Tables.Int(row, "RewardValue")), Tables.Int(row, "Reinforcement"));
+					c.Result["bonusGold"] = (int)p.Gold - before;
+				}
+			}
+			c.Result["attendanceCount"] = p.AttendanceCount;
+		}
+
+		static void Record(Call c)
+		{
+			Player p = c.Player;
+			c.Result["record"] = new Dictionary<string, object>
+			{
+				{ "fullName", p.Nickname }, { "level", p.Level }, { "totalWave", p.TotalWave }, { "pvpWinCount", p.Win }, { "pvpLoseCount", p.Lose },
+				{ "maxEnchant", p.Inventory.Where(i => i.Type == "dragon").Select(i => i.Enchant).DefaultIfEmpty(0).Max() },
+				{ "dragonCount", p.Inventory.Count(i => i.Type == "dragon") },
+			};
+		}
+
+		static void Advertisement(Call c)
+		{
+			Player p = c.Player;
+			int id = c.Request.GetInt("advertisementId");
+			Dictionary<string, object> row = Tables.Row("Advertisement", id);
+			if (row == null)
+			{
+				Refuse(c, "unknown advertisement");
+				return;
+			}
+			int limit = Tables.Int(row, "limitCount");
+			int views;
+			p.AdViews.TryGetValue(id, out views);
+			if (0 < limit && limit <= views)
+			{
+				Refuse(c, "AdvertisementLimit");
+				return;
+			}
+			p.AdViews[id] = views + 1;
+			p.AdDates[id] = DateTime.UtcNow;
+			if (0 < Tables.Int(row, "RewardId"))
+			{
+				Grant(c, MessageTakeType.item, Tables.Int(row, "RewardId"), Math.Max(1, Tables.Int(row, "RewardValue")), 0);
+			}
+			else if (Tables.Str(row, "Type") == "Enchant")
+			{
+				p.EnchantRateUpTicket++;
+			}
+			c.Result["ad"] = new List<object> { new Dictionary<string, object> { { "id", id }, { "viewCount", views + 1 }, { "lastViewDate", Player.Date(DateTime.UtcNow) } } };
+		}
+
+		static void SlotPrice(Player p, Dictionary<string, object> result)
+		{
+			int bought = (p.SlotCount - 20) / 4;
+			result["cost"] = 30 + 5 * bought;
+			result["nextCost"] = 30 + 5 * bought;
+			result["isMax"] = 200 <= p.SlotCount;
+			result["costType"] = MessageTakeType.diamond.ToString();
+		}
+
+		static void BuySlot(Call c)
+		{
+			Player p = c.Player;
+			int bought = (p.SlotCount - 20) / 4;
+			if (200 <= p.SlotCount || !p.Pay(PriceType.diamond, 30 + 5 * bought))
+			{
+				Refuse(c, "LackDiaDesc");
+				return;
+			}
+			p.SlotCount += 4;
+			c.Result["slotCount"] = p.SlotCount;
+			SlotPrice(p, c.Result);
+		}
+
+		/// <summary>The client's counts of synchronised (battle-used) items: only decreases are taken.</summary>
+		static void SyncItems(Call c)
+		{
+			foreach (JSONObject entry in c.Request.Objects("items"))
+			{
+				Inv item = c.Player.Find("item", entry.GetInt("hasItemId"));
+				if (item != null && entry.GetInt("count") < item.Count)
+				{
+					item.Count = Math.Max(0, entry.GetInt("count"));
+					if (item.Count == 0)
+					{
+						c.Player.Remove(item);
+					}
+				}
+			}
+		}
+
+		static void SyncSwap(Call c)
+		{
+			string[] types = { "dragon", "item", "soul" };
+			foreach (JSONObject entry in c.Request.Objects("swapInfo"))
+			{
+				int type = entry.GetInt("type");
+				Inv inv = 0 <= type && type < 3 ? c.Player.Find(types[type], entry.GetInt("key")) : null;
+				if (inv != null)
+				{
+					inv.Slot = entry.GetInt("slotIndex");
+				}
+			}
+		}
+
+		/// <summary>Puts a reward into the player's state and the reply (gold/diamond/tickets to wealth, items and dragons to inventory).</summary>
+		public static void Grant(Call c, MessageTakeType type, int id, int value, int enchant)
+		{
+			Player p = c.Player;
+			switch (type)
+			{
+				case MessageTakeType.gold: p.Gold += value; break;
+				case MessageTakeType.diamond:
+				case MessageTakeType.ad: p.Diamond += value; break;
+				case MessageTakeType.interviewTicket: p.InterviewTicket += value; break;
+				case MessageTakeType.goldStageTicket: p.GoldStageTicket += value; break;
+				case MessageTakeType.infiniteTowerTicket: p.TowerTicket += value; break;
+				case MessageTakeType.item:
+					foreach (Inv item in p.Add("item", id, Math.Max(1, value))) c.Changes.Add(p.Json(item));
+					break;
+				case MessageTakeType.dragon:
+				case MessageTakeType.fixedDragon:
+				case MessageTakeType.recipeDragon:
+				case MessageTakeType.gachaEgg:
+					for (int i = 0; i < Math.Max(1, value); i++)
+					{
+						foreach (Inv dragon in p.Add("dragon", id, 1))
+						{
+							while (dragon.Enchant < enchant) Rules.EnchantUp(dragon);
+							c.Changes.Add(p.Json(dragon));
+						}
+					}
+					break;
+			}
+		}
+	}
+}

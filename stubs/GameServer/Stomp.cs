@@ -1,0 +1,123 @@
+// Server stand-in: the STOMP side of the game's chat/notice socket (WebSocketSharp's server, frames via StompHelper).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using StompHelper;
+using WebSocketSharp;
+using WebSocketSharp.Server;
+
+namespace GameServer
+{
+	public class Stomp : WebSocketBehavior
+	{
+		static readonly List<Stomp> s_open = new List<Stomp>();
+		static readonly StompMessageSerializer s_serializer = new StompMessageSerializer();
+		readonly Dictionary<string, string> m_subscriptions = new Dictionary<string, string>();
+		Player m_player;
+		int m_channel = 1;
+		int m_messageId;
+
+		protected override void OnOpen()
+		{
+			lock (s_open) s_open.Add(this);
+		}
+
+		protected override void OnClose(CloseEventArgs e)
+		{
+			lock (s_open) s_open.Remove(this);
+		}
+
+		protected override void OnMessage(MessageEventArgs e)
+		{
+			StompMessage frame = s_serializer.Deserialize(e.Data);
+			if (frame == null || frame.Command.Length == 0)
+			{
+				return;
+			}
+			Console.WriteLine("GameServer STOMP: {0} {1}", frame.Command, frame["destination"]);
+			switch (frame.Command)
+			{
+				case "CONNECT":
+				case "STOMP":
+					StompMessage connected = new StompMessage("CONNECTED");
+					connected["version"] = "1.2";
+					connected["heart-beat"] = "0,0";
+					Send(s_serializer.Serialize(connected));
+					break;
+				case "SUBSCRIBE":
+					m_subscriptions[frame["destination"]] = frame["id"];
+					break;
+				case "UNSUBSCRIBE":
+					foreach (string destination in m_subscriptions.Where(s => s.Value == frame["id"]).Select(s => s.Key).ToList())
+					{
+						m_subscriptions.Remove(destination);
+					}
+					break;
+				case "SEND":
+					OnSend(frame["destination"], new JSONObject(frame.Body));
+					break;
+				case "DISCONNECT":
+					Sessions.CloseSession(ID);
+					break;
+			}
+		}
+
+		void OnSend(string destination, JSONObject body)
+		{
+			if (destination == Config.STOMP_SEND_LOGIN)
+			{
+				lock (Server.Lock) m_player = Server.ByUsername(body.Text("username"));
+				Deliver(Config.STOMP_SUBSCRIBE_ENTER, new Dictionary<string, object> { { "channel", m_channel }, { "login", m_player != null } });
+			}
+			else if (destination == Config.STOMP_SEND_CHANGE_CHANNEL)
+			{
+				m_channel = body.GetInt("channel");
+				Deliver(Config.STOMP_SUBSCRIBE_ENTER, new Dictionary<string, object> { { "channel", m_channel } });
+			}
+			else if (destination == Config.STOMP_SEND_EMOTICON && m_player != null)
+			{
+				int enemy;
+				int.TryParse(body.Text("enemyUserId"), out enemy);
+				Dictionary<string, object> emoticon = new Dictionary<string, object> { { "emoticon", body.Text("emoticon") }, { "userId", m_player.Id.ToString() } };
+				Deliver(Config.STOMP_SUBSCRIBE_EMOTICON_SEND, emoticon);
+				ToPlayer(enemy, Config.STOMP_SUBSCRIBE_EMOTICON_RECEIVE, emoticon);
+			}
+		}
+
+		void Deliver(string destination, Dictionary<string, object> body)
+		{
+			string id;
+			if (!m_subscriptions.TryGetValue(destination, out id) || State != WebSocketState.Open)
+			{
+				return;
+			}
+			StompMessage message = new StompMessage("MESSAGE", MiniJSON.Json.Serialize(body));
+			message["destination"] = destination;
+			message["subscription"] = id;
+			message["message-id"] = (++m_messageId).ToString();
+			message["content-type"] = "application/json";
+			Send(s_serializer.Serialize(message));
+		}
+
+		/// <summary>A notice to one player's open sockets (no-op when the player has none).</summary>
+		public static void ToPlayer(int playerId, string destination, Dictionary<string, object> body)
+		{
+			List<Stomp> open;
+			lock (s_open) open = s_open.Where(s => s.m_player != null && s.m_player.Id == playerId).ToList();
+			foreach (Stomp socket in open)
+			{
+				socket.Deliver(destination, body);
+			}
+		}
+
+		public static void ToAll(string destination, Dictionary<string, object> body)
+		{
+			List<Stomp> open;
+			lock (s_open) open = s_open.ToList();
+			foreach (Stomp socket in open)
+			{
+				socket.Deliver(destination, body);
+			}
+		}
+	}
+}

@@ -1,0 +1,15 @@
+// Stand-in for NGUI's TweenPosition: tweens the local position.
+using UnityEngine;
+
+public class TweenPosition : UITweener
+{
+	public Vector3 from;
+	public Vector3 to;
+
+	public Transform cachedTransform { get { return transform; } }
+
+	protected override void OnUpdate(float factor)
+	{
+		cachedTransform.localPosition = Vector3.Lerp(from, to, factor);
+	}
+}

@@ -1,0 +1,15 @@
+// Stand-in for NGUI's TweenScale: tweens the local scale.
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	public Transform cachedTransform { get { return transform; } }
+
+	protected override void OnUpdate(float factor)
+	{
+		cachedTransform.localScale = Vector3.Lerp(from, to, factor);
+	}
+}

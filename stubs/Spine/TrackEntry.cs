@@ -1,0 +1,33 @@
+// Stand-in for spine-csharp's Spine.TrackEntry: one animation playing (or queued) on a track.
+namespace Spine
+{
+	public class TrackEntry
+	{
+		public Animation animation;
+		public int trackIndex;
+		public bool loop;
+		// Seconds after the previous entry started at which this queued entry replaces it.
+		public float delay;
+		public float trackTime;
+		public float trackEnd;
+		public float animationEnd;
+		public float timeScale = 1f;
+		internal TrackEntry next;
+
+		public event AnimationState.TrackEntryDelegate Start, End, Complete;
+		public event AnimationState.TrackEntryEventDelegate Event;
+
+		public Animation Animation { get { return animation; } }
+		public bool Loop { get { return loop; } set { loop = value; } }
+		public float TrackTime { get { return trackTime; } set { trackTime = value; } }
+		// Looping entries never end; the others end with their animation.
+		public float TrackEnd { get { return trackEnd; } set { trackEnd = value; } }
+		public float TimeScale { get { return timeScale; } set { timeScale = value; } }
+
+		internal void OnStart() { if (Start != null) Start(this); }
+		internal void OnEnd() { if (End != null) End(this); }
+		internal void OnComplete() { if (Complete != null) Complete(this); }
+
+		public override string ToString() { return animation != null ? animation.name : "<none>"; }
+	}
+}

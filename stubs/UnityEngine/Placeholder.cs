@@ -1,2 +1,0 @@
-// Stand-in for Unity (placeholder so the stubs library builds).
-namespace UnityEngine { }
