@@ -12,6 +12,8 @@ public class AbstractInventoryCell : RHMonoBehaviour
 
     protected InventoryData m_data;
 
+    InventoryObject m_countObject;
+
     public InventoryData Data { get { return m_data; } }
 
     public int Index { get; set; }
@@ -33,7 +35,21 @@ public class AbstractInventoryCell : RHMonoBehaviour
             m_data = new InventoryData(Index);
         }
         m_data.Data = data;
+        if (m_countObject != data)
+        {
+            if (m_countObject) m_countObject.ChangeCount -= onChangeCount;
+            if (data) data.ChangeCount += onChangeCount;
+            m_countObject = data;
+        }
         _setLayout();
+    }
+
+    void onChangeCount(int count)
+    {
+        if (m_countLabel)
+        {
+            m_countLabel.text = string.Format("{0}", count);
+        }
     }
 
     public void Refresh()

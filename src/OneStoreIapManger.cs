@@ -22,29 +22,33 @@ public class OneStoreIapManger
 
     Dictionary<string, IapResponse.Product> m_products = new Dictionary<string, IapResponse.Product>();
 
+    /// <summary>
+    /// Runs before the shop table is loaded, so products are looked up when first asked for.
+    /// </summary>
     public void Init()
     {
         m_products.Clear();
-        foreach (ShopData data in ShopTable.Datas)
-        {
-            if (!string.IsNullOrEmpty(data.oneInappID))
-            {
-                IapResponse.Product product = new IapResponse.Product();
-                product.id = data.oneInappID;
-                product.price = data.PriceKRW.ToString();
-                m_products[data.oneInappID] = product;
-            }
-        }
     }
 
     public IapResponse.Product GetProductInfo(string id)
     {
-        IapResponse.Product product;
-        if (id != null && m_products.TryGetValue(id, out product))
+        IapResponse.Product product = null;
+        if (string.IsNullOrEmpty(id) || m_products.TryGetValue(id, out product))
         {
             return product;
         }
-        return null;
+        foreach (ShopData data in ShopTable.Datas)
+        {
+            if (data.oneInappID == id)
+            {
+                product = new IapResponse.Product();
+                product.id = id;
+                product.price = data.PriceKRW.ToString();
+                m_products[id] = product;
+                break;
+            }
+        }
+        return product;
     }
 
     public void RequestPaymenet(ShopData shopData, Action<IapResponse> callback)

@@ -53,7 +53,7 @@ public class PopupUI : MonoBehaviour
 
         GameObject go = Instantiate(prefab) as GameObject;
         go.name = popupType.ToString();
-        UIManager uiManager = UI_Singleton<UIManager>.Instance;
+        UIManager uiManager = UI_Singleton<UIManager>.HasInstance ? UI_Singleton<UIManager>.Instance : null;
         if (uiManager && uiManager.uiRoot)
         {
             go.transform.parent = uiManager.uiRoot.transform;

@@ -54,9 +54,18 @@ public class PvpUI : UI_Singleton<PvpUI>
         status = Status.None;
     }
 
+    /// <summary>
+    /// A match needs at least one placed dragon; otherwise the player is told so.
+    /// </summary>
     public bool ValidDispositionDragons()
     {
-        return 0 < DDUser.Instance.GetDispositionDragonCount();
+        if (0 < DDUser.Instance.GetDispositionDragonCount())
+        {
+            return true;
+        }
+        var data = new CommonConfirmPopupData(LangPack.Get("Notice"), LangPack.Get("DungeonMinDispositionDragonAlert"), LangPack.Get("Confirm"), string.Empty, CommonConfirmPopup.Type.Confirm);
+        PopupUI.ShowPopup(PopupType.CommonConfirmPopup, data);
+        return false;
     }
 
     public void Search(BettingType bettingType, int value, Action<bool> callback)

@@ -98,15 +98,8 @@ public class SoundManager : MonoBehaviour
         m_bgmSource.Stop();
     }
 
-    /// <summary>
-    /// Battle sounds: skipped in sleep mode as well as when effects are off.
-    /// </summary>
     public void PlaySound(SoundType type, string name, bool loop = false)
     {
-        if (DDUser.IsSleepMode)
-        {
-            return;
-        }
         PlayUISound(type, name, loop);
     }
 

@@ -27,8 +27,15 @@ public class TutorialManager
 
     TutorialTouchGuidePopup m_popup;
 
+    /// <summary>
+    /// Starts over from the current step: a guide popup left from before is closed.
+    /// </summary>
     public void Init()
     {
+        if (m_popup)
+        {
+            m_popup.HideUI();
+        }
         m_popup = null;
     }
 

@@ -21,7 +21,7 @@ public class UnitData : InventoryEntity
 
     public string model { get; protected set; }
     public string skin { get; protected set; }
-    public string hitEffect { get; set; }
+    public string hitEffect { get; protected set; }
     public EnchantType enchantType { get; protected set; }
     public int SoulMax { get; protected set; }
     public int MaxEnchant { get; protected set; }

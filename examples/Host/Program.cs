@@ -71,16 +71,16 @@ public static class Program
                 var nickname = (NicknamePopup)PopupUI.popupStack.First(p => p.popupType == PopupType.NicknamePopup);
                 nickname.m_input.value = "Host" + (DateTime.Now.Ticks % 10000);
                 Console.WriteLine("nickname: " + nickname.m_input.value);
-                nickname.onClickOK();
+                nickname.onClickConfirm();
                 if (!EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 60)) Fail("the game never started after the nickname");
             }
             EngineHost.RunFor(10);
             var stage = BattleStage.Instance;
-            Console.WriteLine("wealth: gold " + Wealth.Instance.Gold + ", diamond " + Wealth.Instance.Diamond);
-            Console.WriteLine("stage: " + stage.stageData.id + " wave " + stage.CurrentWave + " status " + stage.status);
-            foreach (var unit in stage.PlayerUnits.Concat(stage.EnemyUnits))
-                Console.WriteLine("unit: " + unit.name + " hp " + unit.unitData.hp);
-            foreach (var line in UI_Singleton<ChatUI>.Instance.Lines) Console.WriteLine("chat: " + line);
+            Console.WriteLine("wealth: gold " + Wealth.Instance.Gold + ", diamond " + Wealth.Instance.Cash);
+            Console.WriteLine("stage: " + stage.stageData.id + " wave " + stage.wave + " status " + stage.currentStatus);
+            foreach (var unit in stage.playerUnits.Values.Concat(stage.enemyUnits.Values))
+                Console.WriteLine("unit: " + unit.name + " hp " + unit.battleUnitData.CurrentHP);
+            Console.WriteLine("chat: " + UI_Singleton<ChatUI>.Instance.m_logLabel.text);
             return 0;
         }
         catch (Exception e)

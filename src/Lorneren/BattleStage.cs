@@ -78,8 +78,6 @@ namespace Lorneren
         public CaptureItem captureItem;
 
         public float attackDistance = 0.1f;
-        public float WalkSpeedScale = 1f;
-        public float AttackSpeedScale = 1f;
         public float moveDistance = 6f;
         public float waveDelayTime = 1f;
         public float pvpRecordTime = 0.5f;
@@ -124,6 +122,16 @@ namespace Lorneren
         public bool isPVPStage
         {
             get { return stageData != null && stageData.isPVP; }
+        }
+
+        public float WalkSpeedScale
+        {
+            get { return isPVPStage ? DDVariable.WalkSpeedScale_PVP : DDVariable.WalkSpeedScale; }
+        }
+
+        public float AttackSpeedScale
+        {
+            get { return isPVPStage ? DDVariable.AttackSpeedScale_PVP : DDVariable.AttackSpeedScale; }
         }
 
         public CaptureDragon.CaptureStatus captureStatus
@@ -307,6 +315,8 @@ namespace Lorneren
             }
 
             _StopStage();
+            HideEnemyUnit();
+            _HideDropItems();
             stageData = stage;
             recordManager = null;
             RespawnPlayerUnit();
@@ -514,15 +524,19 @@ namespace Lorneren
 
             m_stageCoroutine = null;
 
-            // With no dragon able to fight, the wave waits until one is placed or revived.
-            if (!_HasLiveUnit(playerUnits))
+            // With no dragon able to fight, a run is over; a normal wave waits until one is placed.
+            if (_HasLiveUnit(playerUnits))
             {
-                m_waitLivePlayer = true;
-                SetStatus(Status.BattleEnd);
+                SetStatus(Status.Battle);
+            }
+            else if (stageData.stageType == StageType.Gold || stageData.stageType == StageType.Infinity)
+            {
+                _GameOver();
             }
             else
             {
-                SetStatus(Status.Battle);
+                m_waitLivePlayer = true;
+                SetStatus(Status.BattleEnd);
             }
 
             if (captureDragon != null && captureDragon.captureStatus == CaptureDragon.CaptureStatus.Appear)
@@ -577,8 +591,32 @@ namespace Lorneren
                 battleUnit = BattleUnit.Create(Stage);
                 battleUnit.gameObject.name = string.Format("{0}_{1}", name, index);
                 units[index] = battleUnit;
+                if (units == playerUnits)
+                {
+                    BattleUnit owner = battleUnit;
+                    owner.OnDamage += () => { _CheckPlayerDeath(owner); };
+                }
             }
             return battleUnit;
+        }
+
+        /// <summary>
+        /// On a normal stage a dragon's HP stays on its Unit and stops at 0 (BattleUnit.Damage); there the
+        /// dragon dies through the server (Unit.onDeath) and leaves the field until it is revived.
+        /// </summary>
+        void _CheckPlayerDeath(BattleUnit battleUnit)
+        {
+            if (isPVPStage || stageData == null || stageData.stageType != StageType.None)
+            {
+                return;
+            }
+
+            Unit unit = battleUnit.unit;
+            if (unit != null && unit.lifeStatus == Unit.LifeStatus.alive && battleUnit.battleUnitData.CurrentHP <= 0)
+            {
+                unit.onDeath();
+                CFSM.SendFSMMessage(battleUnit, FSM_INPUT.FSM_INPUT_ID_HIDE);
+            }
         }
 
         bool _HasLiveUnit(Dictionary<int, BattleUnit> units)
@@ -644,6 +682,15 @@ namespace Lorneren
             if (OnStageEnd != null)
             {
                 OnStageEnd();
+            }
+
+            // Every dragon still standing recovers a little after the wave (BattleUnit.HealingUnit).
+            foreach (BattleUnit unit in playerUnits.Values)
+            {
+                if (unit.isAvailableTarget)
+                {
+                    unit.HealingUnit();
+                }
             }
 
             List<int> killed = new List<int>();

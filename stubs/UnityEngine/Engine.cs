@@ -14,7 +14,7 @@ namespace UnityEngine
         static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
         static readonly List<Object> s_destroyQueue = new List<Object>();
         static readonly List<KeyValuePair<float, Object>> s_timedDestroys = new List<KeyValuePair<float, Object>>();
-        static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
         internal static string s_pendingScene;
         internal static string s_activeScene = "";
@@ -109,7 +109,7 @@ namespace UnityEngine
                     if (now) Activate(mb);
                     else
                     {
-                        if (mb.m_enabled && mb.m_awoken) Call(mb, "OnDisable");
+                        Deactivate(mb);
                         StopCoroutines(mb, _ => true);
                     }
                 }
@@ -123,27 +123,37 @@ namespace UnityEngine
                 mb.m_awoken = true;
                 Call(mb, "Awake");
             }
-            if (mb.m_enabled && !mb.m_destroyed && mb.m_gameObject.activeInHierarchy) Call(mb, "OnEnable");
+            if (mb.m_enabled && !mb.m_live && !mb.m_destroyed && mb.m_gameObject.activeInHierarchy)
+            {
+                mb.m_live = true;
+                Call(mb, "OnEnable");
+            }
+        }
+
+        static void Deactivate(MonoBehaviour mb)
+        {
+            if (!mb.m_live) return;
+            mb.m_live = false;
+            Call(mb, "OnDisable");
         }
 
         internal static void EnabledChanged(Behaviour b)
         {
-            if (!(b is MonoBehaviour mb) || !mb.m_gameObject.m_inScene || !mb.m_gameObject.activeInHierarchy) return;
-            if (!mb.m_awoken) { Activate(mb); return; }
-            Call(mb, mb.m_enabled ? "OnEnable" : "OnDisable");
+            if (!(b is MonoBehaviour mb) || mb.m_gameObject == null || !mb.m_gameObject.m_inScene || !mb.m_gameObject.activeInHierarchy) return;
+            if (mb.m_enabled) Activate(mb); else Deactivate(mb);
         }
 
         // ---- method calls ----
         static MethodInfo FindMethod(Type type, string name, int argCount)
         {
-            if (s_methods.TryGetValue((type, name + "/" + argCount), out MethodInfo mi)) return mi;
+            if (s_methods.TryGetValue((type, name, argCount), out MethodInfo mi)) return mi;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (m.Name == name && m.GetParameters().Length == argCount && !m.IsGenericMethodDefinition) { mi = m; break; }
                 if (mi != null) break;
             }
-            s_methods[(type, name + "/" + argCount)] = mi;
+            s_methods[(type, name, argCount)] = mi;
             return mi;
         }
 
@@ -289,11 +299,10 @@ namespace UnityEngine
             List<GameObject> nodes = Subtree(root);
             foreach (GameObject go in nodes)
             {
-                bool active = go.m_inScene && go.activeInHierarchy;
                 foreach (Component c in go.m_components.ToArray())
                     if (c is MonoBehaviour mb && !mb.m_destroyed && go.m_inScene)
                     {
-                        if (active && mb.m_enabled && mb.m_awoken) Call(mb, "OnDisable");
+                        Deactivate(mb);
                         if (mb.m_awoken) Call(mb, "OnDestroy");
                     }
             }
@@ -313,7 +322,7 @@ namespace UnityEngine
             GameObject go = c.m_gameObject;
             if (message && c is MonoBehaviour mb && go.m_inScene)
             {
-                if (go.activeInHierarchy && mb.m_enabled && mb.m_awoken) Call(mb, "OnDisable");
+                Deactivate(mb);
                 if (mb.m_awoken) Call(mb, "OnDestroy");
             }
             go.m_components.Remove(c);
@@ -413,7 +422,6 @@ namespace UnityEngine
             s_invokes.Clear();
             s_destroyQueue.Clear();
             s_timedDestroys.Clear();
-            s_scenes.Clear();
             s_pendingScene = null;
             s_activeScene = "";
         }

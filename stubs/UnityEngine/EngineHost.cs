@@ -61,9 +61,18 @@ namespace UnityEngine
         // WaitForEndOfFrame, deferred Destroy, then a pending scene load. A WWW started earlier completes before the frame.
         public static void Step(float deltaTime = 1f / 30) => Engine.Step(deltaTime);
 
+        // Frames run at Speed x real time (the socket's replies arrive in real time); 0 runs them as fast as it can.
+        public static float Speed { get; set; } = 1f;
+
+        static void Frame(float dt)
+        {
+            Step(dt);
+            if (Speed > 0f) System.Threading.Thread.Sleep((int)(dt * 1000 / Speed));
+        }
+
         public static void RunFor(float seconds, float dt = 1f / 30)
         {
-            for (float t = 0f; t < seconds - dt * 0.5f; t += dt) Step(dt);
+            for (float t = 0f; t < seconds - dt * 0.5f; t += dt) Frame(dt);
         }
 
         public static bool RunUntil(Func<bool> cond, float maxSeconds, float dt = 1f / 30)
@@ -71,7 +80,7 @@ namespace UnityEngine
             for (float t = 0f; t < maxSeconds; t += dt)
             {
                 if (cond()) return true;
-                Step(dt);
+                Frame(dt);
             }
             return cond();
         }
@@ -84,7 +93,7 @@ namespace UnityEngine
         public static void SetMouse(Vector3 position, bool held) => Input.SetMouse(position, held);
         public static void SetTouches(params Touch[] touches) => Input.SetTouches(touches);
 
-        // Destroys every object and clears the stand-in's state (for tests). PlayerPrefs are re-read from their file.
+        // Destroys every object and clears the stand-in's state (for tests); registered scenes and the settings above stay. PlayerPrefs are re-read from their file.
         public static void Reset()
         {
             Engine.Reset();

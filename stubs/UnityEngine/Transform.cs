@@ -66,6 +66,7 @@ namespace UnityEngine
         {
             if (p == m_parent) return;
             if (p != null && p.IsChildOf(this)) { Debug.LogError("Cannot parent a transform under its own child."); return; }
+            if (p != null && p.m_gameObject.m_inScene != m_gameObject.m_inScene) { Debug.LogError("Setting the parent of a transform which resides in a Prefab is disabled."); return; }
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             Engine.ChangeActive(m_gameObject, () =>
@@ -74,7 +75,6 @@ namespace UnityEngine
                 m_parent = p;
                 p?.m_children.Add(this);
             });
-            if (p != null && p.m_gameObject.m_inScene && !m_gameObject.m_inScene) Engine.Spawn(m_gameObject);
             if (worldPositionStays)
             {
                 position = pos;

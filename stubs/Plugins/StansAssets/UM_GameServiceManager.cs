@@ -32,13 +32,24 @@ public class UM_GameServiceManager
 
 	public void Connect()
 	{
-		if (ConnectionSate == UM_ConnectionState.CONNECTED)
+		if (ConnectionSate == UM_ConnectionState.CONNECTED || ConnectionSate == UM_ConnectionState.CONNECTING)
 		{
 			return;
 		}
-		Player = new UM_Player("g" + SystemInfo.deviceUniqueIdentifier);
-		ConnectionSate = UM_ConnectionState.CONNECTED;
-		OnPlayerConnected();
+		// The service answers on a later frame, as the real one does.
+		ConnectionSate = UM_ConnectionState.CONNECTING;
+		new GameObject("UM_GameServiceConnection").AddComponent<Connection>();
+	}
+
+	class Connection : MonoBehaviour
+	{
+		void Update()
+		{
+			Destroy(gameObject);
+			Instance.Player = new UM_Player("g" + SystemInfo.deviceUniqueIdentifier);
+			Instance.ConnectionSate = UM_ConnectionState.CONNECTED;
+			OnPlayerConnected();
+		}
 	}
 
 	public void Disconnect()

@@ -1,0 +1,74 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Lorneren;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// One game for the whole run, as the program joins it: the server stand-in on a loopback port, the host example's
+// scenes, a fresh device (so a new account), signed in through the title screen and into the battle.
+public class GameSession : IDisposable
+{
+    public static GameSession Current;
+    readonly Process m_server;
+
+    public GameSession()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        Environment.SetEnvironmentVariable("GAME_SERVER_PORT", port.ToString());
+        string server = Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesRoot), "stubs/GameServer/bin/Debug/net10.0/GameServer.dll");
+        m_server = Process.Start(new ProcessStartInfo("dotnet", "\"" + server + "\" --port " + port)
+            { RedirectStandardOutput = false, UseShellExecute = false });
+        for (int i = 0; i < 100; i++)
+        {
+            try { using (new TcpClient("127.0.0.1", port)) break; }
+            catch (SocketException) { System.Threading.Thread.Sleep(100); }
+        }
+        EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "game-tests-" + port);
+        EngineHost.DeviceId = "test-device-" + port;
+        EngineHost.LogToConsole = false;
+        Program.RegisterScenes();
+        SceneManager.LoadScene("Splash");
+        Current = this;
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    public static PopupUI Top { get { return PopupUI.popupStack.Count > 0 ? PopupUI.popupStack[PopupUI.popupStack.Count - 1] : null; } }
+
+    public static T WaitPopup<T>(float seconds = 10) where T : PopupUI
+    {
+        Assert.True(EngineHost.RunUntil(() => Top is T, seconds), "no " + typeof(T).Name + " on top; top is " + (Top == null ? "none" : Top.name));
+        return (T)Top;
+    }
+
+    // Brings the game from the splash screen into the running battle (once).
+    public void EnterGame()
+    {
+        if (BattleStage.HasInstance && BattleStage.Instance.stageData != null && !Singleton<DDWWW>.Instance.isLoading) return;
+        Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() != null, 20), "Lobby never opened");
+        EngineHost.RunFor(1);
+        Find<TitleUI>().onClickGoogleLogin();
+        WaitPopup<NicknamePopup>(30).m_input.value = "Tester";
+        ((NicknamePopup)Top).onClickConfirm();
+        Assert.True(EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 60), "the game never started");
+    }
+
+    public void Dispose()
+    {
+        EngineHost.SendApplicationQuit();
+        if (!m_server.HasExited) m_server.Kill();
+    }
+}
+
+[CollectionDefinition("game")]
+public class GameCollection : ICollectionFixture<GameSession> { }
