@@ -2960,7 +2960,7 @@ public class DDUser : Nullable
 						{
 							callback(jsonobject.GetJSONObject("battleinfo"));
 						}
-						if (BattleStage.Instance.stageData.stageType == StageType.Normal || BattleStage.Instance.stageData.stageType == StageType.Infinity)
+						if (BattleStage.Instance.stageData.stageType == StageType.Gold || BattleStage.Instance.stageData.stageType == StageType.Infinity)
 						{
 							StageRewardManager.Instance.Clear();
 							StageRewardManager.Instance.SetCurrentBattleInfo(jsonobject.GetJSONObject("battleinfo"));
@@ -2995,7 +2995,7 @@ public class DDUser : Nullable
 					{
 						callback(jsonobject.GetJSONObject("battleinfo"));
 					}
-					if (BattleStage.Instance.stageData.stageType == StageType.Normal || BattleStage.Instance.stageData.stageType == StageType.Infinity)
+					if (BattleStage.Instance.stageData.stageType == StageType.Gold || BattleStage.Instance.stageData.stageType == StageType.Infinity)
 					{
 						StageRewardManager.Instance.SetCurrentBattleInfo(jsonobject.GetJSONObject("battleinfo"));
 					}

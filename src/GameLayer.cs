@@ -106,11 +106,11 @@ public class GameLayer : UI_Singleton<GameLayer>
 
         Debug.Log(BattleStage.Instance.stageData.id);
 
-        if (BattleStage.Instance.stageData.stageType == StageType.None || BattleStage.Instance.stageData.stageType == StageType.Infinity)
+        if (BattleStage.Instance.stageData.stageType == StageType.Gold || BattleStage.Instance.stageData.stageType == StageType.Infinity)
         {
             UI_Singleton<StageUI>.Instance.Enabled = true;
 
-            if (BattleStage.Instance.stageData.stageType == StageType.None)
+            if (BattleStage.Instance.stageData.stageType == StageType.Gold)
             {
                 ShowGoldDungeonMenuPopup();
             }
@@ -146,7 +146,7 @@ public class GameLayer : UI_Singleton<GameLayer>
     /// </summary>
     private void Instance_OnGameOver(StageData obj)
     {
-        if (obj.stageType == StageType.None || obj.stageType == StageType.Infinity)
+        if (obj.stageType == StageType.Gold || obj.stageType == StageType.Infinity)
         {
             DDWWW.Instance.Post(Config.URL_STAGE_FINISH, new Dictionary<string, object>()
             {
@@ -156,7 +156,7 @@ public class GameLayer : UI_Singleton<GameLayer>
             {
                 if (data.GetInt("success") == 1)
                 {
-                    if (obj.stageType == StageType.None)
+                    if (obj.stageType == StageType.Gold)
                     {
                         PopupUI.ShowPopup(PopupType.GoldDungeonResultPopup);
                     }
@@ -282,7 +282,7 @@ public class GameLayer : UI_Singleton<GameLayer>
         {
             // The stage meter shows the current wave on move, for dungeon and infinity stages
             // only.
-            if (BattleStage.Instance.stageData.stageType == StageType.None || BattleStage.Instance.stageData.stageType == StageType.Infinity)
+            if (BattleStage.Instance.stageData.stageType == StageType.Gold || BattleStage.Instance.stageData.stageType == StageType.Infinity)
             {
                 if (this.StageMeterUI)
                 {

@@ -12,7 +12,7 @@ public static class Program
 {
     // Root objects of the Lobby scene, in the order Unity would wake them.
     static readonly string[] LobbyObjects = { "UIManager", "BattleStage", "GameLayer", "TitleUI", "StageUI", "InventoryUI",
-        "QuickSlotUI", "PvpUI", "ChatUI", "QuestUI", "SoundManager", "TutorialManager", "CommonIndicatorManager" };
+        "QuickSlotUI", "PvpUI", "ChatUI", "QuestUI", "SoundManager" };
 
     public static void RegisterScenes()
     {

@@ -18,14 +18,20 @@ public class GameSession : IDisposable
     public static GameSession Current;
     readonly Process m_server;
 
+    static string SourceDir([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return Path.GetDirectoryName(path); }
+
     public GameSession()
     {
+        EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(SourceDir(), "../../Resources"));
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         Environment.SetEnvironmentVariable("GAME_SERVER_PORT", port.ToString());
-        string server = Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesRoot), "stubs/GameServer/bin/Debug/net10.0/GameServer.dll");
+        // Beside the tests when built with --artifacts-path, else in the server's own bin folder.
+        string server = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../GameServer/debug/GameServer.dll"));
+        if (!File.Exists(server))
+            server = Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesRoot), "stubs/GameServer/bin/Debug/net10.0/GameServer.dll");
         m_server = Process.Start(new ProcessStartInfo("dotnet", "\"" + server + "\" --port " + port)
             { RedirectStandardOutput = false, UseShellExecute = false });
         for (int i = 0; i < 100; i++)
@@ -36,6 +42,7 @@ public class GameSession : IDisposable
         EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "game-tests-" + port);
         EngineHost.DeviceId = "test-device-" + port;
         EngineHost.LogToConsole = false;
+        EngineHost.Speed = 8;
         Program.RegisterScenes();
         SceneManager.LoadScene("Splash");
         Current = this;
