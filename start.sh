@@ -5,7 +5,10 @@ set -euo pipefail
 cd "$(dirname "$0")"
 export GAME_SERVER_PORT="${GAME_SERVER_PORT:-5080}"
 dotnet build Game.slnx -v q -nologo >/dev/null
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --port "$GAME_SERVER_PORT" &
+# The server keeps its players beside the host's PlayerPrefs, so a saved login finds its account again.
+data="${UNITY_STANDIN_DATA:-${TMPDIR:-/tmp}/unity-standin/Game}"
+mkdir -p "$data"
+dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --port "$GAME_SERVER_PORT" --state "$data/server-state.json" &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
 for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/"$GAME_SERVER_PORT") 2>/dev/null && break; sleep 0.2; done

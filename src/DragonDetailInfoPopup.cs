@@ -376,6 +376,8 @@ public class DragonDetailInfoPopup : PopupUI
 
     public void onClickRevival()
     {
+        if (m_popupData && m_popupData.dragon && Unit.LifeStatus.dead == m_popupData.dragon.lifeStatus)
+            ShowPopup(PopupType.RevivalPopup, new RevivalPopupData(m_popupData.dragon, this));
 
     }
 

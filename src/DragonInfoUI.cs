@@ -17,6 +17,7 @@ public class DragonInfoUI : RHMonoBehaviour
     public UISprite m_gradeSprite;
     public SkeletonAnimation m_spine;
     public GameObject m_awakenObject;
+    public ZimonStatCell[] m_zimonStatCells;
 
     Unit m_unit;
     int m_depth;
@@ -44,6 +45,16 @@ public class DragonInfoUI : RHMonoBehaviour
             m_spine.initialSkinName = unit.UnitData.GetSkinName_Front(unit.enchant);
             m_spine.Initialize(true);
             Util.SetSpineDepth(m_spine, depth);
+        }
+        // Zimon dragons raise their stats with crystals, one cell per stat.
+        foreach (ZimonStatCell cell in m_zimonStatCells)
+        {
+            cell.gameObject.SetActive(unit.UnitData.enchantType == EnchantType.Jimon);
+            if (cell.gameObject.activeSelf)
+            {
+                cell.OnUpgrade = Refresh;
+                cell.Show(unit);
+            }
         }
     }
 

@@ -38,6 +38,12 @@ public class PlayerUI : MonoBehaviour
         if (m_pvpObject) m_pvpObject.SetActive(false);
     }
 
+    public void onClickSetting()
+    {
+        SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString());
+        PopupUI.ShowPopup(PopupType.SettingPopup);
+    }
+
     public void SetWinningStreak(int count)
     {
         if (m_winningStreakLabel) m_winningStreakLabel.text = string.Format("{0}", count);

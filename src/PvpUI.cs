@@ -32,6 +32,7 @@ public class PvpUI : UI_Singleton<PvpUI>
     {
         status = Status.None;
         showRoom(null);
+        showEmoticon(false);
         if (!MenuPopup)
         {
             MenuPopup = PopupUI.ShowPopup(PopupType.ColosseumMenuPopup) as ColosseumMenuPopup;
@@ -51,6 +52,7 @@ public class PvpUI : UI_Singleton<PvpUI>
     {
         HideMenuPopup();
         showRoom(null);
+        showEmoticon(false);
         status = Status.None;
     }
 
@@ -126,12 +128,33 @@ public class PvpUI : UI_Singleton<PvpUI>
         {
             bool success = data.GetInt("success") == 1;
             status = success ? Status.Battle : Status.None;
+            showEmoticon(success);
+            if (success)
+            {
+                HideMenuPopup();
+            }
             if (success && OnMatched != null)
             {
                 OnMatched(data.GetJSONObject("result"));
             }
             if (callback != null) callback(success);
         }, true);
+    }
+
+    void showEmoticon(bool show)
+    {
+        EmoticonManager.Instance.Enalbed = show;
+        if (UI_Singleton<EmoticonUI>.HasInstance)
+        {
+            if (show)
+            {
+                UI_Singleton<EmoticonUI>.Instance.Show();
+            }
+            else
+            {
+                UI_Singleton<EmoticonUI>.Instance.Hide();
+            }
+        }
     }
 
     void showRoom(string roomId)

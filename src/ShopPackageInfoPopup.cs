@@ -249,7 +249,7 @@ public class ShopPackageInfoPopup : PopupUI
                 {
                     for (int i = 0; i < DDUser.Instance.Products.Count; i++)
                     {
-                        Product _product = DDUser.Instance.Products[i];
+                        Product _product = new List<Product>(DDUser.Instance.Products.Values)[i];
 
                         if (_product.productID == m_popupData.shopData.id)
                         {

@@ -126,6 +126,7 @@ public class SpiritDispositionPopup : PopupUI
         {
             if (data.GetInt("success") == 1)
             {
+                m_popupData.dragon.ExcuteOnChangeSpirit();
                 Refresh();
                 if (m_popupData.detailPopup)
                 {

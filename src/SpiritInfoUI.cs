@@ -2,7 +2,8 @@ using UnityEngine;
 using Spine.Unity;
 
 /// <summary>
-/// Spirit panel: name, level, enchant, element and spine.
+/// Spirit panel: name, level, enchant, element and spine. Where the view has an evolve button, it
+/// shows while a next grade exists and opens the evolution popup over the popup holding this panel.
 /// </summary>
 public class SpiritInfoUI : MonoBehaviour
 {
@@ -11,6 +12,9 @@ public class SpiritInfoUI : MonoBehaviour
     public UILabel m_enchantLabel;
     public UISprite m_elementalSprite;
     public SkeletonAnimation m_spine;
+    public GameObject m_evolveButtonObject;
+
+    Spirit m_spirit;
 
     public void Show(Spirit spirit)
     {
@@ -18,6 +22,8 @@ public class SpiritInfoUI : MonoBehaviour
         {
             return;
         }
+        m_spirit = spirit;
+        if (m_evolveButtonObject) m_evolveButtonObject.SetActive(SpiritMaterialTable.GetData(SpiritMaterialData.Type.Evolution, spirit.SpiritData.grade + 1));
         if (m_nameLabel) m_nameLabel.text = spirit.SpiritData.name;
         if (m_levelLabel) m_levelLabel.text = string.Format("LV.{0}", spirit.Level);
         if (m_enchantLabel) m_enchantLabel.text = string.Format("+{0}", spirit.Enchant);
@@ -27,6 +33,15 @@ public class SpiritInfoUI : MonoBehaviour
             m_spine.skeletonDataAsset = spirit.SpiritData.GetSpineData();
             m_spine.initialSkinName = spirit.SpiritData.ForntSkin;
             m_spine.Initialize(true);
+        }
+    }
+
+    public void onClickEvolve()
+    {
+        SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString());
+        if (m_spirit)
+        {
+            PopupUI.ShowPopup(PopupType.SpiritEvolvePopup, new SpiritEvolvePopupData(m_spirit, GetComponentInParent<PopupUI>()));
         }
     }
 

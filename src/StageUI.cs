@@ -61,6 +61,10 @@ public class StageUI : UI_Singleton<StageUI>
         {
             return;
         }
+        if (CurrentStageData && CurrentStageData.isPVP && !data.isPVP)
+        {
+            DDUser.Instance.ClosePvp();
+        }
         CurrentStageData = data;
         if (m_dropDownMenu && !data.isPVP)
         {
@@ -69,6 +73,10 @@ public class StageUI : UI_Singleton<StageUI>
         if (OnChangeStage != null)
         {
             OnChangeStage(data);
+        }
+        if (data.UseElemental != Elemental.None)
+        {
+            PopupUI.ShowPopup(PopupType.StageEnterPopup, new StageEnterPopupData(data.descript, string.Format("attribute_{0}_on", data.UseElemental.ToString().ToLower())));
         }
     }
 

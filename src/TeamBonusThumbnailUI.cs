@@ -8,8 +8,11 @@ public class TeamBonusThumbnailUI : RHMonoBehaviour
     public UISprite m_iconSprite;
     public UILabel m_nameLabel;
 
+    int m_buffID;
+
     public void Show(int buffID)
     {
+        m_buffID = buffID;
         TeamBuffData data = TeamBuffTable.GetData(buffID);
         cacheGameObject.SetActive(data);
         if (data)
@@ -22,5 +25,11 @@ public class TeamBonusThumbnailUI : RHMonoBehaviour
     public void Hide()
     {
         cacheGameObject.SetActive(false);
+    }
+
+    public void onClick()
+    {
+        SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString());
+        PopupUI.ShowPopup(PopupType.TeamBonusPopup, new TeamBonusPopupData(m_buffID));
     }
 }

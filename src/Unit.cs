@@ -909,6 +909,10 @@ public class Unit : InventoryObject
         CapturedStageID = json.Get("capturedStageId") != null ? json.GetInt("capturedStageId") : -1;
         if (json.Get("capturedTime") != null)
             CapturedTime = DateTime.Parse(json.GetString("capturedTime"));
+        if (json.Get("reviveTime") != null)
+            m_reviveTime = DateTime.Parse(json.GetString("reviveTime"));
+        if (LifeStatus.dead == lifeStatus)
+            startRevivalTimer();
 
         ResetInstance();
     }
@@ -1091,7 +1095,7 @@ public class Unit : InventoryObject
                 m_reviveTimer = new Timer();
 
             // System.Timers intervals are in milliseconds, hence the conversion from seconds.
-            m_reviveTimer.Interval = span.TotalSeconds * 1000;
+            m_reviveTimer.Interval = Math.Max(1, span.TotalSeconds * 1000);
             // The handler is added on every start, so StopRevivalTimer must remove it to avoid
             // duplicate revivals.
             m_reviveTimer.Elapsed += _reviveTimerElapsed;

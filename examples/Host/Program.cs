@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 public static class Program
 {
     // Root objects of the Lobby scene, in the order Unity would wake them.
-    static readonly string[] LobbyObjects = { "UIManager", "BattleStage", "GameLayer", "TitleUI", "StageUI", "InventoryUI",
+    static readonly string[] LobbyObjects = { "UIManager", "FollowUIManager", "GainEffectManager", "BattleStage", "GameLayer", "TitleUI", "StageUI", "InventoryUI",
         "QuickSlotUI", "PvpUI", "ChatUI", "QuestUI", "SoundManager" };
 
     public static void RegisterScenes()
@@ -81,11 +81,13 @@ public static class Program
             foreach (var unit in stage.playerUnits.Values.Concat(stage.enemyUnits.Values))
                 Console.WriteLine("unit: " + unit.name + " hp " + unit.battleUnitData.CurrentHP);
             Console.WriteLine("chat: " + UI_Singleton<ChatUI>.Instance.m_logLabel.text);
+            foreach (var error in EngineHost.Errors.Distinct().Take(5)) Console.WriteLine("error: " + error);
             return 0;
         }
         catch (Exception e)
         {
             Console.WriteLine("FAILED: " + e.Message);
+            foreach (var error in EngineHost.Errors.Distinct().Take(5)) Console.WriteLine("error: " + error);
             return 1;
         }
     }

@@ -17,7 +17,7 @@ namespace GameServer
 			{ "URL_RESET", Reset },
 			{ "URL_REVIEW", c => { if (!c.Player.Review) { c.Player.Review = true; c.Player.Diamond += 50; } } },
 			{ "URL_TUTORIAL", c => c.Player.TutorialId = c.Request.GetInt("tutorialId") },
-			{ "URL_USER_INFO", c => { c.Result["user"] = c.Player.UserJson(); c.Result["wealth"] = c.Player.WealthJson(); } },
+			{ "URL_USER_INFO", c => { c.Result["user"] = c.Player.UserJson(); c.Result["wealth"] = c.Player.WealthJson(); c.Result["ad"] = Tables.Rows("Advertisement").Select(r => (object)AdJson(c.Player, Tables.Id(r))).ToList(); } },
 			{ "URL_WEALTH", c => c.Result["wealth"] = c.Player.WealthJson() },
 			{ "URL_EVENT_GET", Events },
 			{ "URL_USER_BUFF", Buffs },
@@ -92,11 +92,12 @@ namespace GameServer
 
 		public static int NextId = 1;
 		public static int NewTutorialId = -1;
+		public static string GameVersion = Config.CURRENT_GAME_VERSION;
 
 		static Player NewPlayer(string username, string userType)
 		{
 			Player p = new Player { Id = NextId++, Username = username, UserType = userType, StageId = Rules.FirstStageId, TutorialId = NewTutorialId };
-			List<Dictionary<string, object>> dragons = Tables.Rows("Dragon").Where(r => Tables.Int(r, "Grade") <= 1 || Tables.Rows("Dragon").Count <= 2).Take(2).ToList();
+			List<Dictionary<string, object>> dragons = Tables.Rows("Dragon").Where(r => Tables.Int(r, "EggID") > 0).OrderBy(r => Tables.Int(r, "Grade")).Take(2).ToList(); // egg rows are only the looks of a dragon below enchant 4
 			if (dragons.Count < 2)
 			{
 				dragons = Tables.Rows("Dragon").Take(2).ToList();
@@ -124,6 +125,16 @@ namespace GameServer
 				p.Add("item", ItemIdOfType("Enchant"), 5).ForEach(scroll => scroll.New = false);
 			}
 			p.Mails.Add(new Mail { Id = 1, TakeType = MessageTakeType.diamond, TakeNumber = 100, Text = "Welcome" });
+			p.Mails.Add(new Mail { Id = 2, TakeType = MessageTakeType.item, TakeId = 1001, TakeNumber = 10, Text = "Welcome" });
+			p.Mails.Add(new Mail { Id = 3, TakeType = MessageTakeType.ad, TakeId = 2, TakeNumber = 50, Text = "Welcome" });
+			// Starter gifts {takeType, id, number, enchant}: shards to combine, a recipe and its materials, three +4 copies to fuse,
+			// a +4 zimon dragon and its stat crystals, resurrection scrolls, supply boxes, charms to combine, gold.
+			int[][] gifts = { new[] { 2, 121, 10, 0 }, new[] { 2, 501, 1, 0 }, new[] { 2, 1001, 10, 0 }, new[] { 2, 111, 4, 0 }, new[] { 3, 101, 3, 4 },
+				new[] { 3, 106, 1, 4 }, new[] { 2, 601, 3, 0 }, new[] { 2, 102, 2, 0 }, new[] { 2, 302, 3, 0 }, new[] { 2, 401, 6, 0 }, new[] { 0, 0, 20000, 0 } };
+			foreach (int[] g in gifts)
+			{
+				p.Mails.Add(new Mail { Id = p.Mails.Count + 1, TakeType = (MessageTakeType)g[0], TakeId = g[1], TakeNumber = g[2], Reinforcement = g[3], Text = "Gift" });
+			}
 			Server.Players.Add(p);
 			return p;
 		}
@@ -150,7 +161,7 @@ namespace GameServer
 		{
 			string username = c.Request.Text("username");
 			string userType = c.Request.Text("userType");
-			if (c.Request.Text("version") != Config.CURRENT_GAME_VERSION)
+			if (c.Request.Text("version") != GameVersion)
 			{
 				c.Fail(504);
 				return;
@@ -215,7 +226,7 @@ namespace GameServer
 		static void Events(Call c)
 		{
 			DateTime now = DateTime.UtcNow;
-			c.Result["events"] = Tables.Rows("Event").Select(r => (object)new Dictionary<string, object>
+			c.Result["events"] = Tables.Rows("Event", "events").Select(r => (object)new Dictionary<string, object>
 			{
 				{ "id", Tables.Id(r) }, { "type", Tables.Str(r, "Type", "type") }, { "data", Tables.Str(r, "Data", "data") }, { "values", Tables.Str(r, "Values", "values") },
 				{ "rate", Tables.Int(r, "Rate", "rate") }, { "startTime", Player.Date(now.AddDays(-1)) }, { "endTime", Player.Date(now.AddDays(6)) },
@@ -301,20 +312,30 @@ namespace GameServer
 			}
 			p.AdViews[id] = views + 1;
 			p.AdDates[id] = DateTime.UtcNow;
-			if (0 < Tables.Int(row, "RewardId"))
-			{
-				Grant(c, MessageTakeType.item, Tables.Int(row, "RewardId"), Math.Max(1, Tables.Int(row, "RewardValue")), 0);
-			}
-			else if (Tables.Str(row, "Type") == "Enchant")
+			if (Tables.Str(row, "Type") == "Enchant")
 			{
 				p.EnchantRateUpTicket++;
+			}
+			else if (0 < Tables.Int(row, "RewardId"))
+			{
+				Grant(c, MessageTakeType.item, Tables.Int(row, "RewardId"), Math.Max(1, Tables.Int(row, "RewardValue")), 0);
 			}
 			c.Result["ad"] = new List<object> { new Dictionary<string, object> { { "id", id }, { "viewCount", views + 1 }, { "lastViewDate", Player.Date(DateTime.UtcNow) } } };
 		}
 
+		/// <summary>An ad's viewing counters (the client's Lorneren.Advertisement); lastViewDate only once viewed.</summary>
+		static Dictionary<string, object> AdJson(Player p, int id)
+		{
+			int views;
+			p.AdViews.TryGetValue(id, out views);
+			Dictionary<string, object> json = new Dictionary<string, object> { { "id", id }, { "viewCount", views } };
+			if (p.AdDates.ContainsKey(id)) json["lastViewDate"] = Player.Date(p.AdDates[id]);
+			return json;
+		}
+
 		static void SlotPrice(Player p, Dictionary<string, object> result)
 		{
-			int bought = (p.SlotCount - 20) / 4;
+			int bought = (p.SlotCount - Player.StartSlots) / 4;
 			result["cost"] = 30 + 5 * bought;
 			result["nextCost"] = 30 + 5 * bought;
 			result["isMax"] = 200 <= p.SlotCount;
@@ -324,7 +345,7 @@ namespace GameServer
 		static void BuySlot(Call c)
 		{
 			Player p = c.Player;
-			int bought = (p.SlotCount - 20) / 4;
+			int bought = (p.SlotCount - Player.StartSlots) / 4;
 			if (200 <= p.SlotCount || !p.Pay(PriceType.diamond, 30 + 5 * bought))
 			{
 				Refuse(c, "LackDiaDesc");

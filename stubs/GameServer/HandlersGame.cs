@@ -8,6 +8,8 @@ namespace GameServer
 	public static partial class Handlers
 	{
 		const int QuestTarget = 10;
+		// The client's Unit.REVIVAL_SEC and RevivalPopup's prices.
+		const int ReviveSeconds = 28800, ReviveCash = 10, ReviveGold = 1000;
 
 		static Inv Dragon(Call c, string key = "hasDragonId")
 		{
@@ -49,6 +51,13 @@ namespace GameServer
 			p.Monsters.AddRange(Rules.MakeWave(p.StageId, p.Wave));
 			Dictionary<string, object> info = new Dictionary<string, object> { { "wave", p.Wave }, { "stageId", p.StageId }, { "monsters", p.Monsters.Cast<object>().ToList() }, { "quests", Quests(p) } };
 			if (reward != null) info["reward"] = reward;
+			// A wild dragon shows up every second wave of a normal stage while the player holds a capture item.
+			p.CaptureDragonId = 0;
+			List<Dictionary<string, object>> wild = Tables.Rows("Dragon").Where(r => Tables.Str(r, "Elemental") != "Egg").ToList();
+			if (p.Wave % 2 == 0 && Rules.StageType(p.StageId) == "None" && 0 < p.Count("item", ItemIdOfType("Capture")) && 0 < wild.Count)
+			{
+				info["captureDragonId"] = p.CaptureDragonId = Tables.Id(wild[Tables.Random(0, wild.Count)]);
+			}
 			return info;
 		}
 
@@ -113,7 +122,8 @@ namespace GameServer
 					Player p = c.Player;
 					Inv dragon = Dragon(c);
 					if (dragon == null) return;
-					Dictionary<string, object> row = Tables.Rows("DragonEnchant").FirstOrDefault(r => Tables.Int(r, "Level") == dragon.Enchant + 1);
+					string enchantType = Tables.Str(Rules.DragonRow(dragon.Id), "EnchantType");
+					Dictionary<string, object> row = Tables.Rows("DragonEnchant").FirstOrDefault(r => Tables.Int(r, "Level") == dragon.Enchant + 1 && Tables.Str(r, "Type") == (enchantType.Length == 0 ? "None" : enchantType));
 					int max = Tables.Int(Rules.DragonRow(dragon.Id), "MaxEnchant");
 					if (row == null || (0 < max && max <= dragon.Enchant)) { Refuse(c, "MaxEnchant"); return; }
 					int scrolls = Tables.Int(row, "EnchantScroll");
@@ -123,11 +133,18 @@ namespace GameServer
 					p.Pay(PriceType.gold, Tables.Int(row, "Price"));
 					if (0 < scrolls) p.Take(scrollId, scrolls, c.Changes);
 					double rate = Tables.Double(row, "SuccessRate");
-					if (0 < p.EnchantRateUpTicket) { p.EnchantRateUpTicket--; rate += 10; }
+					if (0 < p.EnchantRateUpTicket) { p.EnchantRateUpTicket--; rate += Tables.Int(Tables.Row("Advertisement", Config.ADVERTISEMENT_DRAGON_ENCHANT_ID), "RewardId"); }
 					bool success = Tables.Roll(rate);
+					bool destroy = !success && Tables.Roll(Tables.Double(row, "DestroyRate"));
 					if (success) Rules.EnchantUp(dragon);
-					c.Changes.Add(p.Json(dragon));
-					c.Result["enchantSuccess"] = (int)(success ? EnchantSuccessType.success : EnchantSuccessType.fail);
+					c.Changes.Add(destroy ? p.Remove(dragon) : p.Json(dragon));
+					c.Result["enchantSuccess"] = (int)(success ? EnchantSuccessType.success : destroy ? EnchantSuccessType.destroy : EnchantSuccessType.fail);
+					if (!success)
+					{
+						// Fail reward: egg pieces, one per level tried.
+						Grant(c, MessageTakeType.item, Config.ITEM_ID_EGG_PIECE, dragon.Enchant + 1, 0);
+						c.Result["rewardItem"] = new Dictionary<string, object> { { "itemId", Config.ITEM_ID_EGG_PIECE }, { "count", dragon.Enchant + 1 } };
+					}
 					int collected;
 					if (success && (!p.Collects.TryGetValue(dragon.Id, out collected) || collected < dragon.Enchant))
 					{
@@ -140,16 +157,18 @@ namespace GameServer
 						{ "reinforcement", (success ? dragon.Enchant : dragon.Enchant).ToString() }, { "fullName", p.Nickname },
 					} } } });
 				} },
-			{ "URL_DRAGON_DEATH", c => { Inv d = Dragon(c); if (d != null) { d.Status = "dead"; c.Changes.Add(c.Player.Json(d)); } } },
+			{ "URL_DRAGON_DEATH", c => { Inv d = Dragon(c); if (d != null && d.Status != "dead") { d.Status = "dead"; d.ReviveAt = DateTime.UtcNow.AddSeconds(ReviveSeconds); c.Changes.Add(c.Player.Json(d)); } } },
 			{ "URL_DRAGON_REVIVE", c =>
 				{
 					Player p = c.Player;
 					Inv dragon = Dragon(c);
 					if (dragon == null) return;
 					ReviveType type = (ReviveType)c.Request.GetInt("reviveType");
-					bool paid = type == ReviveType.time
-						|| (type == ReviveType.diamond && p.Pay(PriceType.diamond, 10))
-						|| (type == ReviveType.gold && p.Pay(PriceType.gold, 100 * (dragon.Enchant + 1) * (dragon.GoldRevive + 1)))
+					if (dragon.Status != "dead") { Refuse(c, "unknown dragon"); return; }
+					// Prices as RevivalPopup shows them; gold once per dragon; the timer only once its time has come.
+					bool paid = (type == ReviveType.time && dragon.ReviveAt <= DateTime.UtcNow)
+						|| (type == ReviveType.diamond && p.Pay(PriceType.diamond, ReviveCash))
+						|| (type == ReviveType.gold && dragon.GoldRevive == 0 && p.Pay(PriceType.gold, ReviveGold))
 						|| (type == ReviveType.scroll && p.Take(ItemIdOfType("ResurrectionScroll"), 1, c.Changes));
 					if (!paid) { Refuse(c, "LackDesc"); return; }
 					if (type == ReviveType.gold) dragon.GoldRevive++;
@@ -161,9 +180,12 @@ namespace GameServer
 					Player p = c.Player;
 					Inv dragon = Dragon(c);
 					if (dragon == null) return;
-					int grade = Math.Max(1, Tables.Int(Rules.DragonRow(dragon.Id), "Grade"));
+					Dictionary<string, object> row = Rules.DragonRow(dragon.Id);
+					if (dragon.Enchant < 1 || Tables.Bool(row, "Immortality")) { Refuse(c, "LackEnchantLevel"); return; }
+					// The client shows enchant x grade x 10 pieces, with the egg's grade up to +3.
+					int grade = Tables.Int(dragon.Enchant <= 3 && 0 < Tables.Int(row, "EggID") ? Rules.DragonRow(Tables.Int(row, "EggID")) : row, "Grade");
 					c.Changes.Add(p.Remove(dragon));
-					Grant(c, MessageTakeType.item, Config.ITEM_ID_EGG_PIECE, grade * (dragon.Enchant + 1), 0);
+					Grant(c, MessageTakeType.item, Config.ITEM_ID_EGG_PIECE, dragon.Enchant * grade * 10, 0);
 					c.Result["dragonSlots"] = new List<object>();
 				} },
 			{ "URL_DRAGON_COMBINE", c =>
@@ -174,10 +196,15 @@ namespace GameServer
 					if (material == null) return;
 					Dictionary<string, object> row = Rules.DragonRow(main.Id);
 					int grade = Tables.Int(row, "Grade");
-					if (main.Key == material.Key || material.Id != main.Id || !p.Pay(PriceType.gold, 1000 * Math.Max(1, grade))) { Refuse(c, "LackGoldDesc"); return; }
+					// Cost as the client shows it: 1000 gold and grade element stones per enchant above +3.
+					int steps = main.Enchant - 3;
+					int stoneId = Tables.Id(Tables.Rows("Item").FirstOrDefault(r => Tables.Str(r, "ItemType") == "Element" && Tables.Str(r, "Elemental") == Tables.Str(row, "Elemental")));
+					if (main.Key == material.Key || material.Id != main.Id || steps < 1 || material.Enchant < 4 || Tables.Bool(row, "Immortality")) { Refuse(c, "LackEnchantLevel"); return; }
+					if (p.Count("item", stoneId) < steps * grade) { Refuse(c, "LackItemDesc"); return; }
+					if (!p.Pay(PriceType.gold, 1000 * steps)) { Refuse(c, "LackGoldDesc"); return; }
+					p.Take(stoneId, steps * grade, c.Changes);
 					c.Changes.Add(p.Remove(material));
-					Dictionary<string, object> next = Tables.Rows("Dragon").FirstOrDefault(r => Tables.Int(r, "Grade") == grade + 1 && Tables.Str(r, "Elemental") == Tables.Str(row, "Elemental"))
-						?? Tables.Rows("Dragon").FirstOrDefault(r => Tables.Int(r, "Grade") == grade + 1);
+					Dictionary<string, object> next = Tables.Rows("Dragon").FirstOrDefault(r => Tables.Int(r, "Grade") == grade + 1 && Tables.Str(r, "Elemental") == Tables.Str(row, "Elemental"));
 					if (next != null) main.Id = Tables.Id(next);
 					else Rules.EnchantUp(main);
 					c.Changes.Add(p.Json(main));
@@ -190,17 +217,12 @@ namespace GameServer
 					if (dragon == null) return;
 					int level;
 					dragon.StatLevels.TryGetValue(stat + "Level", out level);
-					if (!p.Pay(PriceType.gold, 500 * (level + 1))) { Refuse(c, "LackGoldDesc"); return; }
+					// The level's row names the enchant it needs and how many of the stat's crystals it takes; the client adds the level's value.
+					Dictionary<string, object> row = Tables.Rows("ZimonUpgrade").FirstOrDefault(r => Tables.Int(r, "Level") == level + 1);
+					int crystal = Tables.Int(Tables.Rows("ZimonUpgradeMaterial").FirstOrDefault(r => string.Equals(Tables.Str(r, "Stat"), stat, StringComparison.OrdinalIgnoreCase)), "MaterialItemID");
+					if (row == null || Tables.Str(Rules.DragonRow(dragon.Id), "EnchantType") != "Jimon" || dragon.Enchant < Tables.Int(row, "ValidEnchant")) { Refuse(c, "LackEnchantLevel"); return; }
+					if (!p.Take(crystal, Tables.Int(row, "MaterialValue"), c.Changes)) { Refuse(c, "LackItemDesc"); return; }
 					dragon.StatLevels[stat + "Level"] = level + 1;
-					switch (stat)
-					{
-						case "accuracy": dragon.Accuracy++; break;
-						case "evasion": dragon.Evasion++; break;
-						case "skillActicationChance": dragon.Skill++; break;
-						case "fixedDamage": dragon.Fixed++; break;
-						case "attackSpeed": dragon.AttackSpeed++; break;
-						default: dragon.Attack++; break;
-					}
 					c.Changes.Add(p.Json(dragon));
 				} },
 			{ "URL_GET_COLLECT", c => c.Result["dragonCollects"] = c.Player.Collects.Keys.Select(id => (object)CollectJson(c.Player, id)).ToList() },
@@ -282,7 +304,7 @@ namespace GameServer
 				{
 					Player p = c.Player;
 					if (!p.Pay(PriceType.diamond, 50)) { Refuse(c, "LackDiaDesc"); return; }
-					if (c.Request.GetInt("type") == 0) p.GoldStageTicket = 3; else p.TowerTicket = 3;
+					if (c.Request.GetInt("type") == 1) p.GoldStageTicket = 1; else p.TowerTicket = 1;
 				} },
 		};
 
@@ -293,7 +315,7 @@ namespace GameServer
 			return new Dictionary<string, object>
 			{
 				{ "id", dragonId }, { "dragonId", dragonId }, { "reinforcement", reached },
-				{ "enchantSuccessRewards", string.Join("/", p.CollectRewards.Where(r => r.StartsWith(dragonId + "/")).Select(r => r.Substring(r.IndexOf('/') + 1))) },
+				{ "enchantSuccessRewards", p.CollectRewards.Where(r => r.StartsWith(dragonId + "/")).Select(r => (object)int.Parse(r.Substring(r.IndexOf('/') + 1))).ToList() },
 			};
 		}
 
@@ -332,7 +354,7 @@ namespace GameServer
 					else if (type == "Dia" || type == "Diamond") p.Diamond += value;
 					else if (type == "DragonEgg" || type == "Egg")
 					{
-						List<Dictionary<string, object>> dragons = Tables.Rows("Dragon").Where(r => Tables.Int(r, "Grade") <= Math.Max(1, Tables.Int(row, "Grade"))).ToList();
+						List<Dictionary<string, object>> dragons = Tables.Rows("Dragon").Where(r => Tables.Int(r, "EggID") > 0 && Tables.Int(r, "Grade") <= Math.Max(2, Tables.Int(row, "Grade"))).ToList();
 						for (int i = 0; i < count && 0 < dragons.Count; i++) Grant(c, MessageTakeType.dragon, Tables.Id(dragons[Tables.Random(0, dragons.Count)]), 1, 0);
 					}
 					else if (type == "SoulTicket")
@@ -346,7 +368,9 @@ namespace GameServer
 					}
 					else if (type == "Capture")
 					{
-						success = Tables.Roll(0.5);
+						success = 0 < p.CaptureDragonId && Tables.Roll(Tables.Int(row, "Value"));
+						if (success) foreach (Inv dragon in p.Add("dragon", p.CaptureDragonId, 1)) { dragon.CapturedStageId = p.StageId; c.Changes.Add(p.Json(dragon)); }
+						p.CaptureDragonId = 0;
 					}
 					else if (Tables.Str(row, "BuffType").Length > 0)
 					{
@@ -362,13 +386,27 @@ namespace GameServer
 					Dictionary<string, object> target = Tables.Row("Item", targetId);
 					Dictionary<string, object> source = Tables.Rows("Item").FirstOrDefault(r => Tables.Int(r, "CombinePossibleItem") == targetId);
 					if (target == null || source == null) { Refuse(c, "unknown item"); return; }
-					int need = Math.Max(1, Tables.Int(source, "CombineMaterials"));
-					if (p.Count("item", Tables.Id(source)) < need || !p.Pay(PriceType.gold, Tables.Int(source, "CombinePrice"))) { Refuse(c, "LackGoldDesc"); return; }
-					p.Take(Tables.Id(source), need, c.Changes);
-					double rate = Tables.Double(source, "CombineRate", "SuccessRate");
-					bool success = Tables.Roll((rate == 0 ? 50 : rate) + (c.Request.GetBoolean("viewAd") ? 10 : 0));
+					// The target names its material and count ("id:count") and its gold price; an ad watched instead pays the price.
+					List<int> material = Tables.Str(target, "CombineMaterials").Split(':').Select(x => { int n; int.TryParse(x, out n); return n; }).ToList();
+					int materialId = 0 < material[0] ? material[0] : Tables.Id(source);
+					int need = Math.Max(1, 1 < material.Count ? material[1] : 1);
+					bool ad = c.Request.GetBoolean("viewAd");
+					int views;
+					p.AdViews.TryGetValue(Config.ADVERTISEMENT_ITEM_COMBINE_ID, out views);
+					if (p.Count("item", materialId) < need) { Refuse(c, "LackItemDesc"); return; }
+					if (ad && Tables.Int(Tables.Row("Advertisement", Config.ADVERTISEMENT_ITEM_COMBINE_ID), "limitCount") <= views) { Refuse(c, "AdvertisementLimit"); return; }
+					if (!ad && !p.Pay(PriceType.gold, Tables.Int(target, "CombinePrice"))) { Refuse(c, "LackGoldDesc"); return; }
+					if (ad)
+					{
+						p.AdViews[Config.ADVERTISEMENT_ITEM_COMBINE_ID] = views + 1;
+						c.Result["ad"] = new List<object> { new Dictionary<string, object> { { "id", Config.ADVERTISEMENT_ITEM_COMBINE_ID }, { "viewCount", views + 1 }, { "lastViewDate", Player.Date(DateTime.UtcNow) } } };
+					}
+					p.Take(materialId, need, c.Changes);
+					double rate = Tables.Double(target, "CombineRate", "SuccessRate");
+					bool success = Tables.Roll(rate == 0 ? 50 : rate);
 					if (success) Grant(c, MessageTakeType.item, targetId, 1, 0);
 					c.Result["combineSuccess"] = success;
+					c.Result["combineItemId"] = targetId;
 					if (success) Stomp.ToAll(Config.STOMP_SUBSCRIBE_NOTICE, new Dictionary<string, object> { { "key", new List<object> { new Dictionary<string, object>
 						{ { "type", ((int)NoticeType.combineSuccess).ToString() }, { "id", targetId.ToString() }, { "fullName", p.Nickname }, { "name", p.Nickname } } } } });
 				} },
@@ -400,6 +438,38 @@ namespace GameServer
 			return soul;
 		}
 
+		static int SoulGrade(Inv soul)
+		{
+			return Tables.Int(Tables.Row("Soul", soul.Id), "Grade");
+		}
+
+		/// <summary>Takes the gold and items of the CostForSoul rows (type, grade) x times, or refuses and takes nothing.</summary>
+		static bool PaySoulCost(Call c, string type, IEnumerable<int> grades, int scrolls = 0)
+		{
+			Player p = c.Player;
+			long gold = 0;
+			Dictionary<int, int> items = new Dictionary<int, int>();
+			if (0 < scrolls) items[ItemIdOfType("Enchant")] = scrolls;
+			foreach (int grade in grades)
+			{
+				Dictionary<string, object> row = Tables.Rows("CostForSoul").FirstOrDefault(r => Tables.Str(r, "Type") == type && Tables.Int(r, "Grade") == grade);
+				if (row == null) continue;
+				string[] types = Tables.Str(row, "TakeTypes").Split('/');
+				List<int> ids = Tables.Ints(row, "TakeIds");
+				List<int> values = Tables.Ints(row, "TakeValues");
+				for (int i = 0; i < types.Length && i < values.Count; i++)
+				{
+					if (types[i] == "gold") gold += values[i];
+					else if (types[i] == "item" && i < ids.Count && 0 < values[i]) items[ids[i]] = (items.ContainsKey(ids[i]) ? items[ids[i]] : 0) + values[i];
+				}
+			}
+			if (p.Gold < gold) { Refuse(c, "LackGoldDesc"); return false; }
+			if (items.Any(i => p.Count("item", i.Key) < i.Value)) { Refuse(c, "LackDesc"); return false; }
+			p.Pay(PriceType.gold, gold);
+			foreach (KeyValuePair<int, int> item in items) p.Take(item.Key, item.Value, c.Changes);
+			return true;
+		}
+
 		static readonly Dictionary<string, Action<Call>> Souls = new Dictionary<string, Action<Call>>
 		{
 			{ "URL_SOUL_INFO", c => { Inv s = Soul(c); if (s != null) c.Changes.Add(c.Player.Json(s)); } },
@@ -409,7 +479,8 @@ namespace GameServer
 					Dictionary<string, object> machine = Tables.Row("SoulSlotMachine", c.Request.GetInt("slotMachineId"));
 					PriceType priceType;
 					Enum.TryParse(Tables.Str(machine, "priceType"), true, out priceType);
-					List<Dictionary<string, object>> souls = Tables.Rows("Soul");
+					List<int> pool = Tables.Ints(machine, "SoulIds");
+					List<Dictionary<string, object>> souls = Tables.Rows("Soul").Where(r => pool.Count == 0 || pool.Contains(Tables.Id(r))).ToList();
 					if (machine == null || souls.Count == 0) { Refuse(c, "unknown slot machine"); return; }
 					if (!p.Pay(priceType, Tables.Int(machine, "price"))) { Refuse(c, priceType == PriceType.gold ? "LackGoldDesc" : "LackDiaDesc"); return; }
 					int count = Math.Max(1, Tables.Int(machine, "count", "Count"));
@@ -423,10 +494,14 @@ namespace GameServer
 					Player p = c.Player;
 					Inv soul = Soul(c);
 					if (soul == null) return;
-					Dictionary<string, object> row = Tables.Rows("LevelForSoul").FirstOrDefault(r => Tables.Int(r, "level") == soul.Level + 1);
-					int need = row == null ? 10 * soul.Level : Tables.Int(row, "exp");
+					int grade = SoulGrade(soul);
+					Dictionary<string, object> row = Tables.Rows("LevelForSoul").FirstOrDefault(r => Tables.Int(r, "level") == soul.Level + 1 && Tables.Int(r, "grade") == grade);
+					if (row == null) { Refuse(c, "MaxLevel"); return; }
+					int need = Math.Max(0, Tables.Int(row, "exp") - soul.Exp);
 					if (soul.ExpPoint < need) { Refuse(c, "LackDesc"); return; }
+					if (!PaySoulCost(c, "LevelUp", new[] { grade })) return;
 					soul.ExpPoint -= need;
+					soul.Exp = 0;
 					soul.Level++;
 					c.Changes.Add(p.Json(soul));
 				} },
@@ -436,11 +511,14 @@ namespace GameServer
 					Inv main = Soul(c, "mainSoulId");
 					if (main == null) return;
 					List<Inv> materials = c.Request.Ints("materialSoulIds").Select(k => p.Find("soul", k)).Where(s => s != null && s != main).ToList();
+					bool enchant = c.Request.GetInt("type") == 2;
 					if (materials.Count == 0) { Refuse(c, "LackDesc"); return; }
+					if (!PaySoulCost(c, "Point", materials.Select(SoulGrade), enchant ? materials.Count : 0)) return;
 					foreach (Inv material in materials)
 					{
-						int point = Math.Max(1, Tables.Int(Tables.Row("Soul", material.Id), "DecomposeExpPoint")) * material.Level;
-						if (c.Request.GetInt("type") == 2) main.Point += point; else main.ExpPoint += point;
+						// The points the client shows: Spirit.GiveableEnchantPoint / GiveableExpPoint.
+						if (enchant) main.Point += (int)(10.0 * Math.Pow(2.5, SoulGrade(material) - 1) * (0.9 + material.Enchant / 10));
+						else main.ExpPoint += Tables.Int(Tables.Row("Soul", material.Id), "DecomposeExpPoint") * Math.Max(1, material.Enchant);
 						c.Changes.Add(p.Remove(material));
 					}
 					c.Changes.Add(p.Json(main));
@@ -450,12 +528,16 @@ namespace GameServer
 					Player p = c.Player;
 					Inv soul = Soul(c);
 					if (soul == null) return;
-					int grade = Tables.Int(Tables.Row("Soul", soul.Id), "Grade");
+					int grade = SoulGrade(soul);
 					Dictionary<string, object> row = Tables.Rows("SoulEnchant").FirstOrDefault(r => Tables.Int(r, "Reinforcement") == soul.Enchant + 1 && (Tables.Int(r, "Grade") == grade || Tables.Value(r, "Grade") == null));
-					int need = row == null ? 10 * (soul.Enchant + 1) : Tables.Int(row, "NeedPoint");
+					if (row == null) { Refuse(c, "MaxEnchant"); return; }
+					int need = Tables.Int(row, "NeedPoint");
 					if (soul.Point < need) { Refuse(c, "LackDesc"); return; }
+					if (!PaySoulCost(c, "Enchant", new[] { grade })) return;
 					soul.Point -= need;
-					bool success = Tables.Roll(row == null ? 50 : Tables.Double(row, "SuccessRate"));
+					double rate = Tables.Double(row, "SuccessRate");
+					if (0 < p.EnchantRateUpTicket) { p.EnchantRateUpTicket--; rate += Tables.Int(Tables.Row("Advertisement", Config.ADVERTISEMENT_DRAGON_ENCHANT_ID), "RewardId"); }
+					bool success = Tables.Roll(Math.Min(100, rate) / 100.0);
 					if (success) soul.Enchant++;
 					c.Changes.Add(p.Json(soul));
 					c.Result["enchantSuccess"] = (int)(success ? EnchantSuccessType.success : EnchantSuccessType.fail);
@@ -466,9 +548,10 @@ namespace GameServer
 					Inv main = Soul(c, "mainSoulId");
 					Inv material = main == null ? null : Soul(c, "materialSoulId");
 					if (material == null) return;
-					int grade = Tables.Int(Tables.Row("Soul", main.Id), "Grade");
+					int grade = SoulGrade(main);
 					Dictionary<string, object> next = Tables.Rows("Soul").FirstOrDefault(r => Tables.Int(r, "Grade") == grade + 1 && Tables.Str(r, "Elemental") == Tables.Str(Tables.Row("Soul", main.Id), "Elemental"));
-					if (main == material || next == null || material.Level != main.Level || !p.Pay(PriceType.gold, 1000 * Math.Max(1, grade))) { Refuse(c, "LackGoldDesc"); return; }
+					if (main == material || next == null || material.Id != main.Id || material.Level != main.Level || material.Enchant != main.Enchant) { Refuse(c, "unknown soul"); return; }
+					if (!PaySoulCost(c, "Evolution", new[] { grade + 1 })) return;
 					c.Changes.Add(p.Remove(material));
 					main.Id = Tables.Id(next);
 					main.Stats = Rules.SoulStats(main.Id);

@@ -34,7 +34,7 @@ namespace GameServer
 		static void NewHires(Player p)
 		{
 			p.Hires.Clear();
-			List<Dictionary<string, object>> dragons = Tables.Rows("Dragon");
+			List<Dictionary<string, object>> dragons = Tables.Rows("Dragon").Where(r => Tables.Int(r, "EggID") > 0).ToList();
 			for (int i = 0; i < 3 && 0 < dragons.Count; i++)
 			{
 				Dictionary<string, object> row = dragons[Tables.Random(0, dragons.Count)];
@@ -103,6 +103,14 @@ namespace GameServer
 					if (hire == null) return;
 					if (hire.Persuade <= 0) { Refuse(c, "RecruitNoChance"); return; }
 					hire.Persuade--;
+					if (c.Request.GetBoolean("viewAd"))
+					{
+						int views;
+						c.Player.AdViews.TryGetValue(Config.ADVERTISEMENT_HIRE_ID, out views);
+						c.Player.AdViews[Config.ADVERTISEMENT_HIRE_ID] = views + 1;
+						c.Player.AdDates[Config.ADVERTISEMENT_HIRE_ID] = DateTime.UtcNow;
+						c.Result["ad"] = new List<object> { new Dictionary<string, object> { { "id", Config.ADVERTISEMENT_HIRE_ID }, { "viewCount", views + 1 }, { "lastViewDate", Player.Date(DateTime.UtcNow) } } };
+					}
 					bool success = Tables.Roll(c.Request.GetBoolean("viewAd") ? 50 : 30);
 					if (success) GiveHire(c, hire);
 					c.Result["hireSuccess"] = success;
@@ -197,29 +205,23 @@ namespace GameServer
 					Player other = Server.ById(c.Request.GetInt("userId"));
 					if (other == null) { Refuse(c, "unknown user"); return; }
 					Dictionary<string, object> info = other.RankingJson(Ranked(x => x.PvpPoint).IndexOf(other) + 1);
-					info["pvpDragonSlotHistory"] = other.CurrentDragonSlots.Select(s => (object)new Dictionary<string, object> { { "slotIndex", s.Key }, { "dragon", other.Json(other.Find("dragon", s.Value) ?? new Inv { Type = "dragon" }) } }).ToList();
-					info["pvpItemSlotHistory"] = new List<object>();
+					info["pvpDragonSlotHistory"] = other.CurrentDragonSlots.OrderBy(s => s.Key).Select(s => other.Find("dragon", s.Value)).Where(d => d != null).Select(d => (object)other.Json(d)).ToList();
+					info["pvpItemSlotHistory"] = other.ItemSlots.Where(s => other.Find("item", s.Value) != null).ToDictionary(s => "slot" + (s.Key + 1), s => (object)other.Find("item", s.Value).Id);
 					c.Result["info"] = info;
 				} },
 			{ "URL_PVP_SEARCH", c => PvpMatch(c, Server.Players.Where(x => x != c.Player && x.Nickname.Length > 0).OrderBy(x => Math.Abs(x.PvpPoint - c.Player.PvpPoint)).FirstOrDefault()) },
 			{ "URL_PVP_CREATE_ROOM", c => c.Result["roomId"] = c.Player.Id },
-			{ "URL_PVP_JOIN_ROOM", c => PvpMatch(c, Server.ById(c.Request.GetInt("roomId"))) },
-			{ "URL_PVP_RESULT", c =>
-				{
-					Player p = c.Player;
-					bool win = c.Request.GetBoolean("win") || c.Request.Text("pvpResult") == "win";
-					if (win) { p.Win++; p.PvpPoint += 20; p.WinningStreak++; } else { p.Lose++; p.PvpPoint = Math.Max(0, p.PvpPoint - 10); p.WinningStreak = 0; }
-					p.PvpLogs.Insert(0, new Dictionary<string, object> { { "pvpLogId", p.PvpLogs.Count + 1 }, { "userId", c.Request.GetInt("enemyUserId") }, { "pvpResult", win ? "win" : "lose" }, { "pvpPoint", p.PvpPoint } });
-					c.Result["pvpPoint"] = p.PvpPoint;
-				} },
+			{ "URL_PVP_JOIN_ROOM", c => { int room; int.TryParse(c.Request.Text("roomId"), out room); PvpMatch(c, Server.ById(room), true); } },
 		};
 
-		static void PvpMatch(Call c, Player enemy)
+		static void PvpMatch(Call c, Player enemy, bool friendly = false)
 		{
 			if (enemy == null || enemy == c.Player) { Refuse(c, "no opponent"); return; }
 			c.Result["enemy"] = enemy.RankingJson(Ranked(x => x.PvpPoint).IndexOf(enemy) + 1);
 			c.Result["enemyUserId"] = enemy.Id;
 			c.Result["dragons"] = enemy.CurrentDragonSlots.Select(s => enemy.Find("dragon", s.Value)).Where(d => d != null).Select(d => (object)enemy.Json(d)).ToList();
+			c.Result["friendly"] = friendly;
+			c.Result["records"] = PvpRecords(c, c.Player, enemy, friendly);
 		}
 
 		static readonly Dictionary<string, Action<Call>> Shop = new Dictionary<string, Action<Call>>

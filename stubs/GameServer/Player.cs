@@ -19,6 +19,7 @@ namespace GameServer
 		public string Stats = string.Empty;
 		public bool New;
 		public int CapturedStageId = -1;
+		public DateTime ReviveAt;
 		public readonly Dictionary<int, int> Souls = new Dictionary<int, int>();
 	}
 
@@ -43,9 +44,11 @@ namespace GameServer
 		public bool Bot, Review, Push = true;
 		public int Level = 1, StageId, TotalWave, Wave, TutorialId = -1, Tier = 1, WinningStreak, TowerWave, TowerScore;
 		public long Exp, Gold = 5000, Diamond = 100;
-		public int InterviewTicket = 3, GoldStageTicket = 3, TowerTicket = 3, EnchantRateUpTicket;
+		public int InterviewTicket = 3, GoldStageTicket = 1, TowerTicket = 1, EnchantRateUpTicket;
 		public DateTime LastTicket = DateTime.UtcNow;
-		public int SlotCount = 20, NextKey = 1;
+		// A new account's inventory slots: room for the starter gifts besides what play brings in.
+		public const int StartSlots = 40;
+		public int SlotCount = StartSlots, NextKey = 1;
 		public readonly List<Inv> Inventory = new List<Inv>();
 		public int DragonQuick = 1, ItemQuick = 1;
 		public readonly Dictionary<int, Dictionary<int, int>> DragonSlots = new Dictionary<int, Dictionary<int, int>>();
@@ -61,7 +64,7 @@ namespace GameServer
 		public readonly HashSet<int> Friends = new HashSet<int>();
 		public readonly HashSet<int> FriendRequests = new HashSet<int>();
 		public readonly Dictionary<int, DateTime> FriendPointSent = new Dictionary<int, DateTime>();
-		public int AttendanceCount;
+		public int AttendanceCount, CaptureDragonId;
 		public DateTime LastAttend = DateTime.MinValue;
 		public int PvpPoint = 1000, Win, Lose;
 		[JsonIgnore]
@@ -233,6 +236,7 @@ namespace GameServer
 				}
 				json["goldReviveCount"] = inv.GoldRevive;
 				json["dragonStatus"] = inv.Status;
+				if (inv.Status == "dead") json["reviveTime"] = Date(inv.ReviveAt);
 				json["equippedSouls"] = inv.Souls.Select(s => (object)new Dictionary<string, object> { { "orderNumber", s.Key }, { "hasSoulId", s.Value } }).ToList();
 				if (0 < inv.CapturedStageId)
 				{

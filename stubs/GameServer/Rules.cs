@@ -90,6 +90,13 @@ namespace GameServer
 			{
 				ids = Tables.Rows("Monster").Select(r => Tables.Id(r)).Take(3).ToList();
 			}
+			string type = StageType(stageId);
+			if (type == "Gold" || type == "Infinity")
+			{
+				// Dungeon and tower waves grow by one monster a wave (up to five), so a run ends when the team falls.
+				int baseCount = ids.Count;
+				for (int i = 1; i < Math.Min(wave, 5); i++) ids.Add(ids[i % baseCount]);
+			}
 			int bossId = Tables.Int(stage, "BossID", "BossId");
 			if (0 < bossId && wave % WavesPerStage == 0)
 			{

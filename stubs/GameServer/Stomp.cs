@@ -81,6 +81,13 @@ namespace GameServer
 				Dictionary<string, object> emoticon = new Dictionary<string, object> { { "emoticon", body.Text("emoticon") }, { "userId", m_player.Id.ToString() } };
 				Deliver(Config.STOMP_SUBSCRIBE_EMOTICON_SEND, emoticon);
 				ToPlayer(enemy, Config.STOMP_SUBSCRIBE_EMOTICON_RECEIVE, emoticon);
+				Player other;
+				lock (Server.Lock) other = Server.ById(enemy);
+				if (other != null && other.Bot)
+				{
+					// A held rival answers with the same emoticon.
+					Deliver(Config.STOMP_SUBSCRIBE_EMOTICON_RECEIVE, new Dictionary<string, object> { { "emoticon", body.Text("emoticon") }, { "userId", enemy.ToString() } });
+				}
 			}
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for spine-csharp's Spine.AnimationState: tracks advance with Update(delta); Start on set,
-// Complete each time the animation's duration passes, End when the entry is replaced or cleared.
+// Event for each key the played time passes, Complete each time the animation's duration passes, End when the entry is replaced or cleared.
 using System;
 using System.Collections.Generic;
 
@@ -72,6 +72,7 @@ namespace Spine
 				float before = entry.trackTime;
 				entry.trackTime += delta * entry.timeScale;
 				float duration = entry.animationEnd;
+				RaiseEvents(i, entry, before);
 				if (duration > 0f)
 				{
 					int passes = (int)(entry.trackTime / duration) - (int)(before / duration);
@@ -102,6 +103,27 @@ namespace Spine
 				animationEnd = animation.duration,
 				trackEnd = loop ? float.MaxValue : animation.duration,
 			};
+		}
+
+		void RaiseEvents(int track, TrackEntry entry, float before)
+		{
+			float duration = entry.animationEnd;
+			foreach (Event e in entry.animation.events.ToArray())
+			{
+				if (duration <= 0f || !entry.loop)
+				{
+					if (before < e.Time && e.Time <= entry.trackTime || before == 0f && e.Time == 0f) RaiseEvent(entry, e);
+					continue;
+				}
+				for (float t = (float)System.Math.Floor(before / duration) * duration + e.Time; t <= entry.trackTime && tracks[track] == entry; t += duration)
+					if (t > before || before == 0f && t == 0f) RaiseEvent(entry, e);
+			}
+		}
+
+		void RaiseEvent(TrackEntry entry, Event e)
+		{
+			entry.OnEvent(e);
+			if (Event != null) Event(entry, e);
 		}
 
 		void RaiseStart(TrackEntry entry)

@@ -15,6 +15,7 @@ namespace Spine
 	{
 		public EventData data;
 		public int Int;
+		public float Time;
 
 		public Event(EventData data) { this.data = data; }
 

@@ -1,6 +1,7 @@
 // Stand-in for spine-csharp's SkeletonData, Skin and Attachment. The data is blank (the art is a placeholder):
-// every animation name exists with a fixed duration and no events, every skin and attachment name exists.
+// every animation name exists with a fixed duration; the events keyed in Spine JSON ("animations" → name → "events") are kept.
 using System.Collections.Generic;
+using System.Text.Json;
 
 namespace Spine
 {
@@ -25,7 +26,27 @@ namespace Spine
 		readonly Dictionary<string, Animation> animations = new Dictionary<string, Animation>();
 		readonly Dictionary<string, Skin> skins = new Dictionary<string, Skin>();
 
-		public SkeletonData(string name) { this.name = name; }
+		public SkeletonData(string name, string json = null)
+		{
+			this.name = name;
+			if (string.IsNullOrEmpty(json)) return;
+			using JsonDocument doc = JsonDocument.Parse(json);
+			if (!doc.RootElement.TryGetProperty("animations", out JsonElement anims)) return;
+			foreach (JsonProperty anim in anims.EnumerateObject())
+			{
+				Animation a = new Animation(anim.Name, BlankAnimationDuration);
+				if (anim.Value.TryGetProperty("events", out JsonElement keys))
+					foreach (JsonElement key in keys.EnumerateArray())
+					{
+						Event e = new Event(new EventData(key.GetProperty("name").GetString()));
+						if (key.TryGetProperty("time", out JsonElement t)) e.Time = t.GetSingle();
+						if (key.TryGetProperty("int", out JsonElement i)) e.Int = i.GetInt32();
+						a.events.Add(e);
+						if (e.Time > a.duration) a.duration = e.Time;
+					}
+				animations[anim.Name] = a;
+			}
+		}
 
 		public Animation FindAnimation(string animationName)
 		{

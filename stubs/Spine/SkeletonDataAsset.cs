@@ -1,4 +1,4 @@
-// Stand-in for spine-unity's SkeletonDataAsset: a placeholder asset whose skeleton data is blank.
+// Stand-in for spine-unity's SkeletonDataAsset: skeleton data from its Spine JSON text asset (only animation event keys are read), else blank.
 using Spine;
 using UnityEngine;
 
@@ -6,12 +6,13 @@ namespace Spine.Unity
 {
 	public class SkeletonDataAsset : ScriptableObject
 	{
+		public TextAsset skeletonJSON;
 		SkeletonData mSkeletonData;
 		AnimationStateData mStateData;
 
 		public SkeletonData GetSkeletonData(bool quiet)
 		{
-			if (mSkeletonData == null) mSkeletonData = new SkeletonData(name);
+			if (mSkeletonData == null) mSkeletonData = new SkeletonData(name, skeletonJSON != null ? skeletonJSON.text : null);
 			return mSkeletonData;
 		}
 

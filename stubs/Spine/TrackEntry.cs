@@ -27,6 +27,7 @@ namespace Spine
 		internal void OnStart() { if (Start != null) Start(this); }
 		internal void OnEnd() { if (End != null) End(this); }
 		internal void OnComplete() { if (Complete != null) Complete(this); }
+		internal void OnEvent(Event e) { if (Event != null) Event(this, e); }
 
 		public override string ToString() { return animation != null ? animation.name : "<none>"; }
 	}

@@ -23,22 +23,9 @@ public class GameSession : IDisposable
     public GameSession()
     {
         EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(SourceDir(), "../../Resources"));
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        int port;
+        m_server = StartServer("", out port);
         Environment.SetEnvironmentVariable("GAME_SERVER_PORT", port.ToString());
-        // Beside the tests when built with --artifacts-path, else in the server's own bin folder.
-        string server = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../GameServer/debug/GameServer.dll"));
-        if (!File.Exists(server))
-            server = Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesRoot), "stubs/GameServer/bin/Debug/net10.0/GameServer.dll");
-        m_server = Process.Start(new ProcessStartInfo("dotnet", "\"" + server + "\" --port " + port)
-            { RedirectStandardOutput = false, UseShellExecute = false });
-        for (int i = 0; i < 100; i++)
-        {
-            try { using (new TcpClient("127.0.0.1", port)) break; }
-            catch (SocketException) { System.Threading.Thread.Sleep(100); }
-        }
         EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "game-tests-" + port);
         EngineHost.DeviceId = "test-device-" + port;
         EngineHost.LogToConsole = false;
@@ -46,6 +33,27 @@ public class GameSession : IDisposable
         Program.RegisterScenes();
         SceneManager.LoadScene("Splash");
         Current = this;
+    }
+
+    // Starts the server stand-in on a free loopback port (extra arguments after the usual ones) and waits until it listens.
+    public static Process StartServer(string args, out int port)
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        // Beside the tests when built with --artifacts-path, else in the server's own bin folder.
+        string server = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../GameServer/debug/GameServer.dll"));
+        if (!File.Exists(server))
+            server = Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesRoot), "stubs/GameServer/bin/Debug/net10.0/GameServer.dll");
+        var process = Process.Start(new ProcessStartInfo("dotnet", "\"" + server + "\" --port " + port + " --resources \"" + EngineHost.ResourcesRoot + "\" " + args)
+            { UseShellExecute = false });
+        for (int i = 0; i < 100; i++)
+        {
+            try { using (new TcpClient("127.0.0.1", port)) break; }
+            catch (SocketException) { System.Threading.Thread.Sleep(100); }
+        }
+        return process;
     }
 
     public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
@@ -58,16 +66,22 @@ public class GameSession : IDisposable
         return (T)Top;
     }
 
-    // Brings the game from the splash screen into the running battle (once).
+    // Brings the game from the title into the running battle (when it isn't there already).
     public void EnterGame()
     {
         if (BattleStage.HasInstance && BattleStage.Instance.stageData != null && !Singleton<DDWWW>.Instance.isLoading) return;
         Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() != null, 20), "Lobby never opened");
         EngineHost.RunFor(1);
-        Find<TitleUI>().onClickGoogleLogin();
-        WaitPopup<NicknamePopup>(30).m_input.value = "Tester";
-        ((NicknamePopup)Top).onClickConfirm();
-        Assert.True(EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 60), "the game never started");
+        var title = Find<TitleUI>();
+        if (title.m_touchObject.activeSelf) title.onClick();   // a saved login: touch to start
+        else
+        {
+            title.onClickGoogleLogin();
+            WaitPopup<NicknamePopup>(30).m_input.value = "Tester";
+            ((NicknamePopup)Top).onClickConfirm();
+        }
+        Assert.True(EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 60), "the game never started; " + EngineHost.Errors.LastOrDefault());
+        Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() == null, 5), "the title never slid away");
     }
 
     public void Dispose()

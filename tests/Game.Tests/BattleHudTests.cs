@@ -1,0 +1,285 @@
+using System;
+using System.Linq;
+using Lorneren;
+using UnityEngine;
+using Xunit;
+
+// Jobs 11–22: the main HUD over the running battle, from the entered game on (the account starts with
+// Fire Drake 101 and Gale Wyvern 103 placed, so team bonus 1 "Bond of Flame" is on).
+[Collection("game")]
+public class BattleHudTests
+{
+    public BattleHudTests(GameSession game) { game.EnterGame(); CloseAll(); }
+
+    static GameLayer Hud { get { return UI_Singleton<GameLayer>.Instance; } }
+    static BattleStage Stage { get { return BattleStage.Instance; } }
+
+    static void CloseAll()
+    {
+        EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 5);
+        PopupUI.HideAllPopup();
+        EngineHost.RunFor(0.3f);
+    }
+
+    static bool Wait(Func<bool> cond, float seconds = 30) { return EngineHost.RunUntil(cond, seconds); }
+
+    static T Popup<T>() where T : PopupUI { return GameSession.WaitPopup<T>(); }
+
+    static InventoryData FirstItem(ItemType type)
+    {
+        return DDUser.Instance.InventoryDatas.Values.FirstOrDefault(d => d.Item && d.Item.ItemData.itemType == type);
+    }
+
+    static bool NextBattle(float seconds = 90)
+    {
+        int wave = Stage.wave;
+        return Wait(() => Stage.wave > wave && Stage.currentStatus == BattleStage.Status.Battle, seconds);
+    }
+
+    // Job 11: menu buttons open their screens; badges follow the data (hire tickets full, mail opened).
+    [Fact]
+    public void MenuButtonsOpenScreensAndBadgesFollowData()
+    {
+        Assert.Equal(Wealth.Instance.isFullInterviewTicket, Hud.m_hireBadgeObject.activeSelf);
+        Hud.SetMenuBadge(ComposeMenuType.Message, true);
+        Assert.True(Hud.m_menuBadgeObject.activeSelf && Hud.m_messageBadgeObject.activeSelf);
+        Hud.onClickMessage();
+        Popup<MessagePopup>();
+        Assert.False(Hud.m_messageBadgeObject.activeSelf);
+        CloseAll();
+        Hud.onClickCollect();
+        Popup<CollectionPopup>();
+        CloseAll();
+        Hud.onClickSpiritGacha();
+        Popup<SpiritGachaPopup>();
+        CloseAll();
+        Hud.onClickDragonDispositionPopup();
+        Popup<DragonDispositionPopup>();
+        CloseAll();
+        Assert.False(Hud.m_alertDispositionDragon.activeSelf, "dragons are placed: no placement alert");
+    }
+
+    // Job 12: the placed dragons fight the server's wave; the cleared wave is reported and the server's
+    // reward comes back into the wealth, the exp and the wave count.
+    [Fact]
+    public void AutoBattleClearsWaveForServerReward()
+    {
+        Assert.True(Wait(() => Stage.currentStatus == BattleStage.Status.Battle), "no wave fought");
+        Assert.Contains(Stage.enemyUnits.Values, u => u.isAvailableTarget && u.appearInfo != null);
+        long gold = Wealth.Instance.Gold;
+        int waves = DDUser.Instance.CurrentStageWave;
+        Assert.True(NextBattle(), "the wave was never cleared");
+        Assert.True(Wealth.Instance.Gold > gold, "no gold for the wave");
+        Assert.True(DDUser.Instance.CurrentStageWave > waves);
+        Assert.True(Stage.playerUnits.Values.All(u => u.battleUnitData.CurrentHP > 0));
+    }
+
+    // Jobs 12, 15, 19 over ten waves: the first level-up plays its effect, a finished kill quest flies its
+    // coins and claims the reward, and the speed check (game time 8x real time here) quits on the tenth fast stage.
+    [Fact]
+    public void TenWavesLevelUpQuestRewardAndSpeedCheck()
+    {
+        int level = DDUser.Instance.Level;
+        bool effect = false, coins = false;
+        Func<bool> watch = () =>
+        {
+            effect |= Hud.m_levelupSpine.gameObject.activeSelf;
+            coins |= UnityEngine.Object.FindObjectsOfType<QuestCoinEffect>().Any(c => c.status != QuestCoinEffect.Status.None);
+            return (level > 1 || effect) && coins && EngineHost.QuitRequested;
+        };
+        Assert.True(Wait(watch, 150), "level " + DDUser.Instance.Level + " effect " + effect + " coins " + coins + " quit " + EngineHost.QuitRequested);
+        Assert.True(DDUser.Instance.Level > 1);
+        Assert.True(Wait(() => DDUser.Instance.Quests.All(q => !q.success)), "the quest reward was never claimed");
+    }
+
+    // Job 15: every tenth level (not on iOS, not yet reviewed) asks for a review; the review is recorded
+    // by the server (50 diamonds) and opens the store page.
+    [Fact]
+    public void TenthLevelAsksForReview()
+    {
+        EngineHost.Platform = RuntimePlatform.IPhonePlayer;
+        DDUser.Instance.UpdateUserInfo(new JSONObject("{\"level\":10,\"levelUp\":true}"));
+        EngineHost.Platform = RuntimePlatform.Android;
+        Assert.Null(GameSession.Top);
+        DDUser.Instance.UpdateUserInfo(new JSONObject("{\"level\":11,\"levelUp\":true}"));
+        Assert.Null(GameSession.Top);
+        DDUser.Instance.UpdateUserInfo(new JSONObject("{\"level\":20,\"levelUp\":true}"));
+        Assert.True(Hud.m_levelupSpine.gameObject.activeSelf);
+        long cash = Wealth.Instance.Cash;
+        Popup<ReviewPopup>().onClickReview();
+        Assert.True(Wait(() => Wealth.Instance.Cash == cash + 50), "the review was not rewarded");
+        Assert.Contains(LangPack.Get("ReviewURLAndroid"), EngineHost.OpenedUrls);
+        Assert.True(Wait(() => GameSession.Top == null, 5), "the review popup stayed");
+    }
+
+    static void UseDragon(Unit unit)
+    {
+        int count = DDUser.Instance.GetDispositionDragonCount();
+        UI_Singleton<InventoryUI>.Instance.GetInventoryCell(DDUser.Instance.InventoryDatas.Values.First(d => d.Unit == unit)).onClickUse();
+        Assert.True(Wait(() => DDUser.Instance.GetDispositionDragonCount() != count, 10), "placement not answered");
+    }
+
+    // Job 13 (+ the alerts of job 11): a stage chosen in the drop-down runs and the server's stage is saved;
+    // on the Fire-only stage the dragons (eggs below +4) sit out. Taking every dragon off the field raises
+    // the placement alert; placing them back warns of the element, then shows a tip.
+    [Fact]
+    public void StageSelectionAndFieldAlerts()
+    {
+        var menu = UI_Singleton<StageUI>.Instance.m_dropDownMenu;
+        try
+        {
+            menu.m_items.First(i => i.Index == 6).onClickButton();
+            Popup<StageEnterPopup>();
+            Assert.Equal(6, Stage.stageData.id);
+            Assert.False(UI_Singleton<QuestUI>.Instance.m_panel.activeSelf);
+            Assert.True(Wait(() => PlayerPrefs.GetInt(DDUser.SAVE_LOCAL_STAGE_ID) == 6 && Stage.enemyUnits.Values.Any(u => u.isAvailableTarget)));
+            Assert.Equal(BattleStage.Status.BattleEnd, Stage.currentStatus);
+            Assert.True(Stage.playerUnits.Values.All(u => u.isBackgroundUnit));
+            CloseAll();
+            var placed = DDUser.Instance.DispositionDragons.Values.Where(u => u).ToList();
+            foreach (Unit unit in placed) UseDragon(unit);
+            Assert.True(Hud.m_alertDispositionDragon.activeSelf);
+            UseDragon(placed[0]);
+            Assert.False(Hud.m_alertDispositionDragon.activeSelf);
+            Assert.True(Hud.m_elementSprite.gameObject.activeSelf);
+            Assert.Equal("Only Fire dragons can fight on this stage.", Hud.m_elementLabel.text);
+            UseDragon(placed[1]);
+            Assert.Contains(Enumerable.Range(1, 9), i => Hud.m_elementLabel.text == LangPack.Get("AlertElementTip_" + i));
+        }
+        finally
+        {
+            CloseAll();
+            menu.m_items.First(i => i.Index == 1).onClickButton();
+            Assert.True(Wait(() => Stage.stageData.id == 1 && Stage.currentStatus == BattleStage.Status.Battle, 60));
+        }
+    }
+
+    // Job 14: a net bought in the shop, used from the inventory on the wild dragon of the wave: the server
+    // rolls the catch; the effect tells it and a caught dragon joins the inventory after the animation.
+    // Used with no wild dragon ready, the net does nothing (harmless mistake).
+    [Fact]
+    public void CaptureNetCatchesWildDragon()
+    {
+        if (FirstItem(ItemType.Capture) == null)
+        {
+            DDUser.ShowShopPopup(new ShopPopupData(ShopPopup.ShopTabMenu.Item));
+            Popup<ShopPopup>().SetTabMenu(ShopPopup.ShopTabMenu.Item);
+            ((ShopPopup)GameSession.Top).GetComponentsInChildren<ShopGoldCell>().First(c => c.Data.id == 22).onClick();
+            Popup<PurchaseConfirmPopup>().onClickConfirm();
+            Assert.True(Wait(() => FirstItem(ItemType.Capture) != null, 10), "no nets bought");
+            CloseAll();
+        }
+        Assert.True(Wait(() => Stage.captureStatus != CaptureDragon.CaptureStatus.Ready, 60));
+        Item net = FirstItem(ItemType.Capture).Item;
+        int nets = net.count;
+        UI_Singleton<InventoryUI>.Instance.GetInventoryCell(FirstItem(ItemType.Capture)).onClickUse();
+        EngineHost.RunFor(1);
+        Assert.Equal(nets, net.count);
+        Assert.False(Hud.m_cpatureEffect.gameObject.activeSelf);
+
+        Assert.True(Wait(() => Stage.captureStatus == CaptureDragon.CaptureStatus.Ready, 120), "no wild dragon appeared");
+        int dragons = DDUser.Instance.InventoryDatas.Values.Count(d => d.Unit);
+        UI_Singleton<InventoryUI>.Instance.GetInventoryCell(FirstItem(ItemType.Capture)).onClickUse();
+        Assert.True(Wait(() => Hud.m_cpatureEffect.gameObject.activeSelf, 10), "no capture effect");
+        Assert.Equal(nets - 1, FirstItem(ItemType.Capture).Item.count);
+        bool caught = Hud.m_captureEffectText.text.StartsWith("You captured");
+        Assert.True(caught || Hud.m_captureEffectText.text.StartsWith("Failed to capture"), Hud.m_captureEffectText.text);
+        Assert.Equal(dragons + (caught ? 1 : 0), DDUser.Instance.InventoryDatas.Values.Count(d => d.Unit));
+        if (caught) Assert.Contains(DDUser.Instance.InventoryDatas.Values, d => d.Unit && d.Unit.CapturedStageID == Stage.stageData.id);
+    }
+
+    // Job 16: the gold egg floats in on a battle (cool-down over), a tap asks to watch the ad; the watched
+    // ad is rewarded by the server (a supply box); the egg then stays away for the cool-down.
+    [Fact]
+    public void GoldEggAdRewardsSupplyBox()
+    {
+        DDUser.Instance.GoldEggAdvertisement.lastViewDate = DateTime.MinValue;   // half an hour later
+        if (!Stage.adObj.isShow) Assert.True(NextBattle(), "no next battle");
+        Assert.True(Wait(() => Stage.adObj.isReadyAD, 5), "the egg never landed");
+        int views = DDUser.Instance.GoldEggAdvertisement.viewCount;
+        int boxes = DDUser.Instance.GetInventoryItemCount(ItemType.LuckyBox);
+        Stage.adObj.OnClick();
+        Popup<AdvertisementConfirmPopup>().OnClickOK();
+        Assert.True(Wait(() => DDUser.Instance.GetInventoryItemCount(ItemType.LuckyBox) == boxes + 1, 10), "no reward for the ad");
+        Assert.Equal(views + 1, DDUser.Instance.GoldEggAdvertisement.viewCount);
+        Assert.True(Wait(() => !Stage.adObj.isShow, 5), "the egg stayed");
+        Assert.True(NextBattle());
+        Assert.False(Stage.adObj.isShow, "the egg came back within its cool-down");
+    }
+
+    // Job 17: the counters roll to the new wealth; the gold and diamond buttons open the shop on their tab.
+    [Fact]
+    public void WealthCountersFollowWealthAndOpenShop()
+    {
+        var wealth = UI_Singleton<WealthUI>.Instance;
+        long gold = Wealth.Instance.Gold;
+        Assert.True(Wait(() => Wealth.Instance.Gold > gold, 90), "no gold came in");
+        Assert.True(Wait(() => wealth.m_goldValueLabel.text == Wealth.Instance.Gold.ToString(), 5));
+        Assert.Equal(Wealth.Instance.Cash.ToString(), wealth.m_cashValueLabel.text);
+        wealth.onClickGold();
+        Assert.Equal(ShopPopup.ShopTabMenu.Gold, Popup<ShopPopup>().CurrentTab);
+        CloseAll();
+        wealth.onClickDia();
+        Assert.Equal(ShopPopup.ShopTabMenu.Dia, Popup<ShopPopup>().CurrentTab);
+    }
+
+    // Job 18: the team bonus of the placed dragons shows as a buff cell; the detail list names the bonus.
+    [Fact]
+    public void TeamBonusShowsInBuffHud()
+    {
+        Assert.Contains(1, DDUser.Instance.BuffPool.TeamBuffIds);
+        BuffCell cell = Hud.BuffUI.Cells[BuffType.TeamAttack];
+        Assert.Equal(BuffCell.Status.Show, cell.status);
+        Assert.Equal("+5", cell.m_valueLabel.text);
+        Hud.BuffUI.ToggleDetailUI();
+        var names = Hud.BuffUI.m_buffDetailUI.GetComponentsInChildren<BuffDetailCell>().Where(c => c.gameObject.activeInHierarchy).Select(c => c.m_nameLabel.text).ToList();
+        Assert.Contains(names, n => n.Contains(TeamBuffTable.GetData(1).name));
+        Hud.BuffUI.ToggleDetailUI();
+        Assert.Empty(Hud.BuffUI.m_buffDetailUI.GetComponentsInChildren<BuffDetailCell>().Where(c => c.gameObject.activeInHierarchy));
+    }
+
+    // Job 20: own gains are chat lines; an enchant is broadcast by the server and comes back as a notice line.
+    [Fact]
+    public void ChatShowsGainsAndServerNotices()
+    {
+        var chat = UI_Singleton<ChatUI>.Instance;
+        Assert.True(Wait(() => chat.m_logLabel.text.Contains("You got"), 150), "no gain line");
+        InventoryData dragon = DDUser.Instance.InventoryDatas.Values.First(d => d.Unit);
+        UI_Singleton<InventoryUI>.Instance.GetInventoryCell(dragon).onClickEnchant();
+        Popup<DragonEnchantPopup>().onClickEnchant();
+        string name = DDUser.Instance.NickName;
+        Assert.True(Wait(() => chat.m_logLabel.text.Contains(name + " enchanted") || chat.m_logLabel.text.Contains(name + " failed to enchant"), 20), chat.m_logLabel.text);
+    }
+
+    // Job 21: the first day's attendance and the connect bonus pop up one after the other with the
+    // server's values (checked again as at the tutorial's end when an earlier test closed them).
+    [Fact]
+    public void AttendanceAndConnectBonusPopups()
+    {
+        Assert.Equal(1, DDUser.Instance.AttendanceCount);
+        Hud.CheckAttendance();
+        var attend = Popup<AttendancePopup>();
+        Assert.Equal("Day 1", attend.m_dayLabel.text);
+        Assert.Equal("5000 gold", attend.m_rewardLabel.text);
+        attend.OnClickCancel();
+        var bonus = Popup<ConnectBonusPopup>();
+        Assert.Equal(DDUser.Instance.AttendBonusGold.ToString(), bonus.m_goldLabel.text);
+        Assert.Equal(string.Format(LangPack.Get("EmptyTime"), DDUser.Instance.AttendDuration), bonus.m_emptyTimeLabel.text);
+        bonus.onClick();
+        Assert.True(Wait(() => GameSession.Top == null, 5), "the bonus popup stayed");
+    }
+
+    // Job 22: the server's events on the HUD calendar and in the calendar popup; the all-day event is on now.
+    [Fact]
+    public void CalendarShowsServerEvents()
+    {
+        CalendarCell cell = Hud.m_eventCalendarUI.m_cells[0];
+        Assert.Equal("00:00~24:00", cell.m_timeLabel.text);
+        Assert.Equal("Event reward x2", cell.m_contentLabel.text);
+        Assert.True(cell.m_selectObject.activeSelf);
+        Hud.onClickCalendar();
+        var cells = Popup<CalendarPopup>().GetComponentsInChildren<CalendarCell>();
+        Assert.Equal(DDUser.Instance.Events.Count, cells.Length);
+        Assert.Equal("20:00~24:00", cells[1].m_timeLabel.text);
+    }
+}

@@ -1,0 +1,346 @@
+using System;
+using System.Linq;
+using Lorneren;
+using UnityEngine;
+using Xunit;
+
+// Jobs 45–59: friends, collection, rankings, colosseum and its replay, emoticons, gold dungeon, infinity tower,
+// settings, language, player record, tutorial, team bonus and the stage-enter notice, from the HUD's own handlers.
+[Collection("game")]
+public class SocialTests
+{
+    readonly GameSession m_game;
+    public SocialTests(GameSession game) { m_game = game; game.EnterGame(); Home(); }
+
+    static void Tab(dhToggleButtonsB menu, int index) { menu.onClick(menu.m_buttons[index]); }
+    static void Until(Func<bool> cond, string what, float seconds = 20)
+    {
+        Assert.True(EngineHost.RunUntil(cond, seconds), what + "; top: " + (GameSession.Top ? GameSession.Top.name : "none") + "; " + EngineHost.Errors.LastOrDefault());
+    }
+    static T Cell<T>(Component layer) where T : Component { return layer.GetComponentsInChildren<T>().First(c => c.gameObject.activeInHierarchy); }
+    static StageUI Stage { get { return UI_Singleton<StageUI>.Instance; } }
+
+    // Closes every popup and goes back to a normal stage, as a player would before the next job.
+    static void Home()
+    {
+        PopupUI.HideAllPopup();
+        StageData stage = Stage.CurrentStageData;
+        if (stage != null && (stage.isPVP || stage.stageType != StageType.None || stage.UseElemental != Elemental.None))
+        {
+            Stage.ChangeStage(1);
+            PopupUI.HideAllPopup();
+        }
+        EngineHost.RunFor(1);
+    }
+
+    [Fact]
+    public void Friends_AcceptSendSearchRequestDelete()
+    {
+        UI_Singleton<GameLayer>.Instance.onClickFriend();
+        var popup = GameSession.WaitPopup<FriendPopup>();
+        int friends = FriendManager.Instance.FriendListDict.Count;
+
+        Tab(popup.m_menuButtons, 2);
+        Until(() => popup.m_layers[2].gameObject.activeSelf, "request tab");
+        Friend rival = FriendManager.Instance.FriendRequestDict.Values.First(f => f.fullName == "Rival1");
+        Assert.Contains("1", popup.m_layers[2].m_countLabel.text);
+        Cell<FriendRequestCell>(popup.m_layers[2]).onClickAccept();
+        Until(() => FriendManager.Instance.FriendListDict.ContainsKey(rival.userId), "accepted friend in the list");
+        Assert.Empty(FriendManager.Instance.FriendRequestDict);
+
+        Tab(popup.m_menuButtons, 0);
+        var listCell = Cell<FriendListCell>(popup.m_layers[0]);
+        Assert.Equal("Rival1", listCell.m_friendInfoUI.m_nameLabel.text);
+        listCell.onClickSend();
+        Until(() => !FriendManager.Instance.FriendListDict[rival.userId].ValidSendPoint(), "point sent once a day");
+        Assert.False(listCell.m_sendButton.Enabled);
+
+        // Search: an empty name is ignored (the suggestions stay); a name finds the player, a request befriends the rival.
+        Tab(popup.m_menuButtons, 1);
+        var search = (FriendSearchLayer)popup.m_layers[1];
+        Until(() => search.gameObject.activeSelf && FriendManager.Instance.FriendSearchDict.Count > 0, "suggestions");
+        int suggested = FriendManager.Instance.FriendSearchDict.Count;
+        search.m_input.value = "x";
+        search.m_input.value = "";
+        search.m_input.Submit();
+        EngineHost.RunFor(1);
+        Assert.Equal(suggested, FriendManager.Instance.FriendSearchDict.Count);
+        search.m_input.value = "Rival2";
+        search.m_input.Submit();
+        Until(() => FriendManager.Instance.FriendSearchDict.Count == 1, "one player found");
+        Assert.Equal("Rival2", Cell<FriendSearchCell>(search).m_friendInfoUI.m_nameLabel.text);
+        Cell<FriendSearchCell>(search).onClickRequest();
+        Until(() => FriendManager.Instance.FriendListDict.Values.Any(f => f.fullName == "Rival2"), "request answered");
+        Assert.Equal(friends + 2, FriendManager.Instance.FriendListDict.Count);
+
+        // A friend's collection, read-only; then delete.
+        Tab(popup.m_menuButtons, 0);
+        Cell<FriendListCell>(popup.m_layers[0]).onClickInfo();
+        GameSession.WaitPopup<CollectionPopup>();
+        GameSession.Top.HideUI();
+        Cell<FriendListCell>(popup.m_layers[0]).onClickDelete();
+        Until(() => FriendManager.Instance.FriendListDict.Count == friends + 1, "friend deleted");
+        Assert.Contains((friends + 1).ToString(), popup.m_layers[0].m_countLabel.text);
+    }
+
+    [Fact]
+    public void Collection_SelectRewardDescAndTeamBonus()
+    {
+        UI_Singleton<GameLayer>.Instance.onClickCollect();
+        var popup = GameSession.WaitPopup<CollectionPopup>();
+        int collectable = DragonTable.Datas.Count(d => d.Collection);
+        Assert.EndsWith("/" + (collectable * 2) + ")", popup.m_completenessDescLabel.text);
+        Assert.True(popup.SelectDragonID > 0);
+
+        // An uncollected dragon: its reward is not open yet, so a tap shows what it would give.
+        var cell = popup.GetComponentsInChildren<CollectionCell>().First(c => c.gameObject.activeInHierarchy && !popup.isDragonCollect(c.Data.id));
+        cell.onClick();
+        Assert.Equal(cell.Data.id, popup.SelectDragonID);
+        Assert.Equal(CollectionRewardUI.Animation.off, popup.m_rewardEnchant4UI.animation);
+        popup.onClickReward4();
+        Assert.True(popup.m_rewardDescObject.activeSelf);
+        Assert.Equal(LangPack.Get("CollectionRewardEnchant_4"), popup.m_rewardDescLabel.text);
+
+        // Job 57: a team-bonus thumbnail opens the list with that bonus marked.
+        var thumb = popup.m_teamBonusThumbnailUIs.First(t => t.gameObject.activeSelf);
+        thumb.onClick();
+        var bonus = GameSession.WaitPopup<TeamBonusPopup>();
+        var cells = bonus.GetComponentsInChildren<TeamBonusCell>();
+        Assert.Equal(TeamBuffTable.Datas.Count, cells.Length);
+        Assert.Equal(thumb.m_nameLabel.text, cells.Single(c => c.m_selectObject.activeSelf).m_nameLabel.text);
+    }
+
+    [Fact]
+    public void Rankings_ListsLogsHistoryAndTables()
+    {
+        UI_Singleton<GameLayer>.Instance.onClickRanking();
+        var popup = GameSession.WaitPopup<RankingPopup>();
+        var colosseum = (RankingColosseumLayer)popup.m_layers[0];
+        Assert.True(RankingManager.Instance.RankingColosseums.Count >= 4);
+        Assert.Equal(DDUser.Instance.NickName, colosseum.m_myRankingCell.m_nameLevel.text);
+        var first = RankingManager.Instance.RankingColosseums[0];
+        Assert.Equal(first.fullName, Cell<RankingCell>(colosseum.m_ListView).m_nameLevel.text);
+
+        Cell<RankingCell>(colosseum.m_ListView).onClickInfo();
+        var log = GameSession.WaitPopup<RankingLogPopup>();
+        Assert.Equal(first.fullName, log.m_nickNameLabel.text);
+        log.HideUI();
+        colosseum.onClickMyRank();
+        GameSession.WaitPopup<RankingHistoryPopup>().HideUI();
+        colosseum.onClickRewardInfo();
+        GameSession.WaitPopup<RankingRewardPopup>().HideUI();
+        colosseum.onClickTierInfo();
+        GameSession.WaitPopup<ColosseumTierInfoPopup>().HideUI();
+
+        // Power: a refresh starts the cool-down.
+        Tab(popup.m_tabMenu, 1);
+        var power = (RankingPowerLayer)popup.m_layers[1];
+        Until(() => power.gameObject.activeSelf && RankingManager.Instance.RankingPowers.Count > 0, "power ranking");
+        Assert.True(power.m_updateButton.Enabled);
+        power.onClickUpdate();
+        Until(() => !power.m_updateButton.Enabled, "power refresh cool-down");
+
+        // Tower: rows by score; a row opens the player's tower log.
+        Tab(popup.m_tabMenu, 2);
+        var tower = (RankingTowerLayer)popup.m_layers[2];
+        Until(() => tower.gameObject.activeSelf && RankingManager.Instance.RankingInfinityTowers.Count > 0, "tower ranking");
+        var top = RankingManager.Instance.RankingInfinityTowers[0];
+        Assert.Equal(((int)top.score).ToString("#,0"), Cell<TowerRakingCell>(tower.m_ListView).m_valueLabel.text);
+        Cell<TowerRakingCell>(tower.m_ListView).onClickInfo();
+        Assert.Equal(top.fullName, GameSession.WaitPopup<RankingTowerLogPopup>().m_nickNameLabel.text);
+    }
+
+    // Jobs 48–50: the colosseum menu, a ranked match replayed from the server's record with emoticons, then a friendly room.
+    [Fact]
+    public void Colosseum_RandomMatchReplayResultAndFriendlyRoom()
+    {
+        int points = RankingManager.Instance.MyRankingColosseum != null ? RankingManager.Instance.MyRankingColosseum.pvpPoint : 1000;
+        Stage.EnterColosseum();
+        var menu = GameSession.WaitPopup<ColosseumMenuPopup>(30);
+        menu.onClickRandomMatch();
+        GameSession.WaitPopup<BettingEnterPopup>().onClickEnter();
+        Until(() => UI_Singleton<PvpUI>.Instance.status == PvpUI.Status.Battle, "matched");
+        Until(() => BattleStage.Instance.recordManager != null && BattleStage.Instance.currentStatus == BattleStage.Status.PVPBattle, "replay");
+        RecordManager record = BattleStage.Instance.recordManager;
+        Assert.Equal(DDUser.Instance.NickName, record.playerInfo.nickName);
+        Assert.StartsWith("Rival", record.enemyInfo.nickName);
+
+        // Emoticons: mine shows at once, the rival's answer arrives over the socket.
+        var emoticons = UI_Singleton<EmoticonUI>.Instance;
+        emoticons.GetComponentsInChildren<EmoticonCell>(true).First(c => c.EmoticonID == 1).onClick();
+        Assert.Equal(EmoticonUI.Status.Show, emoticons.status);
+        Assert.True(emoticons.m_mySpines[0].gameObject.activeSelf);
+        Until(() => emoticons.m_enemySpines[0].gameObject.activeSelf, "rival's emoticon", 10);
+
+        var result = GameSession.WaitPopup<ColosseumResultPopup>(120);
+        int now = record.resultInfo.currentScore;
+        Assert.Equal(record.resultInfo.pvpResult == PVPResult.win ? points + 20 : Math.Max(0, points - 10), now);
+        Assert.Equal(string.Format(LangPack.Get("Score"), points), result.m_rankPreScoreLabel.text);
+        result.onClickToMain();
+        menu = GameSession.WaitPopup<ColosseumMenuPopup>();
+
+        // Friendly: a room is created and cancelled; joining a rival's room replays without points.
+        menu.onClickFriendlyMatch();
+        Assert.True(menu.m_friendlyObject.activeSelf);
+        menu.onClickCreateRoom();
+        Until(() => UI_Singleton<PvpUI>.Instance.m_roomObject.activeSelf, "room open");
+        Assert.Equal(DDUser.Instance.UserID.ToString(), UI_Singleton<PvpUI>.Instance.m_roomIdLabel.text);
+        UI_Singleton<PvpUI>.Instance.onClickCancelRoom();
+        menu = GameSession.WaitPopup<ColosseumMenuPopup>();
+        menu.onClickJoinRoom();
+        var join = GameSession.WaitPopup<ColosseumJoinPopup>();
+        join.m_label.text = record.EnemyUserID.ToString();
+        join.onClick();
+        GameSession.WaitPopup<ColosseumFriendlyResultPopup>(120).onClickToMain();
+        GameSession.WaitPopup<ColosseumMenuPopup>();
+        Assert.Equal(now, BattleStage.Instance.recordManager == null ? now : BattleStage.Instance.recordManager.resultInfo.currentScore);
+        Home();
+        Assert.Equal(PvpUI.Status.None, UI_Singleton<PvpUI>.Instance.status);
+    }
+
+    [Fact]
+    public void GoldDungeon_RunToGameOverThenBuyTicket()
+    {
+        Stage.ChangeStage(2001);
+        var menu = GameSession.WaitPopup<GoldDungeonMenuPopup>(30);
+        Assert.Equal(string.Format(LangPack.Get("GoldDungeonTicketFormat"), 1), menu.m_ticketValueLabel.text);
+        menu.onClickPlus();
+        Assert.Equal(LangPack.Get("BuyTicketExceptionDesc"), ((CommonMessagePopup)GameSession.Top).m_label.text);
+        GameSession.Top.HideUI();
+
+        menu.onClickStart();
+        Until(() => Wealth.Instance.GoldDungeonTicket == 0, "ticket used");
+        var result = GameSession.WaitPopup<GoldDungeonResultPopup>(300);
+        Assert.Equal(string.Format("{0}M", BattleStage.Instance.wave), result.m_waveValueLabel.text);
+        result.onClickMain();
+        menu = GameSession.WaitPopup<GoldDungeonMenuPopup>();
+
+        // Out of tickets: start offers one for diamonds.
+        long diamonds = Wealth.Instance.Cash;
+        menu.onClickStart();
+        GameSession.WaitPopup<CommonDiamondConfirmPopup>().onClickCofirm();
+        Until(() => Wealth.Instance.GoldDungeonTicket == 1, "ticket bought");
+        Assert.Equal(diamonds - Wealth.Instance.goldStageRefreshCost, Wealth.Instance.Cash);
+        Assert.Equal(string.Format(LangPack.Get("GoldDungeonTicketFormat"), 1), menu.m_ticketValueLabel.text);
+    }
+
+    [Fact]
+    public void InfinityTower_RunShowsScore()
+    {
+        Stage.ChangeStage(3001);
+        var menu = GameSession.WaitPopup<InfinityTowerMenuPopup>(30);
+        Assert.Equal(string.Format(LangPack.Get("InfinityTowerStartFloor"), DDUser.Instance.infiniteTowerWave), menu.m_startFloorLabel.text);
+        menu.onClickStart();
+        var result = GameSession.WaitPopup<InfinityTowerResultPopup>(300);
+        Assert.Equal(BattleStage.Instance.wave.ToString(), result.m_waveValueLabel.text);
+        int score = int.Parse(result.m_gainScoreLabel.text);
+        Assert.True(score > 0);
+        result.onClickRanking();
+        var ranking = GameSession.WaitPopup<RankingPopup>();
+        Tab(ranking.m_tabMenu, 2);
+        Until(() => RankingManager.Instance.MyRankingInfinityTower != null, "my tower row");
+        Assert.Equal(score, (int)RankingManager.Instance.MyRankingInfinityTower.score);
+    }
+
+    [Fact]
+    public void StageEnterNotice_OnEncounterStage()
+    {
+        StageData encounter = StageTable.Datas.First(s => s.UseElemental != Elemental.None);
+        Stage.ChangeStage(encounter.id);
+        var notice = GameSession.WaitPopup<StageEnterPopup>();
+        Assert.Equal(encounter.descript, notice.m_descLabel.text);
+        Assert.Equal("attribute_" + encounter.UseElemental.ToString().ToLower() + "_on", notice.m_iconSprite.spriteName);
+    }
+
+    // Jobs 53–55: the HUD's setting button, the switches, the language tabs and the account record.
+    [Fact]
+    public void Settings_SwitchesLanguageAndRecord()
+    {
+        Assert.True(Program.Tap("Setting"), "setting button in the HUD menu");
+        var popup = GameSession.WaitPopup<SettingPopup>();
+        bool music = PlayerPrefsManager.IsOnMusic();
+        popup.m_bgmButton.onClick();
+        Assert.NotEqual(music, PlayerPrefsManager.IsOnMusic());
+        bool sfx = PlayerPrefsManager.IsOnSFX();
+        popup.m_effectButton.onClick();
+        Assert.NotEqual(sfx, PlayerPrefsManager.IsOnSFX());
+        popup.m_autoOffButton.onClick();
+        Assert.Equal(Screen.sleepTimeout == SleepTimeout.NeverSleep ? 1 : 0, PlayerPrefs.GetInt(SettingPopup.SAVE_SLEEP_TIMEOUT_KEY));
+        bool push = PlayerPrefsManager.IsOnServerPush();
+        popup.m_pushbutton.onClick();
+        Assert.NotEqual(push, PlayerPrefsManager.IsOnServerPush());
+        bool sleep = DDUser.IsSleepMode;
+        popup.m_sleepButton.onClick();
+        Assert.NotEqual(sleep, DDUser.IsSleepMode);
+        popup.m_sleepButton.onClick();
+
+        // Language: the labels below the UI root relabel from the reloaded table.
+        var label = UnityEngine.Object.FindObjectsOfType<LangPackUI>().First(l => l.gameObject.activeInHierarchy && l.GetComponent<UILabel>() != null);
+        string before = label.GetComponent<UILabel>().text;
+        int lang = (int)LangPack.langCode;
+        int other = lang == (int)LangPack.LangType.KOR ? (int)LangPack.LangType.ENG : (int)LangPack.LangType.KOR;
+        Tab(popup.m_langButtons, other);
+        Assert.Equal(other, (int)LangPack.langCode);
+        Assert.NotEqual(before, label.GetComponent<UILabel>().text);
+        Tab(popup.m_langButtons, lang);
+        Assert.Equal(before, label.GetComponent<UILabel>().text);
+
+        popup.onClickAccount();
+        var info = GameSession.WaitPopup<PlayerInfoPopup>();
+        Assert.Equal(DDUser.Instance.NickName, info.m_nameLabel.text);
+        Assert.Equal(string.Format(LangPack.Get("Record_totalWave"), DDUser.Instance.CurrentStageWave), info.m_recordLabels[0].text);
+    }
+
+    // Job 53: logout keeps the account (touch to start signs in again); reset deletes it (a new nickname is asked).
+    [Fact]
+    public void Settings_LogoutThenReset()
+    {
+        string name = DDUser.Instance.NickName;
+        Assert.True(Program.Tap("Setting"));
+        GameSession.WaitPopup<SettingPopup>().onClickLogout();
+        GameSession.WaitPopup<CommonConfirmPopup>().OnClickOK();
+        Until(() => GameSession.Find<TitleUI>() != null && DDWWW.Instance.isLoading, "back at the title");
+        Assert.False(PlayerPrefs.HasKey("SavePlatformIDKey"));
+        EngineHost.RunFor(1);
+        GameSession.Find<TitleUI>().onClickGoogleLogin();
+        Until(() => !DDWWW.Instance.isLoading, "signed in again", 60);
+        Assert.Equal(name, DDUser.Instance.NickName);
+
+        Assert.True(Program.Tap("Setting"));
+        GameSession.WaitPopup<SettingPopup>().onClickReset();
+        GameSession.WaitPopup<CommonConfirmPopup>().OnClickOK();
+        Until(() => GameSession.Find<TitleUI>() != null && DDWWW.Instance.isLoading, "back at the title after reset");
+        EngineHost.RunFor(1);
+        GameSession.Find<TitleUI>().onClickGoogleLogin();
+        var nickname = GameSession.WaitPopup<NicknamePopup>(30);
+        nickname.m_input.value = name;
+        nickname.onClickConfirm();
+        Until(() => !DDWWW.Instance.isLoading, "new account in the game", 60);
+        Assert.Equal(0, DDUser.Instance.CurrentStageWave);
+    }
+
+    // Job 56: text steps go on with any tap, a guided step ignores a tap beside its target, the last step completes.
+    [Fact]
+    public void Tutorial_StepsAndCompletion()
+    {
+        TutorialManager.Instance.CurrentTutorialID = 32;
+        TutorialManager.Instance.ShowTutorialPopup();
+        var popup = GameSession.WaitPopup<TutorialTouchGuidePopup>();
+        Until(() => popup.m_textLabel.text == TutorialTable.GetData(32).descript, "step 32 text");
+        popup.onClickEmpty();
+        Assert.Equal(33, TutorialManager.Instance.CurrentTutorialID);
+        popup.onClickEmpty();
+        Until(() => popup.m_guideObject.activeSelf, "step 34 guide");
+        popup.onClickEmpty();
+        Assert.Equal(34, TutorialManager.Instance.CurrentTutorialID);
+        popup.onClick();
+        Assert.Equal(35, TutorialManager.Instance.CurrentTutorialID);
+
+        TutorialManager.Instance.CurrentTutorialID = TutorialManager.END_TUTORIAL_ID;
+        TutorialManager.Instance.ShowTutorialPopup();
+        var done = GameSession.WaitPopup<TutorialCompletePopup>();
+        Assert.Equal(-1, TutorialManager.Instance.CurrentTutorialID);
+        done.HideUI();
+        EngineHost.RunFor(1);
+    }
+}
