@@ -59,6 +59,7 @@ public static class Config
 	public const string URL_BUY_INVENTORY_SLOT_PRICE = "inventory/slot/price";
 	public const string URL_SYNC_ITEM = "inventory/sync";
 	public const string URL_SYNC_SWAPSLOT = "inventory/swap";
+	public const string URL_SELL = "inventory/sell";
 	public const string URL_USE_ITEM = "item/use";
 	public const string URL_USE_COMBINE = "item/combine";
 	public const string URL_USE_MAKE = "item/make";

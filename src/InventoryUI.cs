@@ -185,6 +185,40 @@ public class InventoryUI : UI_Singleton<InventoryUI>
         ShowDetailPopup();
     }
 
+    /// <summary>
+    /// Offers the selected slot for sale at its table price; on OK the server takes it and pays the gold.
+    /// </summary>
+    public void onClickSell()
+    {
+        SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString());
+        InventoryObject obj = SelectInventoryData ? SelectInventoryData.Data : null;
+        if (!obj)
+        {
+            return;
+        }
+        PopupUI.ShowPopup(PopupType.SellPopup, new SellPopupData(obj), () =>
+        {
+            DDUser.Instance.SynchronizationPost(Config.URL_SELL, new Dictionary<string, object>() { { "type", (int)obj.type }, { "key", obj.Key } }, (httpStatus, data) =>
+            {
+                if (data.GetInt("success") == 1)
+                {
+                    ReleaseSelectInventoryCell();
+                    HideActionMenu();
+                }
+            }, true);
+        });
+    }
+
+    /// <summary>
+    /// Packs the slots in sort order; the moves reach the server with the next guarded request.
+    /// </summary>
+    public void onClickSort()
+    {
+        SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString());
+        HideActionMenu();
+        DDUser.Instance.SortInventoryDatas(SortType.Default);
+    }
+
     public void onClickBuySlot()
     {
         SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_buy.ToString());

@@ -144,16 +144,13 @@ public class PvpUI : UI_Singleton<PvpUI>
     void showEmoticon(bool show)
     {
         EmoticonManager.Instance.Enalbed = show;
-        if (UI_Singleton<EmoticonUI>.HasInstance)
+        if (show)
         {
-            if (show)
-            {
-                UI_Singleton<EmoticonUI>.Instance.Show();
-            }
-            else
-            {
-                UI_Singleton<EmoticonUI>.Instance.Hide();
-            }
+            UI_Singleton<EmoticonUI>.Instance.Show();
+        }
+        else
+        {
+            UI_Singleton<EmoticonUI>.Instance.Hide();
         }
     }
 

@@ -81,6 +81,7 @@ public static class Program
             foreach (var unit in stage.playerUnits.Values.Concat(stage.enemyUnits.Values))
                 Console.WriteLine("unit: " + unit.name + " hp " + unit.battleUnitData.CurrentHP);
             Console.WriteLine("chat: " + UI_Singleton<ChatUI>.Instance.m_logLabel.text);
+            Console.WriteLine("socket: " + DDWebSocket.status);
             foreach (var error in EngineHost.Errors.Distinct().Take(5)) Console.WriteLine("error: " + error);
             return 0;
         }

@@ -105,6 +105,7 @@ namespace GameServer
 			int slot = 0;
 			foreach (Dictionary<string, object> row in dragons)
 			{
+				p.Collects[Tables.Id(row)] = 0;
 				foreach (Inv dragon in p.Add("dragon", Tables.Id(row), 1))
 				{
 					dragon.New = false;
@@ -127,7 +128,7 @@ namespace GameServer
 			p.Mails.Add(new Mail { Id = 1, TakeType = MessageTakeType.diamond, TakeNumber = 100, Text = "Welcome" });
 			p.Mails.Add(new Mail { Id = 2, TakeType = MessageTakeType.item, TakeId = 1001, TakeNumber = 10, Text = "Welcome" });
 			p.Mails.Add(new Mail { Id = 3, TakeType = MessageTakeType.ad, TakeId = 2, TakeNumber = 50, Text = "Welcome" });
-			// Starter gifts {takeType, id, number, enchant}: shards to combine, a recipe and its materials, three +4 copies to fuse,
+			// Starter gifts {takeType, id, number, enchant}: shards to sell, a recipe and its materials, three +4 copies to fuse,
 			// a +4 zimon dragon and its stat crystals, resurrection scrolls, supply boxes, charms to combine, gold.
 			int[][] gifts = { new[] { 2, 121, 10, 0 }, new[] { 2, 501, 1, 0 }, new[] { 2, 1001, 10, 0 }, new[] { 2, 111, 4, 0 }, new[] { 3, 101, 3, 4 },
 				new[] { 3, 106, 1, 4 }, new[] { 2, 601, 3, 0 }, new[] { 2, 102, 2, 0 }, new[] { 2, 302, 3, 0 }, new[] { 2, 401, 6, 0 }, new[] { 0, 0, 20000, 0 } };
@@ -147,6 +148,7 @@ namespace GameServer
 				Player bot = NewPlayer("bot" + i, "guest");
 				bot.Bot = true;
 				bot.Nickname = "Rival" + i;
+				foreach (int id in bot.Collects.Keys.ToList()) bot.Collects[id] = 4 * i;
 				bot.Level = 5 * i;
 				bot.PvpPoint = 900 + 100 * i;
 				bot.Win = 3 * i;
@@ -413,6 +415,15 @@ namespace GameServer
 							while (dragon.Enchant < enchant) Rules.EnchantUp(dragon);
 							c.Changes.Add(p.Json(dragon));
 						}
+					}
+					// An obtained dragon enters the collection at its enchant.
+					int collected;
+					if (!p.Collects.TryGetValue(id, out collected) || collected < enchant)
+					{
+						p.Collects[id] = enchant;
+						object collects;
+						if (!c.Result.TryGetValue("dragonCollects", out collects)) c.Result["dragonCollects"] = collects = new List<object>();
+						((List<object>)collects).Add(CollectJson(p, id));
 					}
 					break;
 			}

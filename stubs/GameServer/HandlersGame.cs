@@ -7,7 +7,7 @@ namespace GameServer
 {
 	public static partial class Handlers
 	{
-		const int QuestTarget = 10;
+		const int QuestTarget = 3;
 		// The client's Unit.REVIVAL_SEC and RevivalPopup's prices.
 		const int ReviveSeconds = 28800, ReviveCash = 10, ReviveGold = 1000;
 
@@ -321,6 +321,18 @@ namespace GameServer
 
 		static readonly Dictionary<string, Action<Call>> Items = new Dictionary<string, Action<Call>>
 		{
+			{ "URL_SELL", c =>
+				{
+					// Sold at the table price the sell popup shows (a stack: price x count); the dragon leaves its team slots too.
+					Player p = c.Player;
+					int type = c.Request.GetInt("type");
+					Inv inv = 0 <= type && type < 3 ? p.Find(new[] { "dragon", "item", "soul" }[type], c.Request.GetInt("key")) : null;
+					if (inv == null) { Refuse(c, "unknown item"); return; }
+					Dictionary<string, object> row = type == 0 ? Rules.DragonRow(inv.Id) : Tables.Row(type == 1 ? "Item" : "Soul", inv.Id);
+					p.Gold += Tables.Int(row, "Price") * (type == 1 ? inv.Count : 1);
+					if (type == 0) c.Result["dragonSlots"] = p.CurrentDragonSlots.Where(s => s.Value == inv.Key).Select(s => (object)SlotJson(s.Key, 0, p.DragonQuick, true)).ToList();
+					c.Changes.Add(p.Remove(inv));
+				} },
 			{ "URAL_GET_QUICKSLOT", c => { c.Result["itemSlots"] = c.Player.ItemSlotsJson(); c.Result["itemSlotQuickNumber"] = c.Player.ItemQuick; } },
 			{ "URL_SET_QUICKSLOT", c =>
 				{

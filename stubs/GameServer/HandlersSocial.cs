@@ -31,6 +31,8 @@ namespace GameServer
 			return true;
 		}
 
+		static int s_hireId;
+
 		static void NewHires(Player p)
 		{
 			p.Hires.Clear();
@@ -38,7 +40,7 @@ namespace GameServer
 			for (int i = 0; i < 3 && 0 < dragons.Count; i++)
 			{
 				Dictionary<string, object> row = dragons[Tables.Random(0, dragons.Count)];
-				p.Hires.Add(new HireOffer { Id = p.Id * 100 + Tables.Random(0, 100) * 3 + i, Index = i, DragonId = Tables.Id(row), Reinforcement = Tables.Random(0, 4), Price = 100 * Math.Max(1, Tables.Int(row, "Grade")) });
+				p.Hires.Add(new HireOffer { Id = ++s_hireId, Index = i, DragonId = Tables.Id(row), Reinforcement = Tables.Random(0, 4), Price = 100 * Math.Max(1, Tables.Int(row, "Grade")) });
 			}
 		}
 

@@ -40,7 +40,7 @@ namespace GameServer
 	public class Player
 	{
 		public int Id;
-		public string Username, UserType, Nickname = string.Empty, Lang = "kor";
+		public string Username, UserType, Nickname = string.Empty, Lang = "en";
 		public bool Bot, Review, Push = true;
 		public int Level = 1, StageId, TotalWave, Wave, TutorialId = -1, Tier = 1, WinningStreak, TowerWave, TowerScore;
 		public long Exp, Gold = 5000, Diamond = 100;

@@ -93,9 +93,9 @@ namespace GameServer
 			string type = StageType(stageId);
 			if (type == "Gold" || type == "Infinity")
 			{
-				// Dungeon and tower waves grow by one monster a wave (up to five), so a run ends when the team falls.
+				// Dungeon and tower waves grow by one monster a wave (up to eight), so a run ends when the team falls.
 				int baseCount = ids.Count;
-				for (int i = 1; i < Math.Min(wave, 5); i++) ids.Add(ids[i % baseCount]);
+				for (int i = 1; i < Math.Min(wave, 8); i++) ids.Add(ids[i % baseCount]);
 			}
 			int bossId = Tables.Int(stage, "BossID", "BossId");
 			if (0 < bossId && wave % WavesPerStage == 0)

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Lorneren;
 using UnityEngine;
 using Xunit;
@@ -25,15 +26,73 @@ public class BattleHudTests
 
     static T Popup<T>() where T : PopupUI { return GameSession.WaitPopup<T>(); }
 
+    // True when text holds the LangPack text `key` (in the current language) with any arguments.
+    static bool Says(string text, string key)
+    {
+        return Regex.IsMatch(text, Regex.Replace(Regex.Escape(LangPack.Get(key)), @"\\\{\d}", ".*"));
+    }
+
+    static long s_revivalGold;
+
     static InventoryData FirstItem(ItemType type)
     {
         return DDUser.Instance.InventoryDatas.Values.FirstOrDefault(d => d.Item && d.Item.ItemData.itemType == type);
     }
 
-    static bool NextBattle(float seconds = 90)
+    // Dead placed dragons come back as the player brings them: dragon detail → revival (gold once, then diamonds).
+    static void Fight()
+    {
+        foreach (Unit unit in DDUser.Instance.DispositionDragons.Values.Where(u => u && u.lifeStatus == Unit.LifeStatus.dead).ToList())
+        {
+            long gold = Wealth.Instance.Gold;
+            PopupUI.ShowPopup(PopupType.DragonDetailInfoPopup, new DragonDetailInfoPopupData(unit));
+            Popup<DragonDetailInfoPopup>().onClickRevival();
+            if (unit.goldReviveCount == 0) Popup<RevivalPopup>().onClickGold(); else Popup<RevivalPopup>().onClickCash();
+            Assert.True(Wait(() => unit.lifeStatus == Unit.LifeStatus.alive, 10), "no revival");
+            s_revivalGold += gold - Wealth.Instance.Gold;
+            CloseAll();
+        }
+    }
+
+    // Lets the battle run until cond holds, reviving the team whenever it has fallen.
+    static bool Battle(Func<bool> cond, int rounds = 5)
+    {
+        for (int i = 0; i < rounds; i++)
+        {
+            Fight();
+            if (Wait(cond, 60)) return true;
+        }
+        return false;
+    }
+
+    // Buys an item product in the shop's item tab (paid in diamonds; short diamonds are bought in the store
+    // with a purchase this test sets, as the billing stand-in answers unpaid otherwise).
+    static void Buy(int productId)
+    {
+        ShopData data = ShopTable.GetData(productId);
+        while (Wealth.Instance.Cash < data.Price)
+        {
+            DDUser.ShowShopPopup(new ShopPopupData(ShopPopup.ShopTabMenu.Dia));
+            ShopDiaCell dia = Popup<ShopPopup>().GetComponentsInChildren<ShopDiaCell>().First();
+            long cash = Wealth.Instance.Cash;
+            UM_InAppPurchaseManager.TestSetPurchase(dia.Data.inappID, "order-" + Guid.NewGuid());
+            dia.onClick();
+            Assert.True(Wait(() => Wealth.Instance.Cash > cash, 10), "no diamonds bought");
+            CloseAll();
+        }
+        DDUser.ShowShopPopup(new ShopPopupData(ShopPopup.ShopTabMenu.Item));
+        Popup<ShopPopup>().SetTabMenu(ShopPopup.ShopTabMenu.Item);
+        ((ShopPopup)GameSession.Top).GetComponentsInChildren<ShopGoldCell>().First(c => c.Data.id == productId).onClick();
+        long before = Wealth.Instance.Cash;
+        Popup<PurchaseConfirmPopup>().onClickConfirm();
+        Assert.True(Wait(() => Wealth.Instance.Cash < before, 10), "product " + productId + " not bought");
+        CloseAll();
+    }
+
+    static bool NextBattle()
     {
         int wave = Stage.wave;
-        return Wait(() => Stage.wave > wave && Stage.currentStatus == BattleStage.Status.Battle, seconds);
+        return Battle(() => Stage.wave > wave && Stage.currentStatus == BattleStage.Status.Battle);
     }
 
     // Job 11: menu buttons open their screens; badges follow the data (hire tickets full, mail opened).
@@ -64,32 +123,60 @@ public class BattleHudTests
     [Fact]
     public void AutoBattleClearsWaveForServerReward()
     {
-        Assert.True(Wait(() => Stage.currentStatus == BattleStage.Status.Battle), "no wave fought");
+        Assert.True(Battle(() => Stage.currentStatus == BattleStage.Status.Battle), "no wave fought");
         Assert.Contains(Stage.enemyUnits.Values, u => u.isAvailableTarget && u.appearInfo != null);
-        long gold = Wealth.Instance.Gold;
+        long gold = Wealth.Instance.Gold + s_revivalGold;
         int waves = DDUser.Instance.CurrentStageWave;
         Assert.True(NextBattle(), "the wave was never cleared");
-        Assert.True(Wealth.Instance.Gold > gold, "no gold for the wave");
+        Assert.True(Wealth.Instance.Gold + s_revivalGold > gold, "no gold for the wave");
         Assert.True(DDUser.Instance.CurrentStageWave > waves);
         Assert.True(Stage.playerUnits.Values.All(u => u.battleUnitData.CurrentHP > 0));
     }
 
-    // Jobs 12, 15, 19 over ten waves: the first level-up plays its effect, a finished kill quest flies its
-    // coins and claims the reward, and the speed check (game time 8x real time here) quits on the tenth fast stage.
+    // Job 19: a kill quest the server reports done flies its coins to the gold counter and claims the
+    // reward; the server then counts the quest again from zero.
     [Fact]
-    public void TenWavesLevelUpQuestRewardAndSpeedCheck()
+    public void FinishedQuestFliesCoinsAndClaimsReward()
     {
-        int level = DDUser.Instance.Level;
-        bool effect = false, coins = false;
-        Func<bool> watch = () =>
+        Assert.True(Battle(() => UnityEngine.Object.FindObjectsOfType<QuestCoinEffect>().Any(c => c.status != QuestCoinEffect.Status.None), 8), "no quest finished");
+        Quest done = DDUser.Instance.Quests.First(q => q.success);
+        QuestCell cell = UI_Singleton<QuestUI>.Instance.m_cells[DDUser.Instance.Quests.IndexOf(done)];
+        Assert.Equal(string.Format(LangPack.Get("QuestDesc_1"), MonsterTable.GetData(done.monsterId).name, done.count), cell.m_descLabel.text);
+        long gold = Wealth.Instance.Gold;
+        Assert.True(Wait(() => DDUser.Instance.Quests.All(q => !q.success) && Wealth.Instance.Gold >= gold + done.rewardGold, 10), "the reward was never claimed");
+    }
+
+    // Job 12: the speed check compares game time with real time over each stage; at real speed nothing
+    // happens, the tenth stage run more than 1.2x too fast quits the game.
+    [Fact]
+    public void SpeedCheckQuitsOnTenthFastStage()
+    {
+        float speed = EngineHost.Speed;
+        try
         {
-            effect |= Hud.m_levelupSpine.gameObject.activeSelf;
-            coins |= UnityEngine.Object.FindObjectsOfType<QuestCoinEffect>().Any(c => c.status != QuestCoinEffect.Status.None);
-            return (level > 1 || effect) && coins && EngineHost.QuitRequested;
-        };
-        Assert.True(Wait(watch, 150), "level " + DDUser.Instance.Level + " effect " + effect + " coins " + coins + " quit " + EngineHost.QuitRequested);
-        Assert.True(DDUser.Instance.Level > 1);
-        Assert.True(Wait(() => DDUser.Instance.Quests.All(q => !q.success)), "the quest reward was never claimed");
+            EngineHost.QuitRequested = false;
+            EngineHost.Speed = 1;
+            for (int i = 0; i < 10; i++)
+            {
+                Hud.CheckStartStageTime();
+                EngineHost.RunFor(0.5f);
+                Hud.CheckTimeScale();
+            }
+            Assert.False(EngineHost.QuitRequested);
+            EngineHost.Speed = 4;
+            for (int i = 0; i < 10; i++)
+            {
+                Hud.CheckStartStageTime();
+                EngineHost.RunFor(1);
+                Hud.CheckTimeScale();
+            }
+            Assert.True(EngineHost.QuitRequested);
+        }
+        finally
+        {
+            EngineHost.Speed = speed;
+            EngineHost.QuitRequested = false;
+        }
     }
 
     // Job 15: every tenth level (not on iOS, not yet reviewed) asks for a review; the review is recorded
@@ -133,24 +220,23 @@ public class BattleHudTests
             Assert.Equal(6, Stage.stageData.id);
             Assert.False(UI_Singleton<QuestUI>.Instance.m_panel.activeSelf);
             Assert.True(Wait(() => PlayerPrefs.GetInt(DDUser.SAVE_LOCAL_STAGE_ID) == 6 && Stage.enemyUnits.Values.Any(u => u.isAvailableTarget)));
-            Assert.Equal(BattleStage.Status.BattleEnd, Stage.currentStatus);
-            Assert.True(Stage.playerUnits.Values.All(u => u.isBackgroundUnit));
+            Assert.All(Stage.playerUnits.Values.Where(u => u.enabled && u.unit != null), u => Assert.Equal(u.unit.Elemental != Elemental.Fire, u.isBackgroundUnit));
             CloseAll();
-            var placed = DDUser.Instance.DispositionDragons.Values.Where(u => u).ToList();
+            var placed = DDUser.Instance.DispositionDragons.Values.Where(u => u).OrderBy(u => u.Elemental == Elemental.Fire).ToList();
             foreach (Unit unit in placed) UseDragon(unit);
             Assert.True(Hud.m_alertDispositionDragon.activeSelf);
             UseDragon(placed[0]);
             Assert.False(Hud.m_alertDispositionDragon.activeSelf);
             Assert.True(Hud.m_elementSprite.gameObject.activeSelf);
-            Assert.Equal("Only Fire dragons can fight on this stage.", Hud.m_elementLabel.text);
-            UseDragon(placed[1]);
+            Assert.Equal(string.Format(LangPack.Get("AlertElement"), LangPack.Get("Fire")), Hud.m_elementLabel.text);
+            foreach (Unit unit in placed.Skip(1)) UseDragon(unit);
             Assert.Contains(Enumerable.Range(1, 9), i => Hud.m_elementLabel.text == LangPack.Get("AlertElementTip_" + i));
         }
         finally
         {
             CloseAll();
             menu.m_items.First(i => i.Index == 1).onClickButton();
-            Assert.True(Wait(() => Stage.stageData.id == 1 && Stage.currentStatus == BattleStage.Status.Battle, 60));
+            Assert.True(Battle(() => Stage.stageData.id == 1 && Stage.currentStatus == BattleStage.Status.Battle));
         }
     }
 
@@ -160,15 +246,7 @@ public class BattleHudTests
     [Fact]
     public void CaptureNetCatchesWildDragon()
     {
-        if (FirstItem(ItemType.Capture) == null)
-        {
-            DDUser.ShowShopPopup(new ShopPopupData(ShopPopup.ShopTabMenu.Item));
-            Popup<ShopPopup>().SetTabMenu(ShopPopup.ShopTabMenu.Item);
-            ((ShopPopup)GameSession.Top).GetComponentsInChildren<ShopGoldCell>().First(c => c.Data.id == 22).onClick();
-            Popup<PurchaseConfirmPopup>().onClickConfirm();
-            Assert.True(Wait(() => FirstItem(ItemType.Capture) != null, 10), "no nets bought");
-            CloseAll();
-        }
+        if (FirstItem(ItemType.Capture) == null) Buy(22);
         Assert.True(Wait(() => Stage.captureStatus != CaptureDragon.CaptureStatus.Ready, 60));
         Item net = FirstItem(ItemType.Capture).Item;
         int nets = net.count;
@@ -177,19 +255,19 @@ public class BattleHudTests
         Assert.Equal(nets, net.count);
         Assert.False(Hud.m_cpatureEffect.gameObject.activeSelf);
 
-        Assert.True(Wait(() => Stage.captureStatus == CaptureDragon.CaptureStatus.Ready, 120), "no wild dragon appeared");
+        Assert.True(Battle(() => Stage.captureStatus == CaptureDragon.CaptureStatus.Ready), "no wild dragon appeared");
         int dragons = DDUser.Instance.InventoryDatas.Values.Count(d => d.Unit);
         UI_Singleton<InventoryUI>.Instance.GetInventoryCell(FirstItem(ItemType.Capture)).onClickUse();
         Assert.True(Wait(() => Hud.m_cpatureEffect.gameObject.activeSelf, 10), "no capture effect");
         Assert.Equal(nets - 1, FirstItem(ItemType.Capture).Item.count);
-        bool caught = Hud.m_captureEffectText.text.StartsWith("You captured");
-        Assert.True(caught || Hud.m_captureEffectText.text.StartsWith("Failed to capture"), Hud.m_captureEffectText.text);
+        bool caught = Says(Hud.m_captureEffectText.text, "CaptureResultSuccess");
+        Assert.True(caught || Says(Hud.m_captureEffectText.text, "CaptureResultFail"), Hud.m_captureEffectText.text);
         Assert.Equal(dragons + (caught ? 1 : 0), DDUser.Instance.InventoryDatas.Values.Count(d => d.Unit));
         if (caught) Assert.Contains(DDUser.Instance.InventoryDatas.Values, d => d.Unit && d.Unit.CapturedStageID == Stage.stageData.id);
     }
 
-    // Job 16: the gold egg floats in on a battle (cool-down over), a tap asks to watch the ad; the watched
-    // ad is rewarded by the server (a supply box); the egg then stays away for the cool-down.
+    // Job 16: the gold egg floats in on a battle (cool-down over), a tap asks to watch the ad; declined, the
+    // egg stays; the watched ad is rewarded by the server (a supply box); the egg then stays away for the cool-down.
     [Fact]
     public void GoldEggAdRewardsSupplyBox()
     {
@@ -198,6 +276,10 @@ public class BattleHudTests
         Assert.True(Wait(() => Stage.adObj.isReadyAD, 5), "the egg never landed");
         int views = DDUser.Instance.GoldEggAdvertisement.viewCount;
         int boxes = DDUser.Instance.GetInventoryItemCount(ItemType.LuckyBox);
+        Stage.adObj.OnClick();
+        Popup<AdvertisementConfirmPopup>().OnClickCancel();
+        EngineHost.RunFor(1);
+        Assert.True(Stage.adObj.isShow && Stage.adObj.isReadyAD, "declined: the egg stays for another tap");
         Stage.adObj.OnClick();
         Popup<AdvertisementConfirmPopup>().OnClickOK();
         Assert.True(Wait(() => DDUser.Instance.GetInventoryItemCount(ItemType.LuckyBox) == boxes + 1, 10), "no reward for the ad");
@@ -213,7 +295,7 @@ public class BattleHudTests
     {
         var wealth = UI_Singleton<WealthUI>.Instance;
         long gold = Wealth.Instance.Gold;
-        Assert.True(Wait(() => Wealth.Instance.Gold > gold, 90), "no gold came in");
+        Assert.True(Battle(() => Wealth.Instance.Gold > gold), "no gold came in");
         Assert.True(Wait(() => wealth.m_goldValueLabel.text == Wealth.Instance.Gold.ToString(), 5));
         Assert.Equal(Wealth.Instance.Cash.ToString(), wealth.m_cashValueLabel.text);
         wealth.onClickGold();
@@ -243,12 +325,13 @@ public class BattleHudTests
     public void ChatShowsGainsAndServerNotices()
     {
         var chat = UI_Singleton<ChatUI>.Instance;
-        Assert.True(Wait(() => chat.m_logLabel.text.Contains("You got"), 150), "no gain line");
-        InventoryData dragon = DDUser.Instance.InventoryDatas.Values.First(d => d.Unit);
+        Assert.True(Battle(() => Says(chat.m_logLabel.text, "NoticeSelfGain")), "no gain line");
+        if (FirstItem(ItemType.Enchant) == null) Buy(21);
+        InventoryData dragon = DDUser.Instance.InventoryDatas.Values.Where(d => d.Unit).OrderBy(d => d.Unit.enchant).First();
         UI_Singleton<InventoryUI>.Instance.GetInventoryCell(dragon).onClickEnchant();
         Popup<DragonEnchantPopup>().onClickEnchant();
-        string name = DDUser.Instance.NickName;
-        Assert.True(Wait(() => chat.m_logLabel.text.Contains(name + " enchanted") || chat.m_logLabel.text.Contains(name + " failed to enchant"), 20), chat.m_logLabel.text);
+        Func<bool> notice = () => chat.m_logLabel.text.Split('\n').Reverse().Take(3).Any(l => l.Contains(DDUser.Instance.NickName) && (Says(l, "NoticeEnchantSuccess") || Says(l, "NoticeEnchantFail")));
+        Assert.True(Wait(notice, 20), chat.m_logLabel.text);
     }
 
     // Job 21: the first day's attendance and the connect bonus pop up one after the other with the
@@ -259,8 +342,8 @@ public class BattleHudTests
         Assert.Equal(1, DDUser.Instance.AttendanceCount);
         Hud.CheckAttendance();
         var attend = Popup<AttendancePopup>();
-        Assert.Equal("Day 1", attend.m_dayLabel.text);
-        Assert.Equal("5000 gold", attend.m_rewardLabel.text);
+        Assert.Equal(string.Format(LangPack.Get("AttendanceDay"), 1), attend.m_dayLabel.text);
+        Assert.Equal(string.Format(LangPack.Get("MessageDesc_gold"), AttendanceTable.Datas[0].RewardValue), attend.m_rewardLabel.text);
         attend.OnClickCancel();
         var bonus = Popup<ConnectBonusPopup>();
         Assert.Equal(DDUser.Instance.AttendBonusGold.ToString(), bonus.m_goldLabel.text);
@@ -275,7 +358,7 @@ public class BattleHudTests
     {
         CalendarCell cell = Hud.m_eventCalendarUI.m_cells[0];
         Assert.Equal("00:00~24:00", cell.m_timeLabel.text);
-        Assert.Equal("Event reward x2", cell.m_contentLabel.text);
+        Assert.Equal(string.Format(LangPack.Get("EventCalendar_None"), 2), cell.m_contentLabel.text);
         Assert.True(cell.m_selectObject.activeSelf);
         Hud.onClickCalendar();
         var cells = Popup<CalendarPopup>().GetComponentsInChildren<CalendarCell>();

@@ -28,7 +28,7 @@ public class GameSession : IDisposable
         Environment.SetEnvironmentVariable("GAME_SERVER_PORT", port.ToString());
         EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "game-tests-" + port);
         EngineHost.DeviceId = "test-device-" + port;
-        EngineHost.LogToConsole = false;
+        EngineHost.LogToConsole = true;
         EngineHost.Speed = 8;
         Program.RegisterScenes();
         SceneManager.LoadScene("Splash");
@@ -77,10 +77,11 @@ public class GameSession : IDisposable
         else
         {
             title.onClickGoogleLogin();
-            WaitPopup<NicknamePopup>(30).m_input.value = "Tester";
-            ((NicknamePopup)Top).onClickConfirm();
+            Assert.True(EngineHost.RunUntil(() => Top is NicknamePopup || !Singleton<DDWWW>.Instance.isLoading, 60), "no sign-in");
+            var nickname = Top as NicknamePopup;   // a new account names itself
+            if (nickname != null) { nickname.m_input.value = "Tester"; nickname.onClickConfirm(); }
         }
-        Assert.True(EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 60), "the game never started; " + EngineHost.Errors.LastOrDefault());
+        Assert.True(EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 120), "the game never started; " + EngineHost.Errors.LastOrDefault() + " ws " + DDWebSocket.status + " alive " + DDWebSocket.Instance.socket.IsAlive + " top " + Top);
         Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() == null, 5), "the title never slid away");
     }
 

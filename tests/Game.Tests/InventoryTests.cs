@@ -124,7 +124,7 @@ public class InventoryTests : IDisposable
         Assert.Null(UI_Singleton<InventoryUI>.Instance.SelectInventoryData);
     }
 
-    // Job 24: buying slots costs diamonds and adds a row; a moved slot is sent to the server before the next guarded request.
+    // Job 24: buying slots costs diamonds and adds a row; moved or sorted slots reach the server before the next guarded request.
     [Fact]
     public void InventorySlotPurchaseAndSwapSync()
     {
@@ -146,15 +146,29 @@ public class InventoryTests : IDisposable
         Assert.False(from.Data);
 
         // Any guarded request syncs the move first; the server's inventory then has the item in the new slot.
+        Assert.Equal(to.Index, ServerSlots()["item" + item.Key]);
+
+        // Sorting packs the slots from the first one on; the server follows again.
+        UI_Singleton<InventoryUI>.Instance.onClickSort();
+        List<InventoryData> held = DDUser.Instance.InventoryDatas.Values.Where(d => d.Data).ToList();
+        Assert.Equal(Enumerable.Range(1, held.Count), held.Select(d => d.Index).OrderBy(i => i));
+        Dictionary<string, int> server = ServerSlots();
+        Assert.All(held, d => Assert.Equal(d.Index, server[(d.Unit ? "dragon" : d.Item ? "item" : "soul") + d.Data.Key]));
+    }
+
+    // Sends a guarded request (which syncs moved slots first), then reads the server's slot of each inventory entry.
+    static Dictionary<string, int> ServerSlots()
+    {
         bool done = false;
         DDUser.Instance.SynchronizationPost(Config.URL_WEALTH, null, (s, d) => done = true);
         Wait(() => done, "the guarded request never ran");
         JSONObject inventory = null;
         DDWWW.Instance.GetInventoryData((s, d) => inventory = d);
         Wait(() => inventory != null, "no inventory");
-        JSONObject row = inventory.GetJSONObject("result").GetJSONList("inventorys").First(j => j.GetString("type") == "item" && j.GetInt("hasItemId") == item.Key);
-        Assert.Equal(to.Index, row.GetInt("inventorySlotIndex"));
         Settle();
+        return inventory.GetJSONObject("result").GetJSONList("inventorys").ToDictionary(
+            j => j.GetString("type") + j.GetInt(j.GetString("type") == "dragon" ? "hasDragonId" : j.GetString("type") == "item" ? "hasItemId" : "hasSoulId"),
+            j => j.GetInt("inventorySlotIndex"));
     }
 
     // Job 25: the placement popup places a held dragon in a slot, releases it, switches presets, and shows a slot's dragon.
@@ -177,6 +191,7 @@ public class InventoryTests : IDisposable
         DragonDispositionCell slot = popup.GetComponentsInChildren<DragonDispositionCell>().First(c => c.Dragon == dragon);
         slot.onClickInfo();
         DragonSimpleInfoPopup info = Open<DragonSimpleInfoPopup>();
+        Assert.Equal(dragon.UnitData.name, info.m_dragonInfoUI.m_nameLabel.text);
         info.OnClickCancel();
         slot.onClick();
         popup.onClickRelease();
@@ -188,6 +203,7 @@ public class InventoryTests : IDisposable
         popup.m_slotMenu.OnChange(quick % 2);
         Settle();
         Assert.Equal(quick % 2 + 1, DDUser.Instance.DragonSlotQuickNumber);
+        Assert.Equal(0, DDUser.Instance.GetDispositionDragonCount());
         popup.m_slotMenu.OnChange(quick - 1);
         Settle();
         Assert.Equal(placed, DDUser.Instance.GetDispositionDragonCount());
@@ -242,11 +258,13 @@ public class InventoryTests : IDisposable
         CellOf(dragon).onClick();
         CellOf(dragon).onClickEnchant();
         DragonEnchantPopup popup = Open<DragonEnchantPopup>();
+        long gold = 0;
+        int scrolls = 0;
         for (int tries = 0; tries < 20 && !PopupUI.popupStack.OfType<CommonConfirmPopup>().Any(); tries++)
         {
             int enchant = dragon.enchant;
-            long gold = Wealth.Instance.Gold;
-            int scrolls = DDUser.Instance.GetInventoryDataCount(InventoryObject.Type.Item, ItemType.Enchant);
+            gold = Wealth.Instance.Gold;
+            scrolls = DDUser.Instance.GetInventoryDataCount(InventoryObject.Type.Item, ItemType.Enchant);
             int pieces = Count(Config.ITEM_ID_EGG_PIECE);
             DragonEnchantData row = DragonEnchantTable.GetData(enchant + 1, dragon.UnitData.enchantType);
             popup.onClickEnchant();
@@ -273,22 +291,20 @@ public class InventoryTests : IDisposable
         }
         CommonConfirmPopup prompt = Open<CommonConfirmPopup>();
         Assert.Contains(prompt.m_descLabel.text, new[] { LangPack.Get("LackGoldDesc"), LangPack.Get("LackItemDesc") });
-        long before = Wealth.Instance.Gold;
-        int held = DDUser.Instance.GetInventoryDataCount(InventoryObject.Type.Item, ItemType.Enchant);
         prompt.OnClickCancel();
         Settle();
-        Assert.Equal(before, Wealth.Instance.Gold);
-        Assert.Equal(held, DDUser.Instance.GetInventoryDataCount(InventoryObject.Type.Item, ItemType.Enchant));
+        Assert.Equal(gold, Wealth.Instance.Gold);
+        Assert.Equal(scrolls, DDUser.Instance.GetInventoryDataCount(InventoryObject.Type.Item, ItemType.Enchant));
         PopupUI.HideAllPopup();
     }
 
-    // Job 27: the ad grants a rate-up ticket shown on the rate label; the next enchant uses it up.
+    // Job 27: the watched ad grants a rate-up ticket, shown as a bonus on the success rate.
     [Fact]
     public void DragonEnchantAdBonus()
     {
         Gift(MessageTakeType.dragon, 101);
         Unit dragon = Dragons(101).OrderByDescending(u => u.enchant).First();
-        PopupUI.ShowPopup(PopupType.DragonEnchantPopup, new DragonEnchantPopupData(dragon, null));
+        Detail<DragonDetailInfoPopup>(dragon).onClickEnchant();
         DragonEnchantPopup popup = Open<DragonEnchantPopup>();
         Assert.True(popup.m_adOnObject.activeSelf);
         popup.onClickEnchantAd();
@@ -468,8 +484,8 @@ public class InventoryTests : IDisposable
         Assert.Null(used);
     }
 
-    // Job 34: a dragon that dies waits for the revive timer; from its detail the revival popup revives it with a scroll, or
-    // once with gold; a timer revival before its time is refused.
+    // Job 34: a dragon that dies is marked dead on its team slot and waits for the revive timer; from its detail the revival
+    // popup revives it with a scroll, or once with gold; a timer revival before its time is refused.
     [Fact]
     public void DragonDeathAndRevival()
     {
@@ -481,6 +497,9 @@ public class InventoryTests : IDisposable
         Settle();
         Assert.Equal(Unit.LifeStatus.dead, dragon.lifeStatus);
         Assert.InRange((dragon.ReviveTime - Timef.time).TotalSeconds, Unit.REVIVAL_SEC - 120, Unit.REVIVAL_SEC + 120);
+        UI_Singleton<GameLayer>.Instance.onClickDragonDispositionPopup();
+        Assert.True(Open<DragonDispositionPopup>().GetComponentsInChildren<DragonDispositionCell>().First(c => c.Dragon == dragon).m_deathObject.activeSelf);
+        PopupUI.HideAllPopup();
         bool? early = null;
         dragon.onRevival(ReviveType.time, ok => early = ok);
         Wait(() => early.HasValue, "no answer");
@@ -511,5 +530,25 @@ public class InventoryTests : IDisposable
         Assert.Equal(gold - RevivalPopup.REVIVAL_GOLD, Wealth.Instance.Gold);
         Assert.False(popup.m_goldButton.Enabled);
         PopupUI.HideAllPopup();
+    }
+
+    // Job 35: the inventory's action menu offers the selected stack for sale; the popup shows the price and "Sell" is paid in gold.
+    [Fact]
+    public void SellFromActionMenu()
+    {
+        Gift(MessageTakeType.item, 121);
+        Item shards = ItemOf(121);
+        CellOf(shards).onClick();
+        UI_Singleton<InventoryUI>.Instance.onClickSell();
+        SellPopup popup = Open<SellPopup>();
+        int price = shards.ItemData.Price * shards.count;
+        Assert.Equal(price.ToString(), popup.m_priceLabel.text);
+        Assert.Equal(shards.count.ToString(), popup.m_countLabel.text);
+        long gold = Wealth.Instance.Gold;
+        popup.onClickSell();
+        Wait(() => Count(121) == 0, "the stack is still there");
+        Settle();
+        Assert.Equal(gold + price, Wealth.Instance.Gold);
+        Assert.Null(UI_Singleton<InventoryUI>.Instance.SelectInventoryData);
     }
 }

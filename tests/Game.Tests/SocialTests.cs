@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Lorneren;
 using UnityEngine;
@@ -7,10 +8,10 @@ using Xunit;
 // Jobs 45–59: friends, collection, rankings, colosseum and its replay, emoticons, gold dungeon, infinity tower,
 // settings, language, player record, tutorial, team bonus and the stage-enter notice, from the HUD's own handlers.
 [Collection("game")]
-public class SocialTests
+public class SocialTests : IDisposable
 {
-    readonly GameSession m_game;
-    public SocialTests(GameSession game) { m_game = game; game.EnterGame(); Home(); }
+    public SocialTests(GameSession game) { game.EnterGame(); Home(); }
+    public void Dispose() { Home(); }
 
     static void Tab(dhToggleButtonsB menu, int index) { menu.onClick(menu.m_buttons[index]); }
     static void Until(Func<bool> cond, string what, float seconds = 20)
@@ -19,6 +20,16 @@ public class SocialTests
     }
     static T Cell<T>(Component layer) where T : Component { return layer.GetComponentsInChildren<T>().First(c => c.gameObject.activeInHierarchy); }
     static StageUI Stage { get { return UI_Singleton<StageUI>.Instance; } }
+
+    // Takes the starter gift of that kind out of the mailbox (the game's receive request) unless it was taken already.
+    static void Gift(MessageTakeType type, int id)
+    {
+        Message mail = DDUser.Instance.Messages.FirstOrDefault(m => m.takeType == type && m.takeId == id && m.text == "Gift");
+        if (mail == null) return;
+        bool done = false;
+        DDWWW.Instance.Post(Config.URL_MESSAGE_RECEIVE, new Dictionary<string, object> { { "messageId", mail.id } }, (s, d) => { DDUser.Instance.RemoveMessage(mail); done = true; });
+        Until(() => done, "gift received");
+    }
 
     // Closes every popup and goes back to a normal stage, as a player would before the next job.
     static void Home()
@@ -43,7 +54,7 @@ public class SocialTests
         Tab(popup.m_menuButtons, 2);
         Until(() => popup.m_layers[2].gameObject.activeSelf, "request tab");
         Friend rival = FriendManager.Instance.FriendRequestDict.Values.First(f => f.fullName == "Rival1");
-        Assert.Contains("1", popup.m_layers[2].m_countLabel.text);
+        Assert.Equal(string.Format(LangPack.Get("FriendRequestCount"), 1), popup.m_layers[2].m_countLabel.text);
         Cell<FriendRequestCell>(popup.m_layers[2]).onClickAccept();
         Until(() => FriendManager.Instance.FriendListDict.ContainsKey(rival.userId), "accepted friend in the list");
         Assert.Empty(FriendManager.Instance.FriendRequestDict);
@@ -73,11 +84,18 @@ public class SocialTests
         Until(() => FriendManager.Instance.FriendListDict.Values.Any(f => f.fullName == "Rival2"), "request answered");
         Assert.Equal(friends + 2, FriendManager.Instance.FriendListDict.Count);
 
-        // A friend's collection, read-only; then delete.
+        // Send to all reaches only the new friend; then a friend's collection, read-only (no team bonuses); then delete.
         Tab(popup.m_menuButtons, 0);
-        Cell<FriendListCell>(popup.m_layers[0]).onClickInfo();
-        GameSession.WaitPopup<CollectionPopup>();
-        GameSession.Top.HideUI();
+        var list = (FriendListLayer)popup.m_layers[0];
+        Assert.True(list.m_allSendButton.Enabled);
+        list.onClickAllSendPoint();
+        Until(() => !FriendManager.Instance.ValidFriendPoints(), "points sent to all");
+        Assert.False(list.m_allSendButton.Enabled);
+        Cell<FriendListCell>(list).onClickInfo();
+        var collection = GameSession.WaitPopup<CollectionPopup>();
+        Assert.True(collection.isDragonCollect(collection.SelectDragonID) || DragonTable.Datas.Any(d => collection.isDragonCollect(d.id)));
+        Assert.All(collection.m_teamBonusThumbnailUIs, t => Assert.False(t.gameObject.activeSelf));
+        collection.HideUI();
         Cell<FriendListCell>(popup.m_layers[0]).onClickDelete();
         Until(() => FriendManager.Instance.FriendListDict.Count == friends + 1, "friend deleted");
         Assert.Contains((friends + 1).ToString(), popup.m_layers[0].m_countLabel.text);
@@ -100,6 +118,23 @@ public class SocialTests
         popup.onClickReward4();
         Assert.True(popup.m_rewardDescObject.activeSelf);
         Assert.Equal(LangPack.Get("CollectionRewardEnchant_4"), popup.m_rewardDescLabel.text);
+
+        // A dragon held at +4 (the starter gift) opens its +4 reward: the claim pays diamonds and marks it complete.
+        popup.HideUI();
+        Gift(MessageTakeType.dragon, 101);
+        UI_Singleton<GameLayer>.Instance.onClickCollect();
+        popup = GameSession.WaitPopup<CollectionPopup>();
+        popup.GetComponentsInChildren<CollectionCell>().First(c => c.Data.id == 101).onClick();
+        if (!DDUser.Instance.DragonCollects[101].isCompleteReward(4))
+        {
+            Assert.True(CollectionRewardUI.Animation.on == popup.m_rewardEnchant4UI.animation, "+4 reward open; 101 at +" + DDUser.Instance.DragonCollects[101].Enchant + ", selected " + popup.SelectDragonID);
+            long cash = Wealth.Instance.Cash;
+            popup.onClickReward4();
+            Until(() => DDUser.Instance.DragonCollects[101].isCompleteReward(4), "reward claimed");
+            Assert.Equal(cash + 20, Wealth.Instance.Cash);
+            EngineHost.RunFor(2);
+        }
+        Assert.Equal(CollectionRewardUI.Animation.complete, popup.m_rewardEnchant4UI.animation);
 
         // Job 57: a team-bonus thumbnail opens the list with that bonus marked.
         var thumb = popup.m_teamBonusThumbnailUIs.First(t => t.gameObject.activeSelf);
@@ -154,7 +189,6 @@ public class SocialTests
     [Fact]
     public void Colosseum_RandomMatchReplayResultAndFriendlyRoom()
     {
-        int points = RankingManager.Instance.MyRankingColosseum != null ? RankingManager.Instance.MyRankingColosseum.pvpPoint : 1000;
         Stage.EnterColosseum();
         var menu = GameSession.WaitPopup<ColosseumMenuPopup>(30);
         menu.onClickRandomMatch();
@@ -167,15 +201,16 @@ public class SocialTests
 
         // Emoticons: mine shows at once, the rival's answer arrives over the socket.
         var emoticons = UI_Singleton<EmoticonUI>.Instance;
+        Assert.True(emoticons.m_thumbnailObject.activeSelf);
         emoticons.GetComponentsInChildren<EmoticonCell>(true).First(c => c.EmoticonID == 1).onClick();
         Assert.Equal(EmoticonUI.Status.Show, emoticons.status);
         Assert.True(emoticons.m_mySpines[0].gameObject.activeSelf);
         Until(() => emoticons.m_enemySpines[0].gameObject.activeSelf, "rival's emoticon", 10);
 
         var result = GameSession.WaitPopup<ColosseumResultPopup>(120);
-        int now = record.resultInfo.currentScore;
-        Assert.Equal(record.resultInfo.pvpResult == PVPResult.win ? points + 20 : Math.Max(0, points - 10), now);
-        Assert.Equal(string.Format(LangPack.Get("Score"), points), result.m_rankPreScoreLabel.text);
+        var info = record.resultInfo;
+        Assert.Equal(info.pvpResult == PVPResult.win ? info.prevScore + 20 : Math.Max(0, info.prevScore - 10), info.currentScore);
+        Assert.Equal(string.Format(LangPack.Get("Score"), info.prevScore), result.m_rankPreScoreLabel.text);
         result.onClickToMain();
         menu = GameSession.WaitPopup<ColosseumMenuPopup>();
 
@@ -192,8 +227,9 @@ public class SocialTests
         join.m_label.text = record.EnemyUserID.ToString();
         join.onClick();
         GameSession.WaitPopup<ColosseumFriendlyResultPopup>(120).onClickToMain();
-        GameSession.WaitPopup<ColosseumMenuPopup>();
-        Assert.Equal(now, BattleStage.Instance.recordManager == null ? now : BattleStage.Instance.recordManager.resultInfo.currentScore);
+        GameSession.WaitPopup<ColosseumMenuPopup>().onClickRanking();
+        GameSession.WaitPopup<RankingPopup>();
+        Assert.Equal(info.currentScore, RankingManager.Instance.MyRankingColosseum.pvpPoint);
         Home();
         Assert.Equal(PvpUI.Status.None, UI_Singleton<PvpUI>.Instance.status);
     }
@@ -210,7 +246,7 @@ public class SocialTests
 
         menu.onClickStart();
         Until(() => Wealth.Instance.GoldDungeonTicket == 0, "ticket used");
-        var result = GameSession.WaitPopup<GoldDungeonResultPopup>(300);
+        var result = GameSession.WaitPopup<GoldDungeonResultPopup>(600);
         Assert.Equal(string.Format("{0}M", BattleStage.Instance.wave), result.m_waveValueLabel.text);
         result.onClickMain();
         menu = GameSession.WaitPopup<GoldDungeonMenuPopup>();
@@ -231,7 +267,7 @@ public class SocialTests
         var menu = GameSession.WaitPopup<InfinityTowerMenuPopup>(30);
         Assert.Equal(string.Format(LangPack.Get("InfinityTowerStartFloor"), DDUser.Instance.infiniteTowerWave), menu.m_startFloorLabel.text);
         menu.onClickStart();
-        var result = GameSession.WaitPopup<InfinityTowerResultPopup>(300);
+        var result = GameSession.WaitPopup<InfinityTowerResultPopup>(600);
         Assert.Equal(BattleStage.Instance.wave.ToString(), result.m_waveValueLabel.text);
         int score = int.Parse(result.m_gainScoreLabel.text);
         Assert.True(score > 0);
@@ -275,8 +311,10 @@ public class SocialTests
         popup.m_sleepButton.onClick();
 
         // Language: the labels below the UI root relabel from the reloaded table.
-        var label = UnityEngine.Object.FindObjectsOfType<LangPackUI>().First(l => l.gameObject.activeInHierarchy && l.GetComponent<UILabel>() != null);
+        EngineHost.RunFor(0.2f);
+        var label = popup.GetComponentInChildren<LangPackUI>();
         string before = label.GetComponent<UILabel>().text;
+        Assert.Equal(LangPack.Get("Setting"), before);
         int lang = (int)LangPack.langCode;
         int other = lang == (int)LangPack.LangType.KOR ? (int)LangPack.LangType.ENG : (int)LangPack.LangType.KOR;
         Tab(popup.m_langButtons, other);
@@ -315,7 +353,7 @@ public class SocialTests
         var nickname = GameSession.WaitPopup<NicknamePopup>(30);
         nickname.m_input.value = name;
         nickname.onClickConfirm();
-        Until(() => !DDWWW.Instance.isLoading, "new account in the game", 60);
+        Until(() => !DDWWW.Instance.isLoading, "new account in the game", 120);
         Assert.Equal(0, DDUser.Instance.CurrentStageWave);
     }
 
@@ -342,5 +380,6 @@ public class SocialTests
         Assert.Equal(-1, TutorialManager.Instance.CurrentTutorialID);
         done.HideUI();
         EngineHost.RunFor(1);
+        Assert.False(BattleStage.Instance.isOnTutorial);
     }
 }

@@ -64,15 +64,12 @@ public class SpiritShopTests : IDisposable
     }
 
     // Gold/item tab purchase paid with diamonds, through PurchaseConfirmPopup.
-    static void BuyInShop(ShopPopup.ShopTabMenu tab, int productId, int times = 1)
+    static void BuyInShop(ShopPopup.ShopTabMenu tab, int productId)
     {
-        for (int i = 0; i < times; i++)
-        {
-            Cell<ShopGoldCell>(OpenShop(tab), productId).onClick();
-            long cash = Wealth.Instance.Cash;
-            Popup<PurchaseConfirmPopup>().onClickConfirm();
-            Assert.True(Wait(() => Wealth.Instance.Cash < cash), "shop purchase " + productId + " not paid");
-        }
+        Cell<ShopGoldCell>(OpenShop(tab), productId).onClick();
+        long cash = Wealth.Instance.Cash;
+        Popup<PurchaseConfirmPopup>().onClickConfirm();
+        Assert.True(Wait(() => Wealth.Instance.Cash < cash), "shop purchase " + productId + " not paid");
         Close();
     }
 
@@ -104,11 +101,24 @@ public class SpiritShopTests : IDisposable
         EnsureItems(ItemType.DivineStone, stones, 24, 50);
     }
 
+    // Room in the inventory: the server drops what doesn't fit, so slots are bought (4 for diamonds) as a player would.
+    static void EnsureFreeSlots(int count)
+    {
+        while (DDUser.Instance.InventoryCount - DDUser.Instance.InventoryDatas.Values.Count(d => d.Data) < count)
+        {
+            EnsureCash(100);
+            int slots = DDUser.Instance.InventoryCount;
+            UI_Singleton<InventoryUI>.Instance.onClickBuySlot();
+            Assert.True(Wait(() => DDUser.Instance.InventoryCount > slots));
+        }
+    }
+
     // Normal summon x10 (grade-1 fire/earth spirits) until `count` spirits are held.
     static void EnsureSpirits(int count)
     {
         while (SpiritCount < count)
         {
+            EnsureFreeSlots(10);
             EnsureGold(45000);
             int before = SpiritCount;
             UI_Singleton<GameLayer>.Instance.onClickSpiritGacha();
@@ -141,7 +151,7 @@ public class SpiritShopTests : IDisposable
 
     static void EnsureItems(ItemType type, int count, int productId, int price)
     {
-        while (ItemCount(type) < count) { EnsureCash(price); BuyInShop(ShopPopup.ShopTabMenu.Item, productId); }
+        while (ItemCount(type) < count) { EnsureFreeSlots(1); EnsureCash(price); BuyInShop(ShopPopup.ShopTabMenu.Item, productId); }
     }
 
     // Picks materials in a feeding popup's possessed-spirit list, as the player taps them.
@@ -160,6 +170,7 @@ public class SpiritShopTests : IDisposable
     [Fact]
     public void SpiritSummon()
     {
+        EnsureFreeSlots(10);
         EnsureCash(900);
         long cash = Wealth.Instance.Cash;
         int before = SpiritCount;
@@ -178,17 +189,18 @@ public class SpiritShopTests : IDisposable
         gain.onClickViewAll();
         Assert.True(gain.m_multiObject.activeSelf);
         Assert.All(gain.m_multiCells, c => Assert.Contains(c.m_nameLabel.text, names));
-        gain.HideUI();
+        Close();
 
-        if (Wealth.Instance.Cash < 900)
-        {
-            gacha.onClickButton(gacha.m_buttons[3]);
-            var confirm = Popup<CommonConfirmPopup>();
-            Assert.Equal(before + 10, SpiritCount);
-            confirm.OnClickOK();
-            Assert.Equal(ShopPopup.ShopTabMenu.Dia, Popup<ShopPopup>().CurrentTab);
-            GameSession.Top.HideUI();
-        }
+        while (Wealth.Instance.Cash >= 900) BuyInShop(ShopPopup.ShopTabMenu.Gold, 2);
+        UI_Singleton<GameLayer>.Instance.onClickSpiritGacha();
+        gacha = Popup<SpiritGachaPopup>();
+        gacha.onClickButton(gacha.m_buttons[3]);
+        var confirm = Popup<CommonConfirmPopup>();
+        Assert.Equal(LangPack.Get("LackDiaDesc"), confirm.m_descLabel.text);
+        Assert.Equal(before + 10, SpiritCount);
+        confirm.OnClickOK();
+        Assert.Equal(ShopPopup.ShopTabMenu.Dia, Popup<ShopPopup>().CurrentTab);
+        GameSession.Top.HideUI();
 
         Popup<SpiritGachaPopup>().onClickInfo();
         var help = Popup<SpiritHelpPopup>();
@@ -218,6 +230,9 @@ public class SpiritShopTests : IDisposable
         int eggs = ItemCount(ItemType.EggPiece);
         Pick(feed, fresh.Skip(1).Take(2));
         Assert.Equal(string.Format(LangPack.Get("GiveableExpPoint"), 100), feed.m_gainPointLabel.text);
+        feed.m_selectSpiritsUI.m_cells.First(c => c.Data && c.Data.Spirit == fresh[2]).onClick();
+        Assert.Equal(string.Format(LangPack.Get("GiveableExpPoint"), 50), feed.m_gainPointLabel.text);
+        Pick(feed, new[] { fresh[2] });
         feed.onClickExp();
         Assert.True(Wait(() => target.ExpPoint == 100 && Held(fresh[1].Key) == null && Held(fresh[2].Key) == null));
         Assert.Equal(eggs - 2, ItemCount(ItemType.EggPiece));
@@ -258,16 +273,19 @@ public class SpiritShopTests : IDisposable
         Assert.Equal(scrolls - 3, ItemCount(ItemType.Enchant));
         feed.HideUI();
 
-        int views = DDUser.Instance.GetAdvertisement(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID) ? DDUser.Instance.GetAdvertisement(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID).viewCount : 0;
+        // The enchant ad is shared with dragon enchanting: a view under the daily limit gives a rate-up ticket.
+        var ad = DDUser.Instance.GetAdvertisement(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID);
+        int views = ad ? ad.viewCount : 0, tickets = Wealth.Instance.enchantRateUpTicket;
+        int gained = views < AdvertisementTable.GetData(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID).limitCount ? 1 : 0;
         enchant.onClickEnchantAd();
-        Assert.True(Wait(() => Wealth.Instance.enchantRateUpTicket == 1));
-        Assert.Equal(views + 1, DDUser.Instance.GetAdvertisement(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID).viewCount);
+        Assert.True(Wait(() => Wealth.Instance.enchantRateUpTicket == tickets + gained && DDUser.Instance.GetAdvertisement(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID)));
+        Assert.Equal(views + gained, DDUser.Instance.GetAdvertisement(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID).viewCount);
         Assert.True(enchant.m_adOffObject.activeSelf);
 
         enchant.onClick();
         Assert.True(Wait(() => target.Enchant == 1));
         Assert.Equal(7, target.EnchantPoint);
-        Assert.Equal(0, Wealth.Instance.enchantRateUpTicket);
+        Assert.Equal(Math.Max(0, tickets + gained - 1), Wealth.Instance.enchantRateUpTicket);
         string line = string.Format(LangPack.Get("NoticeSelfEnchantSuccess"), target.SpiritData.ChatColor, target.SpiritData.name, 1);
         Assert.True(Wait(() => UI_Singleton<ChatUI>.Instance.m_logLabel.text.Contains(line), 5));
     }
@@ -315,6 +333,7 @@ public class SpiritShopTests : IDisposable
         Func<InventoryData> held = () => DDUser.Instance.InventoryDatas.Values.FirstOrDefault(d => d.Unit && 0 < d.Unit.UnitData.SoulMax);
         if (held() == null)
         {
+            EnsureFreeSlots(1);
             var starter = (ShopPackageInfoPopup)ShopPopup.ShowPackageInfoPopup(ShopTable.GetData(31), null);
             UM_InAppPurchaseManager.TestSetPurchase("pkg_starter", "order-starter");
             starter.onClickBuy();
@@ -359,6 +378,7 @@ public class SpiritShopTests : IDisposable
     [Fact]
     public void Recruit()
     {
+        EnsureFreeSlots(3);
         EnsureCash(1500);
         int dragons = DDUser.Instance.InventoryDatas.Values.Count(d => d.Unit);
         UI_Singleton<GameLayer>.Instance.onClickRecruit();
@@ -398,7 +418,7 @@ public class SpiritShopTests : IDisposable
             Assert.True(Wait(() => DDUser.Instance.Hires[0].id != oldId && popup.Enabled));
             Assert.Equal(tickets == 0 ? cash - HirePopup.DEFAULT_REFRESH_DIAMOND : cash, Wealth.Instance.Cash);
             Assert.Equal(Math.Max(0, tickets - 1), Wealth.Instance.InterviewTicket);
-            Assert.False(DDUser.Instance.Hires.Values.Any(h => h.success));
+            Assert.DoesNotContain(DDUser.Instance.Hires.Values, h => h.success);
             if (tickets == 0) break;
             EngineHost.RunFor(1);
         }
@@ -431,6 +451,27 @@ public class SpiritShopTests : IDisposable
         dia.onClick();
         Assert.True(Wait(() => Wealth.Instance.Cash == cash + 100));
         Assert.Equal(1, DDUser.Instance.GetBuyProductCount(11) - 0 > 0 ? 1 : 0);
+
+        // A ONE store build (Config.store) pays through OneStoreIapManger, unpaid unless the test sets the payment.
+        Config.store = Config.Store.oneStore;
+        try
+        {
+            shop.SetTabMenu(ShopPopup.ShopTabMenu.Dia);
+            EngineHost.RunFor(0.2f);
+            dia = Cell<ShopDiaCell>(shop, 11);
+            Assert.Equal("KRW 1200", dia.m_button.m_valueLabel.text);
+            cash = Wealth.Instance.Cash;
+            dia.onClick();
+            EngineHost.RunFor(1);
+            Assert.Equal(cash, Wealth.Instance.Cash);
+            OneStoreIap.TestSetPurchase(dia.Data.oneInappID, "tx-shop");
+            dia.onClick();
+            Assert.True(Wait(() => Wealth.Instance.Cash == cash + 100));
+        }
+        finally
+        {
+            Config.store = Config.Store.gplay;
+        }
 
         shop.onClickPackageTab();
         Assert.Equal(ShopTable.GetData(ShopData.Type.Package).Count, shop.GetComponentsInChildren<ShopPackageCell>().Length);
@@ -486,6 +527,7 @@ public class SpiritShopTests : IDisposable
     [Fact]
     public void MailClaimOneAdAndAll()
     {
+        EnsureFreeSlots(1);
         UI_Singleton<GameLayer>.Instance.onClickMessage();
         var popup = Popup<MessagePopup>();
         Assert.True(PlayerPrefs.HasKey(MessagePopup.SAVE_FIRST_OPEN_MESSAGE_POPUP_KEY));

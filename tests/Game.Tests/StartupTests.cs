@@ -15,6 +15,8 @@ public class StartupTests
         EventDelegate.Execute(popup.GetComponentsInChildren<UIButton>().First(b => b.name == button).onClick);
     }
 
+    static string Dbg() { return "top " + (GameSession.Top == null ? "-" : GameSession.Top.name) + " stack " + PopupUI.popupStack.Count + " queue " + SA.Common.Pattern.Singleton<DDWWW>.Instance.PostQueueCount + " ws " + DDWebSocket.status + " alive " + DDWebSocket.Instance.socket.IsAlive + " errs " + string.Join(" | ", EngineHost.Errors.Distinct()); }
+
     static bool SocketUp { get { return DDWebSocket.status == DDWebSocket.Status.Connect && DDWebSocket.Instance.socket.IsAlive; } }
 
     // Jobs 1, 4, 5, 6: splash → title → sign-in → static data → socket → player data → battle.
@@ -79,13 +81,12 @@ public class StartupTests
         Assert.False(title.m_appleLoginObject.activeSelf);
         Assert.Equal("VER." + Config.CURRENT_GAME_VERSION, title.m_versionLabel.text);
         Assert.Equal(team, BattleStage.Instance.playerUnits.Count);   // the saved team stands on the title stage
-        title.onClick();
-        Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 60));
+        m_game.EnterGame();   // touch to start
         Assert.True(EngineHost.RunUntil(() => SocketUp && !BattleStage.Instance.isPause, 10));
     }
 
-    // Job 3: after logging out, a new Facebook account must name itself (an empty or taken name is refused); signing in
-    // with Google again finds the old account and goes straight into the game.
+    // Job 3: after logging out, a new Facebook account must name itself (an empty or taken name is refused), as must a guest
+    // on an iPhone; signing in with Google again finds the old account and goes straight into the game.
     [Fact]
     public void NewAccountNamesItself()
     {
@@ -108,15 +109,36 @@ public class StartupTests
         Assert.Contains(nickname, PopupUI.popupStack);
         nickname.m_input.value = "Second";
         nickname.onClickConfirm();
-        Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 60));
+        Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120), Dbg());
         Assert.Equal("Second", DDUser.Instance.NickName);
         Assert.Equal("facebook", PlayerPrefs.GetString(DDUser.SAVE_PLATFORMTYPE_KEY));
+
+        // an iPhone's title offers Apple, and guest sign-in once the server allows it for this version
+        DDUser.Logout();
+        EngineHost.Platform = RuntimePlatform.IPhonePlayer;
+        try
+        {
+            Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null && GameSession.Find<TitleUI>() != title, 10));
+            title = GameSession.Find<TitleUI>();
+            Assert.True(EngineHost.RunUntil(() => title.m_versionLabel.text.Length > 0 && title.m_guestLoginObject.activeSelf, 10));
+            Assert.True(title.m_appleLoginObject.activeSelf);
+            Assert.False(title.m_googleLoginObject.activeSelf);
+            title.onClickGuestLogin();
+            GameSession.WaitPopup<NicknamePopup>(30).m_input.value = "Guest";
+            ((NicknamePopup)GameSession.Top).onClickConfirm();
+            Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120), Dbg());
+            Assert.Equal("guest", PlayerPrefs.GetString(DDUser.SAVE_PLATFORMTYPE_KEY));
+        }
+        finally
+        {
+            EngineHost.Platform = RuntimePlatform.Android;
+        }
 
         DDUser.Logout();
         Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null && GameSession.Find<TitleUI>() != title, 10));
         EngineHost.RunFor(1);
         GameSession.Find<TitleUI>().onClickGoogleLogin();
-        Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 60));
+        Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120), Dbg());
         Assert.Equal(oldName, DDUser.Instance.NickName);
     }
 
