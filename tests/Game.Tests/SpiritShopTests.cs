@@ -450,7 +450,7 @@ public class SpiritShopTests : IDisposable
         UM_InAppPurchaseManager.TestSetPurchase(dia.Data.inappID, "order-shop");
         dia.onClick();
         Assert.True(Wait(() => Wealth.Instance.Cash == cash + 100));
-        Assert.Equal(1, DDUser.Instance.GetBuyProductCount(11) - 0 > 0 ? 1 : 0);
+        Assert.True(0 < DDUser.Instance.GetBuyProductCount(11));
 
         // A ONE store build (Config.store) pays through OneStoreIapManger, unpaid unless the test sets the payment.
         Config.store = Config.Store.oneStore;
@@ -531,24 +531,21 @@ public class SpiritShopTests : IDisposable
         UI_Singleton<GameLayer>.Instance.onClickMessage();
         var popup = Popup<MessagePopup>();
         Assert.True(PlayerPrefs.HasKey(MessagePopup.SAVE_FIRST_OPEN_MESSAGE_POPUP_KEY));
-        Message item = DDUser.Instance.Messages.FirstOrDefault(m => m.takeType == MessageTakeType.item);
-        if (item)
-        {
-            int eggs = ItemCount(ItemType.EggPiece);
-            MailCell(popup, item).onClickGetReward();
-            Assert.True(Wait(() => !DDUser.Instance.Messages.Contains(item)));
-            Assert.Equal(eggs + item.takeNumber, ItemCount(ItemType.EggPiece));
-        }
-        Message ad = DDUser.Instance.Messages.FirstOrDefault(m => m.takeType == MessageTakeType.ad);
-        if (ad)
-        {
-            var adData = DDUser.Instance.GetAdvertisement(ad.takeId);
-            int views = adData ? adData.viewCount : 0;
-            long cash = Wealth.Instance.Cash;
-            MailCell(popup, ad).onClickGetReward();
-            Assert.True(Wait(() => !DDUser.Instance.Messages.Contains(ad) && DDUser.Instance.GetAdvertisement(ad.takeId) && DDUser.Instance.GetAdvertisement(ad.takeId).viewCount == Math.Min(views + 1, AdvertisementTable.GetData(ad.takeId).limitCount)));
-            Assert.Equal(cash + ad.takeNumber, Wealth.Instance.Cash);
-        }
+        // The server's welcome mails: diamonds, egg pieces, and diamonds behind an ad.
+        Message item = DDUser.Instance.Messages.First(m => m.takeType == MessageTakeType.item);
+        int eggs = ItemCount(ItemType.EggPiece);
+        MailCell(popup, item).onClickGetReward();
+        Assert.True(Wait(() => !DDUser.Instance.Messages.Contains(item)));
+        Assert.Equal(eggs + item.takeNumber, ItemCount(ItemType.EggPiece));
+
+        Message ad = DDUser.Instance.Messages.First(m => m.takeType == MessageTakeType.ad);
+        var adData = DDUser.Instance.GetAdvertisement(ad.takeId);
+        int views = adData ? adData.viewCount : 0, limit = AdvertisementTable.GetData(ad.takeId).limitCount;
+        long cash = Wealth.Instance.Cash;
+        MailCell(popup, ad).onClickGetReward();
+        Assert.True(Wait(() => !DDUser.Instance.Messages.Contains(ad) && DDUser.Instance.GetAdvertisement(ad.takeId) && DDUser.Instance.GetAdvertisement(ad.takeId).viewCount == Math.Min(views + 1, limit)));
+        Assert.Equal(cash + ad.takeNumber, Wealth.Instance.Cash);
+
         Assert.NotEmpty(DDUser.Instance.Messages);
         long before = Wealth.Instance.Cash;
         long diamonds = DDUser.Instance.Messages.Where(m => m.takeType == MessageTakeType.diamond).Sum(m => (long)m.takeNumber);
