@@ -132,6 +132,8 @@ namespace GameServer
 				reply = Encoding.UTF8.GetBytes(ex.Message);
 			}
 			e.Response.ContentType = "text/plain; charset=utf-8";
+			// One request a connection: a kept-alive connection the listener has dropped would fail the client's next request.
+			e.Response.KeepAlive = false;
 			e.Response.ContentLength64 = reply.Length;
 			e.Response.OutputStream.Write(reply, 0, reply.Length);
 			e.Response.Close();

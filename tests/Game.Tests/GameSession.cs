@@ -28,7 +28,7 @@ public class GameSession : IDisposable
         Environment.SetEnvironmentVariable("GAME_SERVER_PORT", port.ToString());
         EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "game-tests-" + port);
         EngineHost.DeviceId = "test-device-" + port;
-        EngineHost.LogToConsole = true;
+        EngineHost.LogToConsole = false;
         EngineHost.Speed = 8;
         Program.RegisterScenes();
         SceneManager.LoadScene("Splash");

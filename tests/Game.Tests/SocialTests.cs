@@ -161,7 +161,9 @@ public class SocialTests : IDisposable
         Assert.Equal(first.fullName, log.m_nickNameLabel.text);
         log.HideUI();
         colosseum.onClickMyRank();
-        GameSession.WaitPopup<RankingHistoryPopup>().HideUI();
+        var history = GameSession.WaitPopup<RankingHistoryPopup>();
+        Assert.Contains(colosseum.m_myRankingCell.m_scoreLabel.text, history.m_currentSeasonLabel.text);
+        history.HideUI();
         colosseum.onClickRewardInfo();
         GameSession.WaitPopup<RankingRewardPopup>().HideUI();
         colosseum.onClickTierInfo();

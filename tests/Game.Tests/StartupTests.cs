@@ -15,7 +15,7 @@ public class StartupTests
         EventDelegate.Execute(popup.GetComponentsInChildren<UIButton>().First(b => b.name == button).onClick);
     }
 
-    static string Dbg() { return "top " + (GameSession.Top == null ? "-" : GameSession.Top.name) + " stack " + PopupUI.popupStack.Count + " queue " + SA.Common.Pattern.Singleton<DDWWW>.Instance.PostQueueCount + " ws " + DDWebSocket.status + " alive " + DDWebSocket.Instance.socket.IsAlive + " errs " + string.Join(" | ", EngineHost.Errors.Distinct()); }
+    static string Dbg() { return "top " + (GameSession.Top == null ? "-" : GameSession.Top.name) + " stack " + PopupUI.popupStack.Count + " queue " + SA.Common.Pattern.Singleton<DDWWW>.Instance.PostQueueCount + " ws " + DDWebSocket.status + " alive " + DDWebSocket.Instance.socket.IsAlive + " cc " + (typeof(DDWebSocket).GetField("m_connectCallback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) != null) + " mc " + (typeof(DDWebSocket).GetField("m_messageCallback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) != null) + " errs " + string.Join(" | ", EngineHost.Errors.Distinct()); }
 
     static bool SocketUp { get { return DDWebSocket.status == DDWebSocket.Status.Connect && DDWebSocket.Instance.socket.IsAlive; } }
 
