@@ -110,8 +110,8 @@ public class SocialTests : IDisposable
         Assert.EndsWith("/" + (collectable * 2) + ")", popup.m_completenessDescLabel.text);
         Assert.True(popup.SelectDragonID > 0);
 
-        // An uncollected dragon: its reward is not open yet, so a tap shows what it would give.
-        var cell = popup.GetComponentsInChildren<CollectionCell>().First(c => c.gameObject.activeInHierarchy && !popup.isDragonCollect(c.Data.id));
+        // A dragon not collected at +4 yet: its reward is closed, so a tap shows what it would give.
+        var cell = popup.GetComponentsInChildren<CollectionCell>().First(c => c.gameObject.activeInHierarchy && popup.GetDragonCollectEnchant(c.Data.id) < 4);
         cell.onClick();
         Assert.Equal(cell.Data.id, popup.SelectDragonID);
         Assert.Equal(CollectionRewardUI.Animation.off, popup.m_rewardEnchant4UI.animation);
@@ -165,9 +165,15 @@ public class SocialTests : IDisposable
         Assert.Contains(colosseum.m_myRankingCell.m_scoreLabel.text, history.m_currentSeasonLabel.text);
         history.HideUI();
         colosseum.onClickRewardInfo();
-        GameSession.WaitPopup<RankingRewardPopup>().HideUI();
+        var rewards = GameSession.WaitPopup<RankingRewardPopup>();
+        EngineHost.RunFor(0.2f);
+        Assert.Equal(RankingRewardTable.Datas.Count, rewards.GetComponentsInChildren<RankingRewardCell>().Length);
+        rewards.HideUI();
         colosseum.onClickTierInfo();
-        GameSession.WaitPopup<ColosseumTierInfoPopup>().HideUI();
+        var tiers = GameSession.WaitPopup<ColosseumTierInfoPopup>();
+        EngineHost.RunFor(0.2f);
+        Assert.Equal(TierTable.Datas.Count, tiers.GetComponentsInChildren<ColosseumTierInfoCell>().Length);
+        tiers.HideUI();
 
         // Power: a refresh starts the cool-down.
         Tab(popup.m_tabMenu, 1);
