@@ -81,7 +81,7 @@ public class GameSession : IDisposable
             var nickname = Top as NicknamePopup;   // a new account names itself
             if (nickname != null) { nickname.m_input.value = "Tester"; nickname.onClickConfirm(); }
         }
-        Assert.True(EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 120), "the game never started; " + EngineHost.Errors.LastOrDefault() + " ws " + DDWebSocket.status + " alive " + DDWebSocket.Instance.socket.IsAlive + " top " + Top + " fc " + typeof(DDWWW).GetField("m_finishCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Singleton<DDWWW>.Instance));
+        Assert.True(EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 120), "the game never started; " + EngineHost.Errors.LastOrDefault() + ", socket " + DDWebSocket.status + ", top " + Top);
         Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() == null, 5), "the title never slid away");
     }
 

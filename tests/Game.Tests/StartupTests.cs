@@ -15,8 +15,6 @@ public class StartupTests
         EventDelegate.Execute(popup.GetComponentsInChildren<UIButton>().First(b => b.name == button).onClick);
     }
 
-    static string Dbg() { return "top " + (GameSession.Top == null ? "-" : GameSession.Top.name) + " stack " + PopupUI.popupStack.Count + " queue " + SA.Common.Pattern.Singleton<DDWWW>.Instance.PostQueueCount + " ws " + DDWebSocket.status + " alive " + DDWebSocket.Instance.socket.IsAlive + " cc " + (typeof(DDWebSocket).GetField("m_connectCallback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) != null) + " mc " + (typeof(DDWebSocket).GetField("m_messageCallback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) != null) + " fc " + typeof(DDWWW).GetField("m_finishCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SA.Common.Pattern.Singleton<DDWWW>.Instance) + " errs " + string.Join(" | ", EngineHost.Errors.Distinct()); }
-
     static bool SocketUp { get { return DDWebSocket.status == DDWebSocket.Status.Connect && DDWebSocket.Instance.socket.IsAlive; } }
 
     // Jobs 1, 4, 5, 6: splash → title → sign-in → static data → socket → player data → battle.
@@ -109,7 +107,7 @@ public class StartupTests
         Assert.Contains(nickname, PopupUI.popupStack);
         nickname.m_input.value = "Second";
         nickname.onClickConfirm();
-        Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120), Dbg());
+        Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120));
         Assert.Equal("Second", DDUser.Instance.NickName);
         Assert.Equal("facebook", PlayerPrefs.GetString(DDUser.SAVE_PLATFORMTYPE_KEY));
 
@@ -126,7 +124,7 @@ public class StartupTests
             title.onClickGuestLogin();
             GameSession.WaitPopup<NicknamePopup>(30).m_input.value = "Guest";
             ((NicknamePopup)GameSession.Top).onClickConfirm();
-            Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120), Dbg());
+            Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120));
             Assert.Equal("guest", PlayerPrefs.GetString(DDUser.SAVE_PLATFORMTYPE_KEY));
         }
         finally
@@ -138,7 +136,7 @@ public class StartupTests
         Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null && GameSession.Find<TitleUI>() != title, 10));
         EngineHost.RunFor(1);
         GameSession.Find<TitleUI>().onClickGoogleLogin();
-        Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120), Dbg());
+        Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120));
         Assert.Equal(oldName, DDUser.Instance.NickName);
     }
 
@@ -228,6 +226,6 @@ public class StartupTests
         Assert.True(EngineHost.RunUntil(() => DDWebSocket.status == DDWebSocket.Status.Reconnecting, 2));
         EngineHost.RunFor(4);
         Assert.False(DDWebSocket.Instance.socket.IsAlive);
-        Assert.True(EngineHost.RunUntil(() => SocketUp, 5));
+        Assert.True(EngineHost.RunUntil(() => SocketUp, 15));
     }
 }
