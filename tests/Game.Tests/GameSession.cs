@@ -71,7 +71,7 @@ public class GameSession : IDisposable
     {
         if (BattleStage.HasInstance && BattleStage.Instance.stageData != null && !Singleton<DDWWW>.Instance.isLoading) return;
         Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() != null, 20), "Lobby never opened");
-        EngineHost.RunFor(1);
+        EngineHost.RunFor(3);   // lets a closed socket's last events drain before the next sign-in
         var title = Find<TitleUI>();
         if (title.m_touchObject.activeSelf) title.onClick();   // a saved login: touch to start
         else
