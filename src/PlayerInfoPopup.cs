@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 public class PlayerInfoPopup : PopupUI
 {
-    public static string SAVE_SLEEP_TIMEOUT_KEY = "SaveSleepTimeoutKey";
     public static string[] RECORD_KEYS = { "totalWave", "maxEnchant", "pvpWinCount", "pvpLoseCount", "dragonCount" };
 
     public UILabel m_nameLabel;

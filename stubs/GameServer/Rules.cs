@@ -75,12 +75,6 @@ namespace GameServer
 			get { return Stages.Count == 0 ? 1 : Stages.Min(r => Tables.Id(r)); }
 		}
 
-		public static int NextStageId(int stageId)
-		{
-			List<int> ids = Stages.Select(r => Tables.Id(r)).Where(id => stageId < id).OrderBy(id => id).ToList();
-			return ids.Count == 0 ? stageId : ids[0];
-		}
-
 		/// <summary>A wave of the stage (battleinfo.monsters): the Stage row's monster ids, else the Monster table; gold, exp and drops from the rows, drops rolled on their rate.</summary>
 		public static List<Dictionary<string, object>> MakeWave(int stageId, int wave)
 		{
@@ -139,12 +133,6 @@ namespace GameServer
 		public static string StageType(int stageId)
 		{
 			return Tables.Str(Tables.Row("Stage", stageId), "StageType", "stageType", "Type");
-		}
-
-		public static int WavesOf(int stageId)
-		{
-			int waves = Tables.Int(Tables.Row("Stage", stageId), "Waves", "WaveCount", "Wave");
-			return 0 < waves ? waves : WavesPerStage;
 		}
 	}
 }

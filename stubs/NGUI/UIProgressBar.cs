@@ -7,12 +7,6 @@ public class UIProgressBar : MonoBehaviour
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	float mValue = 1f;
 
-	public float value
-	{
-		get { return mValue; }
-		set { Set(value); }
-	}
-
 	public void Set(float val, bool notify = true)
 	{
 		val = Mathf.Clamp01(val);

@@ -15,7 +15,5 @@ namespace Spine
 			this.duration = duration;
 		}
 
-		public string Name { get { return name; } }
-		public float Duration { get { return duration; } }
 	}
 }

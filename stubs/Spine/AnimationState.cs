@@ -20,7 +20,6 @@ namespace Spine
 		public AnimationState(AnimationStateData data) { this.data = data; }
 
 		public AnimationStateData Data { get { return data; } }
-		public float TimeScale { get { return timeScale; } set { timeScale = value; } }
 
 		public TrackEntry GetCurrent(int trackIndex)
 		{

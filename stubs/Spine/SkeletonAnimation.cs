@@ -8,8 +8,6 @@ namespace Spine.Unity
 		public AnimationState state;
 		public float timeScale = 1f;
 
-		public AnimationState AnimationState { get { Initialize(false); return state; } }
-
 		public override void Initialize(bool overwrite)
 		{
 			if (valid && !overwrite) return;

@@ -9,7 +9,6 @@ namespace Spine
 	{
 		public string name;
 		public Skin(string name) { this.name = name; }
-		public string Name { get { return name; } }
 	}
 
 	public class Attachment

@@ -17,12 +17,9 @@ namespace Spine
 		public event AnimationState.TrackEntryDelegate Start, End, Complete;
 		public event AnimationState.TrackEntryEventDelegate Event;
 
-		public Animation Animation { get { return animation; } }
-		public bool Loop { get { return loop; } set { loop = value; } }
 		public float TrackTime { get { return trackTime; } set { trackTime = value; } }
 		// Looping entries never end; the others end with their animation.
 		public float TrackEnd { get { return trackEnd; } set { trackEnd = value; } }
-		public float TimeScale { get { return timeScale; } set { timeScale = value; } }
 
 		internal void OnStart() { if (Start != null) Start(this); }
 		internal void OnEnd() { if (End != null) End(this); }

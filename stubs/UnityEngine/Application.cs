@@ -8,9 +8,6 @@ namespace UnityEngine
         public static RuntimePlatform platform => EngineHost.Platform;
         public static SystemLanguage systemLanguage => EngineHost.SystemLanguage;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static string version => EngineHost.Version;
         public static string persistentDataPath => Dir("persistent");
         public static string temporaryCachePath => Dir("cache");
 

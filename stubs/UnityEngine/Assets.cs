@@ -10,7 +10,6 @@ namespace UnityEngine
         readonly byte[] m_bytes;
         public TextAsset() : this(new byte[0]) { }
         internal TextAsset(byte[] bytes) { m_bytes = bytes; }
-        public byte[] bytes => m_bytes;
         public string text
         {
             get
@@ -31,7 +30,6 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public class Sprite : Object
@@ -47,18 +45,13 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length => 0f;
     }
 
     public class Material : Object
     {
         readonly Dictionary<string, int> m_ints = new Dictionary<string, int>();
         public Material() { }
-        public Material(Material source) { if (source != null) { name = source.name; foreach (var p in source.m_ints) m_ints[p.Key] = p.Value; } }
-        public Texture mainTexture { get; set; }
-        public Color color { get; set; } = Color.white;
         public void SetInt(string name, int value) => m_ints[name] = value;
-        public int GetInt(string name) => m_ints.TryGetValue(name, out int v) ? v : 0;
     }
 
     public class ScriptableObject : Object

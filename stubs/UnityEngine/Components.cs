@@ -11,9 +11,7 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
-        public int cullingMask = -1;
         public Rect rect = new Rect(0, 0, 1, 1);
 
         // The first enabled, active camera tagged "MainCamera".
@@ -28,8 +26,6 @@ namespace UnityEngine
         }
 
         public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         float HalfHeight(float z) => orthographic ? orthographicSize : Math.Abs(z) * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
 
@@ -46,7 +42,6 @@ namespace UnityEngine
             Vector3 local = new Vector3((v.x - 0.5f) * 2f * h * aspect, (v.y - 0.5f) * 2f * h, v.z);
             return transform.position + transform.rotation * local;
         }
-        public Vector3 WorldToScreenPoint(Vector3 position) { Vector3 v = WorldToViewportPoint(position); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
         public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
         public Ray ScreenPointToRay(Vector3 position)
         {
@@ -58,11 +53,8 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
-        public Material material { get; set; } = new Material();
-        public Material sharedMaterial { get => material; set => material = value; }
     }
 
     public class MeshRenderer : Renderer { }
@@ -70,7 +62,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public class ParticleSystem : Component
@@ -90,7 +81,6 @@ namespace UnityEngine
         float m_playedAt;
 
         public MainModule main => new MainModule(this);
-        public bool isPlaying => m_playing && (m_loop || Time.time - m_playedAt < m_duration);
         public bool IsAlive() => m_playing && (m_loop || Time.time - m_playedAt < m_duration + m_startLifetime);
         public void Play() { foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) { p.m_playing = true; p.m_playedAt = Time.time; } }
         public void Stop() { foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.m_playing = false; }
@@ -101,7 +91,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop, mute;
+        public bool loop;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
@@ -110,15 +100,11 @@ namespace UnityEngine
 
     public sealed class Animation : Behaviour, IEnumerable
     {
-        public bool isPlaying { get; private set; }
-        public bool Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
         public IEnumerator GetEnumerator() => new object[0].GetEnumerator();
     }
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public Bounds bounds => new Bounds(transform.position, Vector3.zero);
         // The stand-in has no physics: rays hit nothing.
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default(RaycastHit); return false; }
@@ -126,8 +112,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
-        public Vector2 offset;
     }
 
     public class BoxCollider2D : Collider2D

@@ -13,11 +13,9 @@ namespace UnityEngine
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
         static readonly List<Object> s_destroyQueue = new List<Object>();
-        static readonly List<KeyValuePair<float, Object>> s_timedDestroys = new List<KeyValuePair<float, Object>>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
         internal static string s_pendingScene;
-        internal static string s_activeScene = "";
 
         class InvokeEntry { public MonoBehaviour target; public string method; public float time, repeat; }
 
@@ -76,18 +74,6 @@ namespace UnityEngine
                 if (firstOnly && result.Count > 0) break;
             }
             return result;
-        }
-
-        internal static GameObject FindGameObject(string name)
-        {
-            if (name.Contains("/"))
-            {
-                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                GameObject r = s_objects.Find(g => !g.m_destroyed && g.transform.m_parent == null && g.name == parts[0] && g.activeInHierarchy);
-                Transform t = r?.transform.Find(parts[1]);
-                return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
-            }
-            return s_objects.Find(g => !g.m_destroyed && g.name == name && g.activeInHierarchy);
         }
 
         // ---- lifecycle ----
@@ -283,7 +269,6 @@ namespace UnityEngine
             if (obj == null) return;
             if (!s_destroyQueue.Contains(obj)) s_destroyQueue.Add(obj);
         }
-        internal static void DestroyAfter(Object obj, float t) => s_timedDestroys.Add(new KeyValuePair<float, Object>(Time.time + t, obj));
 
         internal static void DestroyNow(Object obj)
         {
@@ -342,8 +327,6 @@ namespace UnityEngine
 
         static void RunDestroys()
         {
-            for (int i = s_timedDestroys.Count - 1; i >= 0; i--)
-                if (Time.time >= s_timedDestroys[i].Key) { s_destroyQueue.Add(s_timedDestroys[i].Value); s_timedDestroys.RemoveAt(i); }
             while (s_destroyQueue.Count > 0)
             {
                 Object o = s_destroyQueue[0];
@@ -376,7 +359,6 @@ namespace UnityEngine
             s_pendingScene = null;
             foreach (GameObject go in s_objects.ToArray())
                 if (!go.m_destroyed && go.transform.m_parent == null && !go.m_dontDestroy) DestroyNow(go);
-            s_activeScene = name;
             try { s_scenes[name](); }
             catch (Exception e) { Debug.LogException(e); }
         }
@@ -421,9 +403,7 @@ namespace UnityEngine
             s_coroutines.Clear();
             s_invokes.Clear();
             s_destroyQueue.Clear();
-            s_timedDestroys.Clear();
             s_pendingScene = null;
-            s_activeScene = "";
         }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.Android;
         public static SystemLanguage SystemLanguage { get; set; } = SystemLanguage.English;
-        public static string Version { get; set; } = "1.0.0";
         public static bool LogToConsole { get; set; } = true;
         public static List<string> Errors { get; } = new List<string>();
         public static List<string> OpenedUrls { get; } = new List<string>();
@@ -86,7 +85,6 @@ namespace UnityEngine
         }
 
         public static void SendApplicationPause(bool paused) => Engine.Broadcast("OnApplicationPause", paused);
-        public static void SendApplicationFocus(bool focused) => Engine.Broadcast("OnApplicationFocus", focused);
         public static void SendApplicationQuit() => Engine.Broadcast("OnApplicationQuit", null);
 
         public static void PressKey(KeyCode key) => Input.PressKey(key);

@@ -12,7 +12,6 @@ namespace UnityEngine
         internal bool m_destroyed;
 
         public virtual string name { get => m_name; set => m_name = value; }
-        public int GetInstanceID() => m_instanceId;
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.m_destroyed;
         public static implicit operator bool(Object o) => !IsNull(o);
@@ -27,20 +26,14 @@ namespace UnityEngine
         public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
 
         public static void Destroy(Object obj) => Engine.DestroyLater(obj);
-        public static void Destroy(Object obj, float t) { if (t <= 0f) Engine.DestroyLater(obj); else Engine.DestroyAfter(obj, t); }
         public static void DestroyObject(Object obj) => Destroy(obj);
-        public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
 
         public static Object FindObjectOfType(Type type) => Engine.FindObjects(type, true).Find(_ => true);
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type, false).ToArray();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T), false).ConvertAll(o => (T)o).ToArray();
 
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent);
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
         static readonly string[] s_textExtensions = { ".json", ".txt", ".bytes", ".csv", ".xml" };
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         public static Object Load(string path, Type systemTypeInstance)
@@ -51,12 +50,6 @@ namespace UnityEngine
             Object o = (Object)Activator.CreateInstance(type, true);
             o.name = name;
             return o;
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            T one = Load<T>(path);
-            return one != null ? new[] { one } : new T[0];
         }
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();

@@ -21,7 +21,6 @@ namespace UnityEngine
         bool m_done;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -65,7 +64,6 @@ namespace UnityEngine
 
         public string url { get; }
         public bool isDone => m_done;
-        public float progress => m_done ? 1f : 0f;
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
         public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
@@ -115,7 +113,6 @@ namespace UnityEngine
         bool m_multipart;
 
         public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, byte[]>(fieldName, Encoding.UTF8.GetBytes(value ?? ""))); m_fileNames.Add(null); }
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
         public void AddBinaryData(string fieldName, byte[] contents) => AddBinaryData(fieldName, contents, "file.dat");
         public void AddBinaryData(string fieldName, byte[] contents, string fileName)
         {

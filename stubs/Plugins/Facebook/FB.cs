@@ -20,12 +20,10 @@ namespace Facebook.Unity
 	public interface IResult
 	{
 		string Error { get; }
-		string RawResult { get; }
 	}
 
 	public interface ILoginResult : IResult
 	{
-		AccessToken AccessToken { get; }
 	}
 
 	public interface IGraphResult : IResult
@@ -49,8 +47,6 @@ namespace Facebook.Unity
 	internal class FBResult : ILoginResult, IGraphResult
 	{
 		public string Error { get; set; }
-		public string RawResult { get; set; }
-		public AccessToken AccessToken { get; set; }
 	}
 
 	public static class FB
@@ -79,8 +75,6 @@ namespace Facebook.Unity
 			{
 				string userId = "fb" + SystemInfo.deviceUniqueIdentifier;
 				AccessToken.CurrentAccessToken = new AccessToken(userId, "token-" + userId);
-				result.AccessToken = AccessToken.CurrentAccessToken;
-				result.RawResult = "{\"user_id\":\"" + userId + "\"}";
 			}
 			if (callback != null)
 			{
@@ -99,14 +93,6 @@ namespace Facebook.Unity
 			if (!IsLoggedIn)
 			{
 				result.Error = "not logged in";
-			}
-			else if (query.Contains("/friends"))
-			{
-				result.RawResult = "{\"data\":[]}";
-			}
-			else
-			{
-				result.RawResult = "{\"id\":\"" + AccessToken.CurrentAccessToken.UserId + "\",\"name\":\"Player\"}";
 			}
 			if (callback != null)
 			{

@@ -25,6 +25,5 @@ namespace SA.Common.Pattern
 			}
 		}
 
-		public static bool HasInstance { get { return s_instance != null; } }
 	}
 }
