@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public class DragonDispositionCell : MonoBehaviour
 {
+    [HideInInspector]
     public int index { get; protected set; }
 
     public UILabel m_enchantLabel;

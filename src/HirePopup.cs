@@ -26,6 +26,7 @@ public class HirePopup : PopupUI
 
 		private bool m_enabled = true;
 
+		[HideInInspector]
 		public bool Enabled {
 				get {
 						return m_enabled;

@@ -25,8 +25,10 @@ public class InventoryCell : AbstractInventoryCell
     public SkeletonAnimation m_itemOpenEffect;
     public UILabel m_useLabel;
 	
+    [HideInInspector]
     public int Row         { get { return Data.Row; } }
 	
+    [HideInInspector]
     public int Col         { get { return Data.Col; } }
 	
     [HideInInspector]

@@ -10,7 +10,7 @@ public class SelectedSpiritCell : RHMonoBehaviour{
 
     InventoryData m_data;
     public InventoryData Data { get { return m_data; } }
-    public int Index { get; protected set; }
+    [HideInInspector] public int Index { get; protected set; }
     [HideInInspector] public CellStatus cellStats = CellStatus.Hide;
 
     public void SetIndex(int v) {
