@@ -1,4 +1,4 @@
-// Stand-in for NGUI's EventDelegate: a callback or a (target, method name) pair, run by reflection.
+// Stand-in for NGUI's EventDelegate: a callback or a (target, method name, parameters) triple, run by reflection.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -8,14 +8,28 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
+	// An argument of the method: an object of the view (a GameObject stands for its component of the parameter's type).
+	[System.Serializable]
+	public class Parameter
+	{
+		public Object obj;
+		public Parameter(Object obj) { this.obj = obj; }
+	}
+
 	public MonoBehaviour target;
 	public string methodName;
 	public bool oneShot;
+	[SerializeField] Parameter[] mParameters = new Parameter[0];
 	Callback mCallback;
 
 	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; }
-	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+	public EventDelegate(MonoBehaviour target, string methodName, params Object[] parameters)
+	{
+		this.target = target;
+		this.methodName = methodName;
+		mParameters = System.Array.ConvertAll(parameters, o => new Parameter(o));
+	}
 
 	public bool Execute()
 	{
@@ -27,14 +41,21 @@ public class EventDelegate
 		if (target == null || string.IsNullOrEmpty(methodName)) return false;
 		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
 		{
-			MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
+			MethodInfo m = System.Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), x => x.Name == methodName && x.GetParameters().Length == mParameters.Length);
 			if (m != null)
 			{
-				m.Invoke(target, null);
+				ParameterInfo[] types = m.GetParameters();
+				object[] args = new object[types.Length];
+				for (int i = 0; i < args.Length; i++)
+				{
+					GameObject go = mParameters[i].obj as GameObject;
+					args[i] = go != null && typeof(Component).IsAssignableFrom(types[i].ParameterType) ? go.GetComponent(types[i].ParameterType) : (object)mParameters[i].obj;
+				}
+				m.Invoke(target, args);
 				return true;
 			}
 		}
-		Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + "()");
+		Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + " with " + mParameters.Length + " parameters");
 		return false;
 	}
 

@@ -13,7 +13,7 @@ public class SocialTests : IDisposable
     public SocialTests(GameSession game) { game.EnterGame(); Home(); }
     public void Dispose() { Home(); }
 
-    static void Tab(dhToggleButtonsB menu, int index) { menu.onClick(menu.m_buttons[index]); }
+    static void Tab(dhToggleButtonsB menu, int index) { menu.m_buttons[index].GetComponent<UIButton>().OnClick(); }
     static void Until(Func<bool> cond, string what, float seconds = 20)
     {
         Assert.True(EngineHost.RunUntil(cond, seconds), what + "; top: " + (GameSession.Top ? GameSession.Top.name : "none") + "; " + EngineHost.Errors.LastOrDefault());

@@ -123,7 +123,7 @@ public class SpiritShopTests : IDisposable
             int before = SpiritCount;
             UI_Singleton<GameLayer>.Instance.onClickSpiritGacha();
             var gacha = Popup<SpiritGachaPopup>();
-            gacha.onClickButton(gacha.m_buttons[1]);
+            Assert.True(Program.Tap("Buttons1"));
             Popup<GainSpiritGachaPopup>();
             Assert.True(SpiritCount > before);
             Close();
@@ -177,7 +177,7 @@ public class SpiritShopTests : IDisposable
         UI_Singleton<GameLayer>.Instance.onClickSpiritGacha();
         var gacha = Popup<SpiritGachaPopup>();
         Assert.Equal("900", gacha.m_buttons[3].m_valueLabel.text);
-        gacha.onClickButton(gacha.m_buttons[3]);
+        Assert.True(Program.Tap("Buttons3"));
         var gain = Popup<GainSpiritGachaPopup>();
         Assert.Equal(cash - 900, Wealth.Instance.Cash);
         Assert.Equal(before + 10, SpiritCount);
