@@ -232,7 +232,7 @@ public class SocialTests : IDisposable
         menu = GameSession.WaitPopup<ColosseumMenuPopup>();
         menu.onClickJoinRoom();
         var join = GameSession.WaitPopup<ColosseumJoinPopup>();
-        join.m_label.text = record.EnemyUserID.ToString();
+        join.GetComponentInChildren<UIInput>().value = record.EnemyUserID.ToString();
         join.onClick();
         GameSession.WaitPopup<ColosseumFriendlyResultPopup>(120).onClickToMain();
         GameSession.WaitPopup<ColosseumMenuPopup>().onClickRanking();
