@@ -1,4 +1,4 @@
-// Stand-in for Unity's built-in components (Camera, renderers, particles, audio, animation, colliders, TextMesh): they hold what code sets; nothing draws or plays.
+// Stand-in for Unity's built-in components (Camera, renderers, particles, audio, animation, colliders, TextMesh): they hold what code sets; nothing draws or plays; a collider's Raycast tests its bounds.
 using System;
 using System.Collections;
 
@@ -105,9 +105,37 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
-        // The stand-in has no physics: rays hit nothing.
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default(RaycastHit); return false; }
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+
+        // The ray against the collider's bounds (slab test); the hit is the nearest point in front of the ray's origin.
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default(RaycastHit);
+            Bounds b = bounds;
+            float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z };
+            float[] min = { b.min.x, b.min.y, b.min.z }, max = { b.max.x, b.max.y, b.max.z };
+            float near = 0f, far = maxDistance;
+            for (int i = 0; i < 3; i++)
+            {
+                if (d[i] == 0f)
+                {
+                    if (o[i] < min[i] || o[i] > max[i]) return false;
+                    continue;
+                }
+                float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+            }
+            hitInfo.distance = near;
+            return near <= far;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center = Vector3.zero;
+        public Vector3 size = Vector3.one;
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale));
     }
 
     public class Collider2D : Behaviour

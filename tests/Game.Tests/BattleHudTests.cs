@@ -26,6 +26,15 @@ public class BattleHudTests
 
     static T Popup<T>() where T : PopupUI { return GameSession.WaitPopup<T>(); }
 
+    // A mouse press and release at a screen point.
+    static void Click(Vector3 screen)
+    {
+        EngineHost.SetMouse(screen, true);
+        EngineHost.RunFor(0.2f);
+        EngineHost.SetMouse(screen, false);
+        EngineHost.RunFor(0.2f);
+    }
+
     // True when text holds the LangPack text `key` (in the current language) with any arguments.
     static bool Says(string text, string key)
     {
@@ -266,8 +275,8 @@ public class BattleHudTests
         if (caught) Assert.Contains(DDUser.Instance.InventoryDatas.Values, d => d.Unit && d.Unit.CapturedStageID == Stage.stageData.id);
     }
 
-    // Job 16: the gold egg floats in on a battle (cool-down over), a tap asks to watch the ad; declined, the
-    // egg stays; the watched ad is rewarded by the server (a supply box); the egg then stays away for the cool-down.
+    // Job 16: the gold egg floats in on a battle (cool-down over), a mouse press on it (not beside it) asks to watch the ad;
+    // declined, the egg stays; the watched ad is rewarded by the server (a supply box); the egg then stays away for the cool-down.
     [Fact]
     public void GoldEggAdRewardsSupplyBox()
     {
@@ -276,7 +285,11 @@ public class BattleHudTests
         Assert.True(Wait(() => Stage.adObj.isReadyAD, 5), "the egg never landed");
         int views = DDUser.Instance.GoldEggAdvertisement.viewCount;
         int boxes = DDUser.Instance.GetInventoryItemCount(ItemType.LuckyBox);
-        Stage.adObj.OnClick();
+        Vector3 egg = Camera.main.WorldToViewportPoint(Stage.adObj.transform.position);
+        egg = new Vector3(egg.x * Screen.width, egg.y * Screen.height);
+        Click(egg + new Vector3(0, Screen.height / 4f));
+        Assert.False(GameSession.Top is AdvertisementConfirmPopup, "a press beside the egg opened the ad");
+        Click(egg);
         Popup<AdvertisementConfirmPopup>().OnClickCancel();
         EngineHost.RunFor(1);
         Assert.True(Stage.adObj.isShow && Stage.adObj.isReadyAD, "declined: the egg stays for another tap");
