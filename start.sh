@@ -4,12 +4,14 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export GAME_SERVER_PORT="${GAME_SERVER_PORT:-5080}"
-dotnet build Game.slnx -v q -nologo >/dev/null
+build=$(dotnet build Game.slnx -v q -nologo 2>&1) || { grep -E ": error " <<<"$build" | sort -u || echo "$build"; echo "start.sh: the build failed"; exit 1; }
 # The server keeps its players beside the host's PlayerPrefs, so a saved login finds its account again.
 data="${UNITY_STANDIN_DATA:-${TMPDIR:-/tmp}/unity-standin/Game}"
 mkdir -p "$data"
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --port "$GAME_SERVER_PORT" --state "$data/server-state.json" &
+dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --port "$GAME_SERVER_PORT" --state "$data/server-state.json" >"$data/server.log" 2>&1 &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
-for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/"$GAME_SERVER_PORT") 2>/dev/null && break; sleep 0.2; done
+listening=
+for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/"$GAME_SERVER_PORT") 2>/dev/null && { listening=1; break; }; sleep 0.2; done
+[ -n "$listening" ] || { cat "$data/server.log"; echo "start.sh: the server stand-in never listened on 127.0.0.1:$GAME_SERVER_PORT"; exit 1; }
 dotnet examples/Host/bin/Debug/net10.0/Host.dll "$@"

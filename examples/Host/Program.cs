@@ -45,13 +45,32 @@ public static class Program
 
     static void Fail(string why) { throw new Exception(why); }
 
-    // Taps the button whose object is called `name`: runs its onClick handlers as NGUI would.
+    // What a player can touch: the top popup or, with none, the screen below the popups (the title or the HUD).
+    static IEnumerable<T> OnScreen<T>() where T : Component
+    {
+        Component top = (Component)PopupUI.popupStack.LastOrDefault() ?? UnityEngine.Object.FindObjectOfType<TitleUI>();
+        if (top != null) return top.GetComponentsInChildren<T>();
+        return UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy && c.GetComponentInParent<PopupUI>() == null);
+    }
+
+    // Taps the button on screen whose object is called `name`: runs its onClick handlers as NGUI would.
     public static bool Tap(string name)
     {
-        var button = UnityEngine.Object.FindObjectsOfType<UIButton>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.name == name);
+        var button = OnScreen<UIButton>().FirstOrDefault(b => b.isEnabled && b.name == name);
         if (button == null) return false;
-        EventDelegate.Execute(button.onClick);
+        button.OnClick();
         return true;
+    }
+
+    // Prints the screen: its name, the texts of its active labels, its buttons and inputs.
+    static void Show()
+    {
+        Component top = (Component)PopupUI.popupStack.LastOrDefault() ?? UnityEngine.Object.FindObjectOfType<TitleUI>();
+        Console.WriteLine("== " + (top != null ? top.name : "HUD") + " ==");
+        Console.WriteLine("labels: " + string.Join(" | ", OnScreen<UILabel>().Select(l => (l.text ?? "").Replace('\n', ' ').Trim()).Where(t => t.Length > 0)));
+        Console.WriteLine("buttons: " + string.Join(", ", OnScreen<UIButton>().Where(b => b.isEnabled).Select(b => b.name).Distinct()));
+        var inputs = OnScreen<UIInput>().Select(i => i.name + " \"" + i.value + "\"").ToList();
+        if (inputs.Count > 0) Console.WriteLine("inputs: " + string.Join(", ", inputs));
     }
 
     static int Script()
@@ -93,17 +112,26 @@ public static class Program
         }
     }
 
-    // Each line typed names a button to tap; "wait N" steps N seconds; "quit" ends.
+    // Each line typed names a button to tap; "type INPUT TEXT" fills an input; "wait N" steps N seconds; "quit" ends.
     static int Interactive()
     {
-        Console.WriteLine("Type a button's name to tap it, 'wait N' to run N seconds, 'quit' to end.");
+        Console.WriteLine("Type a button's name to tap it, 'type INPUT TEXT' to fill an input, 'wait N' to run N seconds, 'quit' to end.");
         EngineHost.RunFor(3);
+        Show();
         string line;
-        while ((line = Console.ReadLine()) != null && line != "quit")
+        while ((line = Console.ReadLine()) != null && (line = line.Trim()) != "quit")
         {
-            if (line.StartsWith("wait ")) EngineHost.RunFor(float.Parse(line.Substring(5)));
-            else Console.WriteLine(Tap(line.Trim()) ? "tapped " + line : "no active button " + line);
-            EngineHost.RunFor(0.5f);
+            string[] words = line.Split(new[] { ' ' }, 3);
+            if (words[0] == "wait" && words.Length > 1) EngineHost.RunFor(float.Parse(words[1]));
+            else if (words[0] == "type" && words.Length > 2)
+            {
+                var input = OnScreen<UIInput>().FirstOrDefault(i => i.name == words[1]);
+                if (input != null) input.value = words[2];
+                else Console.WriteLine("no input " + words[1]);
+            }
+            else if (!Tap(line)) Console.WriteLine("no active button " + line);
+            EngineHost.RunFor(1);
+            Show();
         }
         return 0;
     }
