@@ -180,6 +180,7 @@ namespace GameServer
 				p.FriendRequests.UnionWith(Server.Players.Where(x => x.Bot).Take(1).Select(x => x.Id));
 			}
 			c.Player = p;
+			p.AwayMinutes = (int)(DateTime.UtcNow - p.LastVisit).TotalMinutes;
 			c.Result["login"] = string.IsNullOrEmpty(p.Nickname) ? 0 : 1;
 		}
 
@@ -261,23 +262,34 @@ namespace GameServer
 		{
 			Player p = c.Player;
 			DateTime today = DateTime.UtcNow.Date;
+			if (0 < p.AwayMinutes)
+			{
+				// The connect bonus for the minutes since the last visit: 10 gold a minute, an egg piece an hour, a scroll every 4 hours.
+				int away = p.AwayMinutes;
+				p.AwayMinutes = 0;
+				c.Result["duration"] = away;
+				c.Result["bonusGold"] = 10 * away;
+				c.Result["bonusWhiteEgg"] = away / 60;
+				c.Result["bonusEnchantScroll"] = away / 240;
+				Grant(c, MessageTakeType.gold, 0, 10 * away, 0);
+				if (60 <= away) Grant(c, MessageTakeType.item, Config.ITEM_ID_EGG_PIECE, away / 60, 0);
+				if (240 <= away) Grant(c, MessageTakeType.item, ItemIdOfType("Enchant"), away / 240, 0);
+			}
 			if (p.LastAttend < today)
 			{
-				c.Result["duration"] = p.LastAttend == today.AddDays(-1) ? p.AttendanceCount + 1 : 1;
-				p.LastAttend = today;
-				p.AttendanceCount++;
+				// The day of a streak of days in a row, from 1 again after a missed day or the table's last day.
 				List<Dictionary<string, object>> rows = Tables.Rows("Attendance");
+				p.AttendanceCount = p.LastAttend == today.AddDays(-1) && p.AttendanceCount < rows.Count ? p.AttendanceCount + 1 : 1;
+				p.LastAttend = today;
 				if (0 < rows.Count)
 				{
-					Dictionary<string, object> row = rows[(p.AttendanceCount - 1) % rows.Count];
+					Dictionary<string, object> row = rows[p.AttendanceCount - 1];
 					MessageTakeType type;
 					if (!Enum.TryParse(Tables.Str(row, "RewardType"), true, out type))
 					{
 						type = (MessageTakeType)Tables.Int(row, "RewardType");
 					}
-					int before = (int)p.Gold;
 					Grant(c, type, Tables.Int(row, "RewardId"), Math.Max(1, Tables.Int(row, "RewardValue")), Tables.Int(row, "Reinforcement"));
-					c.Result["bonusGold"] = (int)p.Gold - before;
 				}
 			}
 			c.Result["attendanceCount"] = p.AttendanceCount;
@@ -305,11 +317,15 @@ namespace GameServer
 				return;
 			}
 			int limit = Tables.Int(row, "limitCount");
-			int views;
-			p.AdViews.TryGetValue(id, out views);
+			int views = ViewsToday(p, id);
 			if (0 < limit && limit <= views)
 			{
 				Refuse(c, "AdvertisementLimit");
+				return;
+			}
+			if (p.AdDates.ContainsKey(id) && DateTime.UtcNow < p.AdDates[id].AddMinutes(Tables.Int(row, "CoolTime")))
+			{
+				Refuse(c, "AdvertisementCoolTime");
 				return;
 			}
 			p.AdViews[id] = views + 1;
@@ -328,11 +344,17 @@ namespace GameServer
 		/// <summary>An ad's viewing counters (the client's Lorneren.Advertisement); lastViewDate only once viewed.</summary>
 		static Dictionary<string, object> AdJson(Player p, int id)
 		{
-			int views;
-			p.AdViews.TryGetValue(id, out views);
-			Dictionary<string, object> json = new Dictionary<string, object> { { "id", id }, { "viewCount", views } };
+			Dictionary<string, object> json = new Dictionary<string, object> { { "id", id }, { "viewCount", ViewsToday(p, id) } };
 			if (p.AdDates.ContainsKey(id)) json["lastViewDate"] = Player.Date(p.AdDates[id]);
 			return json;
+		}
+
+		/// <summary>The views of an ad counted today: the daily limit starts again on a new (UTC) day.</summary>
+		static int ViewsToday(Player p, int id)
+		{
+			int views;
+			p.AdViews.TryGetValue(id, out views);
+			return p.AdDates.ContainsKey(id) && p.AdDates[id].Date < DateTime.UtcNow.Date ? 0 : views;
 		}
 
 		static void SlotPrice(Player p, Dictionary<string, object> result)

@@ -36,11 +36,13 @@ namespace GameServer
 		static List<object> Quests(Player p)
 		{
 			List<object> list = new List<object>();
+			// Quests are shown and paid on the normal stages only, not in a dungeon or the tower.
+			if (Rules.StageType(p.StageId) != "None") return list;
 			foreach (int monsterId in Rules.MakeWave(p.StageId, 1).Select(m => (int)m["monsterId"]).Distinct().Take(3))
 			{
 				int kills;
 				p.Kills.TryGetValue(monsterId, out kills);
-				list.Add(new Dictionary<string, object> { { "monsterId", monsterId }, { "count", Math.Min(kills, QuestTarget) }, { "success", QuestTarget <= kills }, { "rewardGold", 100 * p.StageId } });
+				list.Add(new Dictionary<string, object> { { "monsterId", monsterId }, { "count", QuestTarget }, { "success", QuestTarget <= kills }, { "rewardGold", 100 * p.StageId } });
 			}
 			return list;
 		}
@@ -403,14 +405,14 @@ namespace GameServer
 					int materialId = 0 < material[0] ? material[0] : Tables.Id(source);
 					int need = Math.Max(1, 1 < material.Count ? material[1] : 1);
 					bool ad = c.Request.GetBoolean("viewAd");
-					int views;
-					p.AdViews.TryGetValue(Config.ADVERTISEMENT_ITEM_COMBINE_ID, out views);
+					int views = ViewsToday(p, Config.ADVERTISEMENT_ITEM_COMBINE_ID);
 					if (p.Count("item", materialId) < need) { Refuse(c, "LackItemDesc"); return; }
 					if (ad && Tables.Int(Tables.Row("Advertisement", Config.ADVERTISEMENT_ITEM_COMBINE_ID), "limitCount") <= views) { Refuse(c, "AdvertisementLimit"); return; }
 					if (!ad && !p.Pay(PriceType.gold, Tables.Int(target, "CombinePrice"))) { Refuse(c, "LackGoldDesc"); return; }
 					if (ad)
 					{
 						p.AdViews[Config.ADVERTISEMENT_ITEM_COMBINE_ID] = views + 1;
+						p.AdDates[Config.ADVERTISEMENT_ITEM_COMBINE_ID] = DateTime.UtcNow;
 						c.Result["ad"] = new List<object> { new Dictionary<string, object> { { "id", Config.ADVERTISEMENT_ITEM_COMBINE_ID }, { "viewCount", views + 1 }, { "lastViewDate", Player.Date(DateTime.UtcNow) } } };
 					}
 					p.Take(materialId, need, c.Changes);

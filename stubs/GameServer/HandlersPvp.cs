@@ -86,16 +86,36 @@ namespace GameServer
 			return records;
 		}
 
-		/// <summary>Points and streak after a ranked match; the history row shows the opponent with this player's result.</summary>
+		static int s_pvpLogId;
+
+		/// <summary>
+		/// Points, streak, best rank and last result after a ranked match; the history row shows the opponent with this player's
+		/// result. The log keeps both teams (and results) under its id for the ranking log.
+		/// </summary>
 		static void Score(Player p, bool win, Player enemy)
 		{
 			if (win) { p.Win++; p.PvpPoint += 20; p.WinningStreak++; }
 			else { p.Lose++; p.PvpPoint = Math.Max(0, p.PvpPoint - 10); p.WinningStreak = 0; }
+			foreach (Player x in new[] { p, enemy }) x.BestRank = Math.Min(x.BestRank, Ranked(y => y.PvpPoint).IndexOf(x) + 1);
+			p.LastPvpLogId = ++s_pvpLogId;
+			p.LastPvpResult = win ? "win" : "lose";
+			p.PvpTeams[p.LastPvpLogId] = LoggedTeam(p, p.LastPvpResult);
+			enemy.PvpTeams[p.LastPvpLogId] = LoggedTeam(enemy, win ? "lose" : "win");
 			Dictionary<string, object> log = enemy.RankingJson(Ranked(x => x.PvpPoint).IndexOf(enemy) + 1);
-			log["pvpLogId"] = p.PvpLogs.Count + 1;
+			log["lastPvpLogId"] = p.LastPvpLogId;
 			log["pvpResult"] = win ? "win" : "lose";
 			log["pvpPoint"] = p.PvpPoint;
 			p.PvpLogs.Insert(0, log);
+		}
+
+		static Dictionary<string, object> LoggedTeam(Player p, string result)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "pvpResult", result },
+				{ "pvpDragonSlotHistory", p.CurrentDragonSlots.OrderBy(s => s.Key).Select(s => p.Find("dragon", s.Value)).Where(d => d != null).Select(d => (object)p.Json(d)).ToList() },
+				{ "pvpItemSlotHistory", p.ItemSlots.Where(s => p.Find("item", s.Value) != null).ToDictionary(s => "slot" + (s.Key + 1), s => (object)p.Find("item", s.Value).Id) },
+			};
 		}
 	}
 }

@@ -70,7 +70,7 @@ namespace GameServer
 			Grant(c, MessageTakeType.dragon, hire.DragonId, 1, hire.Reinforcement);
 		}
 
-		static List<Player> Ranked(Func<Player, double> score)
+		public static List<Player> Ranked(Func<Player, double> score)
 		{
 			return Server.Players.Where(p => !string.IsNullOrEmpty(p.Nickname)).OrderByDescending(score).ThenBy(p => p.Id).ToList();
 		}
@@ -107,8 +107,7 @@ namespace GameServer
 					hire.Persuade--;
 					if (c.Request.GetBoolean("viewAd"))
 					{
-						int views;
-						c.Player.AdViews.TryGetValue(Config.ADVERTISEMENT_HIRE_ID, out views);
+						int views = ViewsToday(c.Player, Config.ADVERTISEMENT_HIRE_ID);
 						c.Player.AdViews[Config.ADVERTISEMENT_HIRE_ID] = views + 1;
 						c.Player.AdDates[Config.ADVERTISEMENT_HIRE_ID] = DateTime.UtcNow;
 						c.Result["ad"] = new List<object> { new Dictionary<string, object> { { "id", Config.ADVERTISEMENT_HIRE_ID }, { "viewCount", views + 1 }, { "lastViewDate", Player.Date(DateTime.UtcNow) } } };
@@ -197,9 +196,9 @@ namespace GameServer
 					Player p = c.Player;
 					Dictionary<string, object> now = p.RankingJson(Ranked(x => x.PvpPoint).IndexOf(p) + 1);
 					now["playCount"] = p.Win + p.Lose;
-					now["bestRank"] = now["rank"];
+					p.BestRank = Math.Min(p.BestRank, (int)now["rank"]);
+					now["bestRank"] = p.BestRank;
 					c.Result["nowPvpInfo"] = now;
-					c.Result["prevPvpInfo"] = now;
 					c.Result["historys"] = p.PvpLogs.Cast<object>().ToList();
 				} },
 			{ "URL_RANKING_LOG", c =>
@@ -207,8 +206,8 @@ namespace GameServer
 					Player other = Server.ById(c.Request.GetInt("userId"));
 					if (other == null) { Refuse(c, "unknown user"); return; }
 					Dictionary<string, object> info = other.RankingJson(Ranked(x => x.PvpPoint).IndexOf(other) + 1);
-					info["pvpDragonSlotHistory"] = other.CurrentDragonSlots.OrderBy(s => s.Key).Select(s => other.Find("dragon", s.Value)).Where(d => d != null).Select(d => (object)other.Json(d)).ToList();
-					info["pvpItemSlotHistory"] = other.ItemSlots.Where(s => other.Find("item", s.Value) != null).ToDictionary(s => "slot" + (s.Key + 1), s => (object)other.Find("item", s.Value).Id);
+					Dictionary<string, object> logged;
+					if (other.PvpTeams.TryGetValue(c.Request.GetInt("pvpLogId"), out logged)) foreach (KeyValuePair<string, object> pair in logged) info[pair.Key] = pair.Value;
 					c.Result["info"] = info;
 				} },
 			{ "URL_PVP_SEARCH", c => PvpMatch(c, Server.Players.Where(x => x != c.Player && x.Nickname.Length > 0).OrderBy(x => Math.Abs(x.PvpPoint - c.Player.PvpPoint)).FirstOrDefault()) },
@@ -231,7 +230,7 @@ namespace GameServer
 			{ "URL_PRODUCT_GET", c =>
 				{
 					c.Result["productInfo"] = c.Player.ProductBuys.Select(b => (object)new Dictionary<string, object> { { "productId", b.Key }, { "buyCount", b.Value }, { "dateCreated", Player.Date(c.Player.ProductDates[b.Key]) } }).ToList();
-					c.Result["userSubscription"] = new List<object>();
+					c.Result["userSubscription"] = c.Player.ProductBuys.Keys.Where(id => Tables.Rows("SubPackage").Any(r => Tables.Int(r, "ProductId") == id)).Select(id => (object)SubscriptionJson(c.Player, id)).ToList();
 				} },
 			{ "URL_PRODUCT_BUY", c =>
 				{
@@ -280,7 +279,11 @@ namespace GameServer
 					int productId = c.Request.GetInt("productId");
 					Dictionary<string, object> sub = Tables.Row("SubPackage", c.Request.GetInt("subPackageId"));
 					string key = "sub" + productId + "/" + c.Request.GetInt("subPackageId");
-					if (sub == null || !p.ProductBuys.ContainsKey(productId) || !p.CollectRewards.Add(key)) { Refuse(c, "unknown package"); return; }
+					// A period product's sub-package is its daily reward, taken once a day (the client's day, UTC+9); the others once.
+					bool daily = Tables.Str(Tables.Row("Shop", productId), "ProductType") == "Period";
+					KeyValuePair<int, DateTime> taken;
+					p.Subscriptions.TryGetValue(productId, out taken);
+					if (sub == null || !p.ProductBuys.ContainsKey(productId) || (daily ? taken.Value.AddHours(9).Date == DateTime.UtcNow.AddHours(9).Date : !p.CollectRewards.Add(key))) { Refuse(c, "unknown package"); return; }
 					int goal = Tables.Int(sub, "Goal");
 					if (p.Level < goal) { p.CollectRewards.Remove(key); Refuse(c, "LackLevel"); return; }
 					List<int> ids = Tables.Ints(sub, "RewardIds", "RewardIDs");
@@ -292,12 +295,22 @@ namespace GameServer
 						Enum.TryParse(i < types.Length ? types[i] : string.Empty, true, out type);
 						Grant(c, type, i < ids.Count ? ids[i] : 0, values[i], 0);
 					}
-					c.Result["userSubscription"] = new List<object> { new Dictionary<string, object>
-					{
-						{ "productId", productId }, { "takeIds", string.Join("/", p.CollectRewards.Where(r => r.StartsWith("sub" + productId + "/")).Select(r => r.Substring(r.IndexOf('/') + 1))) },
-						{ "takeCount", p.CollectRewards.Count(r => r.StartsWith("sub" + productId + "/")) }, { "lastReceiveDate", Player.Date(DateTime.UtcNow) }, { "DateCreated", Player.Date(p.ProductDates[productId]) },
-					} };
+					p.Subscriptions[productId] = new KeyValuePair<int, DateTime>(taken.Key + 1, DateTime.UtcNow);
+					c.Result["userSubscription"] = new List<object> { SubscriptionJson(p, productId) };
 				} },
 		};
+
+		/// <summary>A bought package's sub-rewards: those reached (level goal), those taken, how often and when last.</summary>
+		static Dictionary<string, object> SubscriptionJson(Player p, int productId)
+		{
+			KeyValuePair<int, DateTime> taken;
+			p.Subscriptions.TryGetValue(productId, out taken);
+			List<int> subs = Tables.Rows("SubPackage").Where(r => Tables.Int(r, "ProductId") == productId && Tables.Int(r, "Goal") <= p.Level).Select(r => Tables.Id(r)).ToList();
+			return new Dictionary<string, object>
+			{
+				{ "productId", productId }, { "activeIds", subs.Cast<object>().ToList() }, { "takeIds", subs.Where(id => p.CollectRewards.Contains("sub" + productId + "/" + id)).Cast<object>().ToList() },
+				{ "takeCount", taken.Key }, { "lastReceiveDate", Player.Date(taken.Value) }, { "DateCreated", Player.Date(p.ProductDates[productId]) },
+			};
+		}
 	}
 }

@@ -42,7 +42,7 @@ namespace GameServer
 		public int Id;
 		public string Username, UserType, Nickname = string.Empty, Lang = "en";
 		public bool Bot, Review, Push = true;
-		public int Level = 1, StageId, TotalWave, Wave, TutorialId = -1, Tier = 1, WinningStreak, TowerWave, TowerScore;
+		public int Level = 1, StageId, TotalWave, Wave, TutorialId = -1, WinningStreak, TowerWave, TowerScore;
 		public long Exp, Gold = 5000, Diamond = 100;
 		public int InterviewTicket = 3, GoldStageTicket = 1, TowerTicket = 1, EnchantRateUpTicket;
 		public DateTime LastTicket = DateTime.UtcNow;
@@ -56,6 +56,7 @@ namespace GameServer
 		public readonly List<Mail> Mails = new List<Mail>();
 		public readonly Dictionary<int, int> ProductBuys = new Dictionary<int, int>();
 		public readonly Dictionary<int, DateTime> ProductDates = new Dictionary<int, DateTime>();
+		public readonly Dictionary<int, KeyValuePair<int, DateTime>> Subscriptions = new Dictionary<int, KeyValuePair<int, DateTime>>();
 		public readonly List<HireOffer> Hires = new List<HireOffer>();
 		public readonly Dictionary<int, int> Collects = new Dictionary<int, int>();
 		public readonly HashSet<string> CollectRewards = new HashSet<string>();
@@ -65,14 +66,19 @@ namespace GameServer
 		public readonly HashSet<int> FriendRequests = new HashSet<int>();
 		public readonly Dictionary<int, DateTime> FriendPointSent = new Dictionary<int, DateTime>();
 		public int AttendanceCount, CaptureDragonId;
-		public DateTime LastAttend = DateTime.MinValue;
-		public int PvpPoint = 1000, Win, Lose;
+		public DateTime LastAttend = DateTime.MinValue, LastVisit = DateTime.UtcNow;
+		[JsonIgnore]
+		public int AwayMinutes;
+		public int PvpPoint = 1000, Win, Lose, BestRank = int.MaxValue, LastPvpLogId;
+		public string LastPvpResult = string.Empty;
 		[JsonIgnore]
 		public readonly List<Dictionary<string, object>> Monsters = new List<Dictionary<string, object>>();
 		public readonly Dictionary<int, int> Kills = new Dictionary<int, int>();
 		public readonly Dictionary<string, KeyValuePair<int, DateTime>> Buffs = new Dictionary<string, KeyValuePair<int, DateTime>>();
 		[JsonIgnore]
 		public readonly List<Dictionary<string, object>> PvpLogs = new List<Dictionary<string, object>>();
+		[JsonIgnore]
+		public readonly Dictionary<int, Dictionary<string, object>> PvpTeams = new Dictionary<int, Dictionary<string, object>>();
 
 		[JsonIgnore]
 		public Dictionary<int, int> CurrentDragonSlots
@@ -323,13 +329,33 @@ namespace GameServer
 			get { return CurrentDragonSlots.Values.Select(k => Find("dragon", k)).Where(d => d != null).Sum(d => Rules.DragonPower(d)); }
 		}
 
+		/// <summary>The PvpTier row of the colosseum rank: a plain Range is a rank, "n%" the top n % of the ranked players.</summary>
+		[JsonIgnore]
+		public int Tier
+		{
+			get
+			{
+				List<Player> ranked = Handlers.Ranked(p => p.PvpPoint);
+				int rank = ranked.IndexOf(this) + 1;
+				foreach (Dictionary<string, object> row in Tables.Rows("PvpTier"))
+				{
+					string range = Tables.Str(row, "Range");
+					if (0 < rank && (range.EndsWith("%") ? 100.0 * rank / ranked.Count <= double.Parse(range.TrimEnd('%'), CultureInfo.InvariantCulture) : rank <= int.Parse(range)))
+					{
+						return Tables.Id(row);
+					}
+				}
+				return Tables.Rows("PvpTier").Select(r => Tables.Id(r)).DefaultIfEmpty(1).Max();
+			}
+		}
+
 		public Dictionary<string, object> RankingJson(int rank)
 		{
 			return new Dictionary<string, object>
 			{
 				{ "userId", Id }, { "rank", rank }, { "level", Level }, { "fullName", Nickname }, { "pvpPoint", PvpPoint }, { "winCount", Win }, { "loseCount", Lose },
 				{ "winningRate", Win + Lose == 0 ? 0f : 100f * Win / (Win + Lose) }, { "tier", Tier }, { "battleAbility", Power }, { "score", (float)TowerScore },
-				{ "wave", TowerWave }, { "lastPvpLogId", 0 }, { "pvpResult", "win" },
+				{ "wave", TowerWave }, { "lastPvpLogId", LastPvpLogId }, { "pvpResult", LastPvpResult },
 			};
 		}
 

@@ -186,6 +186,10 @@ namespace GameServer
 				Handlers.Run(name, call);
 			}
 			Console.WriteLine("GameServer: {0} -> {1}", path, call.Success);
+			if (call.Player != null && call.Success == 1)
+			{
+				call.Player.LastVisit = DateTime.UtcNow;
+			}
 			if (s_stateFile != null && call.Success == 1)
 			{
 				File.WriteAllText(s_stateFile, JsonSerializer.Serialize(Players, s_json));

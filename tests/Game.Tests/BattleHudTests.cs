@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Lorneren;
@@ -134,7 +136,7 @@ public class BattleHudTests
     }
 
     // Job 19: a kill quest the server reports done flies its coins to the gold counter and claims the
-    // reward; the server then counts the quest again from zero.
+    // reward; the server then counts the quest again from zero, still asking for 3 kills.
     [Fact]
     public void FinishedQuestFliesCoinsAndClaimsReward()
     {
@@ -144,6 +146,7 @@ public class BattleHudTests
         Assert.Equal(string.Format(LangPack.Get("QuestDesc_1"), MonsterTable.GetData(done.monsterId).name, done.count), cell.m_descLabel.text);
         long gold = Wealth.Instance.Gold;
         Assert.True(Wait(() => DDUser.Instance.Quests.All(q => !q.success) && Wealth.Instance.Gold >= gold + done.rewardGold, 10), "the reward was never claimed");
+        Assert.Equal(string.Format(LangPack.Get("QuestDesc_1"), MonsterTable.GetData(done.monsterId).name, 3), cell.m_descLabel.text);   // asks for 3 again
     }
 
     // Job 12: the speed check compares game time with real time over each stage; at real speed nothing
@@ -334,22 +337,94 @@ public class BattleHudTests
         Assert.True(Wait(notice, 20), chat.m_logLabel.text);
     }
 
-    // Job 21: the first day's attendance and the connect bonus pop up one after the other with the
-    // server's values (checked again as at the tutorial's end when an earlier test closed them).
-    [Fact]
-    public void AttendanceAndConnectBonusPopups()
+    // Signs in anew (the saved login) on the server at url; a new account there names itself.
+    static void SignIn(string url)
     {
-        Assert.Equal(1, DDUser.Instance.AttendanceCount);
-        Hud.CheckAttendance();
-        var attend = Popup<AttendancePopup>();
-        Assert.Equal(string.Format(LangPack.Get("AttendanceDay"), 1), attend.m_dayLabel.text);
-        Assert.Equal(string.Format(LangPack.Get("MessageDesc_gold"), AttendanceTable.Datas[0].RewardValue), attend.m_rewardLabel.text);
-        attend.OnClickCancel();
-        var bonus = Popup<ConnectBonusPopup>();
-        Assert.Equal(DDUser.Instance.AttendBonusGold.ToString(), bonus.m_goldLabel.text);
-        Assert.Equal(string.Format(LangPack.Get("EmptyTime"), DDUser.Instance.AttendDuration), bonus.m_emptyTimeLabel.text);
-        bonus.onClick();
-        Assert.True(Wait(() => GameSession.Top == null, 5), "the bonus popup stayed");
+        DDUser.GoTitle();
+        EngineHost.RunFor(1);
+        Config.BASE_URL = url;
+        Assert.True(Wait(() => GameSession.Find<TitleUI>() != null, 20), "no title");
+        EngineHost.RunFor(3);
+        var title = GameSession.Find<TitleUI>();
+        if (title.m_touchObject.activeSelf) title.onClick(); else title.onClickGoogleLogin();
+        Assert.True(Wait(() => GameSession.Top is NicknamePopup || !Singleton<DDWWW>.Instance.isLoading, 60), "no sign-in");
+        var nickname = GameSession.Top as NicknamePopup;
+        if (nickname != null) { nickname.m_input.value = "Tomorrow"; nickname.onClickConfirm(); }
+        Assert.True(Wait(() => !Singleton<DDWWW>.Instance.isLoading, 120), "the game never started");
+    }
+
+    // Reports a watched ad as the rewarded-ad service does; the ad's view count afterwards.
+    static int Views(int adId)
+    {
+        bool done = false;
+        AdvertisementManager.instance.PostOnReward(AdvertisementTable.GetData(adId), () => done = true);
+        Assert.True(Wait(() => done, 10));
+        PopupUI.HideAllPopup();
+        return DDUser.Instance.GetAdvertisement(adId).viewCount;
+    }
+
+    // Jobs 21, 42, 43 over two days, on a server of the test's own that keeps its players in a state file: moving every
+    // time stored there a day back moves the server's clock a day on. A new account attends day 1 with no connect bonus,
+    // sees a second gold-egg ad inside its cool time refused and takes the monthly package's reward once; the next day
+    // it attends day 2, gets the bonus for the minutes away, views the ad again from a count of 0 and takes the reward again.
+    [Fact]
+    public void AttendanceConnectBonusAdsAndDailyPackageNextDay()
+    {
+        string state = Path.Combine(Path.GetTempPath(), "next-day-" + Guid.NewGuid() + ".json"), url = Config.BASE_URL;
+        int port;
+        var server = GameSession.StartServer("--state \"" + state + "\"", out port);
+        try
+        {
+            SignIn("http://127.0.0.1:" + port + "/");
+            var attend = Popup<AttendancePopup>();
+            Assert.Equal(string.Format(LangPack.Get("AttendanceDay"), 1), attend.m_dayLabel.text);
+            Assert.Equal(string.Format(LangPack.Get("MessageDesc_gold"), AttendanceTable.Datas[0].RewardValue), attend.m_rewardLabel.text);
+            Assert.Equal(0, DDUser.Instance.AttendDuration);
+            CloseAll();
+            Assert.Equal(1, Views(1));
+            Assert.Equal(1, Views(1));
+            var monthly = (ShopPackageInfoEqualRepeatPopup)ShopPopup.ShowPackageInfoPopup(ShopTable.GetData(33), null);
+            EngineHost.RunFor(0.2f);
+            long cash = Wealth.Instance.Cash;
+            UM_InAppPurchaseManager.TestSetPurchase("pkg_monthly", "order-" + Guid.NewGuid());
+            monthly.onClickBuy();
+            Assert.True(Wait(() => Wealth.Instance.Cash == cash + 350 && !monthly.m_rewardbutton.Enabled, 10), "bought and taken");
+            DDUser.GoTitle();
+            EngineHost.RunFor(1);
+            server.Kill();
+            server.WaitForExit();
+            File.WriteAllText(state, Regex.Replace(File.ReadAllText(state), @"20\d\d-\d\d-\d\dT[\d:.]+Z?",
+                m => DateTime.Parse(m.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind).AddDays(-1).ToString("o")));
+
+            server = GameSession.StartServer("--state \"" + state + "\"", out port);
+            SignIn("http://127.0.0.1:" + port + "/");
+            Assert.Equal(string.Format(LangPack.Get("AttendanceDay"), 2), Popup<AttendancePopup>().m_dayLabel.text);
+            GameSession.Top.OnClickCancel();
+            var bonus = Popup<ConnectBonusPopup>();
+            Assert.True(DDUser.Instance.AttendDuration >= 24 * 60 && DDUser.Instance.AttendBonusEgg > 0 && DDUser.Instance.AttendBonusScroll > 0);
+            Assert.Equal(string.Format(LangPack.Get("EmptyTime"), DDUser.Instance.AttendDuration), bonus.m_emptyTimeLabel.text);
+            Assert.Equal(DDUser.Instance.AttendBonusGold.ToString(), bonus.m_goldLabel.text);
+            Assert.Equal(DDUser.Instance.AttendBonusEgg.ToString(), bonus.m_eggLabel.text);
+            bonus.onClick();
+            Assert.True(Wait(() => GameSession.Top == null, 5), "the bonus popup stayed");
+            Assert.Equal(0, DDUser.Instance.GetAdvertisement(1).viewCount);
+            Assert.Equal(1, Views(1));
+            monthly = (ShopPackageInfoEqualRepeatPopup)ShopPopup.ShowPackageInfoPopup(ShopTable.GetData(33), null);
+            EngineHost.RunFor(0.2f);
+            Assert.Equal("(1 / 28)", monthly.m_rewardInfoCountLabel.text);
+            cash = Wealth.Instance.Cash;
+            monthly.onClickReward();
+            Assert.True(Wait(() => Wealth.Instance.Cash == cash + 50 && monthly.m_rewardInfoCountLabel.text == "(2 / 28)", 10), "taken again");
+        }
+        finally
+        {
+            Config.BASE_URL = url;
+            server.Kill();
+            File.Delete(state);
+        }
+        DDUser.GoTitle();
+        EngineHost.RunFor(1);
+        GameSession.Current.EnterGame();
     }
 
     // Job 22: the server's events on the HUD calendar and in the calendar popup; the all-day event is on now.

@@ -298,7 +298,7 @@ public class InventoryTests : IDisposable
         PopupUI.HideAllPopup();
     }
 
-    // Job 27: the watched ad grants a rate-up ticket, shown as a bonus on the success rate.
+    // Job 27: the watched ad grants a rate-up ticket, shown as a bonus on the success rate (unless inside its cool time).
     [Fact]
     public void DragonEnchantAdBonus()
     {
@@ -307,11 +307,14 @@ public class InventoryTests : IDisposable
         Detail<DragonDetailInfoPopup>(dragon).onClickEnchant();
         DragonEnchantPopup popup = Open<DragonEnchantPopup>();
         Assert.True(popup.m_adOnObject.activeSelf);
+        // An earlier test's view inside the ad's cool time (minutes) has the server refuse this one: no ticket, no bonus.
+        var ad = DDUser.Instance.GetAdvertisement(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID);
+        bool refused = ad && Timef.time < ad.lastViewDate.AddMinutes(AdvertisementTable.GetData(ad.id).CoolTime);
         popup.onClickEnchantAd();
-        Wait(() => 0 < Wealth.Instance.enchantRateUpTicket, "no rate-up ticket");
+        Wait(() => refused ? GameSession.Top is CommonMessagePopup : 0 < Wealth.Instance.enchantRateUpTicket, "no rate-up ticket");
         Settle();
-        Assert.True(popup.m_adOffObject.activeSelf);
-        Assert.Contains("+ " + AdvertisementTable.GetData(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID).RewardId[0] + "%", popup.m_enchantRateLabel.text);
+        Assert.Equal(!refused, popup.m_adOffObject.activeSelf);
+        Assert.Equal(!refused, popup.m_enchantRateLabel.text.Contains("+ " + AdvertisementTable.GetData(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID).RewardId[0] + "%"));
         PopupUI.HideAllPopup();
     }
 

@@ -145,13 +145,24 @@ public class SocialTests : IDisposable
         Assert.Equal(thumb.m_nameLabel.text, cells.Single(c => c.m_selectObject.activeSelf).m_nameLabel.text);
     }
 
+    // Job 47 (with a ranked match played through the server's own request): tiers follow the rank, each row holds that
+    // player's own last result, the history holds the matches stored (no previous season on this server).
     [Fact]
     public void Rankings_ListsLogsHistoryAndTables()
     {
+        JSONObject match = null;
+        DDWWW.Instance.Post(Config.URL_PVP_SEARCH, new Dictionary<string, object> { { "bettingType", 0 }, { "value", 0 } }, (s, d) => match = d);
+        Until(() => match != null, "ranked match");
         UI_Singleton<GameLayer>.Instance.onClickRanking();
         var popup = GameSession.WaitPopup<RankingPopup>();
         var colosseum = (RankingColosseumLayer)popup.m_layers[0];
-        Assert.True(RankingManager.Instance.RankingColosseums.Count >= 4);
+        var rows = RankingManager.Instance.RankingColosseums;
+        Assert.True(rows.Count >= 4);
+        Assert.Equal(1, rows[0].tier);
+        Assert.Equal(TierTable.Datas.Last().id, rows.Last().tier);
+        var me = RankingManager.Instance.MyRankingColosseum;
+        var rival = rows.First(r => r.userId == match.GetJSONObject("result").GetInt("enemyUserId"));
+        Assert.Equal(new[] { "lose", "win" }, new[] { me.pvpResult, rival.pvpResult }.OrderBy(r => r));
         Assert.Equal(DDUser.Instance.NickName, colosseum.m_myRankingCell.m_nameLevel.text);
         var first = RankingManager.Instance.RankingColosseums[0];
         Assert.Equal(first.fullName, Cell<RankingCell>(colosseum.m_ListView).m_nameLevel.text);
@@ -163,6 +174,8 @@ public class SocialTests : IDisposable
         colosseum.onClickMyRank();
         var history = GameSession.WaitPopup<RankingHistoryPopup>();
         Assert.Contains(colosseum.m_myRankingCell.m_scoreLabel.text, history.m_currentSeasonLabel.text);
+        Assert.Equal(string.Format(LangPack.Get("PreviousSeasonDesc"), "-", "-", "-", "-", "-", "-"), history.m_previousSeasonLabel.text);
+        Assert.Equal(me.winCount + me.loseCount, history.GetComponentsInChildren<RankingHistoryCell>().Length);
         history.HideUI();
         colosseum.onClickRewardInfo();
         var rewards = GameSession.WaitPopup<RankingRewardPopup>();
@@ -252,10 +265,14 @@ public class SocialTests : IDisposable
         Assert.Equal(LangPack.Get("BuyTicketExceptionDesc"), ((CommonMessagePopup)GameSession.Top).m_label.text);
         GameSession.Top.HideUI();
 
+        long gold = Wealth.Instance.Gold;
         menu.onClickStart();
         Until(() => Wealth.Instance.GoldDungeonTicket == 0, "ticket used");
         var result = GameSession.WaitPopup<GoldDungeonResultPopup>(600);
         Assert.Equal(string.Format("{0}M", BattleStage.Instance.wave), result.m_waveValueLabel.text);
+        // no stage quest is given or paid in the dungeon: the run paid what the result shows
+        Assert.Empty(DDUser.Instance.Quests);
+        Assert.Equal(gold + StageRewardManager.Instance.TotalGold, Wealth.Instance.Gold);
         result.onClickMain();
         menu = GameSession.WaitPopup<GoldDungeonMenuPopup>();
 

@@ -273,10 +273,11 @@ public class SpiritShopTests : IDisposable
         Assert.Equal(scrolls - 3, ItemCount(ItemType.Enchant));
         feed.HideUI();
 
-        // The enchant ad is shared with dragon enchanting: a view under the daily limit gives a rate-up ticket.
+        // The enchant ad is shared with dragon enchanting: a view under the daily limit and past its cool time gives a rate-up ticket.
         var ad = DDUser.Instance.GetAdvertisement(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID);
         int views = ad ? ad.viewCount : 0, tickets = Wealth.Instance.enchantRateUpTicket;
-        int gained = views < AdvertisementTable.GetData(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID).limitCount ? 1 : 0;
+        AdvertisementData data = AdvertisementTable.GetData(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID);
+        int gained = views < data.limitCount && !(ad && Timef.time < ad.lastViewDate.AddMinutes(data.CoolTime)) ? 1 : 0;
         enchant.onClickEnchantAd();
         Assert.True(Wait(() => Wealth.Instance.enchantRateUpTicket == tickets + gained && DDUser.Instance.GetAdvertisement(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID)));
         Assert.Equal(views + gained, DDUser.Instance.GetAdvertisement(Config.ADVERTISEMENT_DRAGON_ENCHANT_ID).viewCount);
