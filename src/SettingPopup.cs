@@ -25,6 +25,7 @@ public class SettingPopup : PopupUI
             m_langButtons.SetSelectIndex((int)LangPack.langCode);
             m_langButtons.OnChange = i => {
                 LangPack.ChangeLangType((LangPack.LangType)i);
+                SA.Common.Pattern.Singleton<DDWWW>.Instance.Post(Config.URL_SETUP, new System.Collections.Generic.Dictionary<string, object> { { "lang", ((LangPack.LangCode)i).ToString() } }, null);
             };
         }
         if ( m_bgmButton )
@@ -171,6 +172,7 @@ public class SettingPopup : PopupUI
         if ( PlayerPrefsManager.IsOnServerPush() != obj )
         {
             PlayerPrefsManager.SetServerPush(obj);	
+            SA.Common.Pattern.Singleton<DDWWW>.Instance.Post(Config.URL_SETUP, new System.Collections.Generic.Dictionary<string, object> { { "push", obj } }, null);
         }
     }
 

@@ -354,13 +354,18 @@ public class SocialTests : IDisposable
         Assert.Equal(string.Format(LangPack.Get("Record_totalWave"), DDUser.Instance.CurrentStageWave), info.m_recordLabels[0].text);
     }
 
-    // Job 53: logout keeps the account (touch to start signs in again); reset deletes it (a new nickname is asked).
+    // Jobs 53, 54: logout keeps the account (touch to start signs in again) and the choices made in the settings (Korean,
+    // push off); reset deletes it (a new nickname is asked).
     [Fact]
     public void Settings_LogoutThenReset()
     {
         string name = DDUser.Instance.NickName;
         Assert.True(Program.Tap("Setting"));
-        GameSession.WaitPopup<SettingPopup>().onClickLogout();
+        var setting = GameSession.WaitPopup<SettingPopup>();
+        Tab(setting.m_langButtons, (int)LangPack.LangType.KOR);
+        if (PlayerPrefsManager.IsOnServerPush()) setting.m_pushbutton.onClick();
+        Until(() => GameSession.Top == setting, "choices saved");
+        setting.onClickLogout();
         GameSession.WaitPopup<CommonConfirmPopup>().OnClickOK();
         Until(() => GameSession.Find<TitleUI>() != null && DDWWW.Instance.isLoading, "back at the title");
         Assert.False(PlayerPrefs.HasKey("SavePlatformIDKey"));
@@ -368,6 +373,8 @@ public class SocialTests : IDisposable
         GameSession.Find<TitleUI>().onClickGoogleLogin();
         Until(() => !DDWWW.Instance.isLoading, "signed in again", 60);
         Assert.Equal(name, DDUser.Instance.NickName);
+        Assert.Equal(LangPack.LangType.KOR, LangPack.langType);
+        Assert.False(PlayerPrefsManager.IsOnServerPush());
 
         Assert.True(Program.Tap("Setting"));
         GameSession.WaitPopup<SettingPopup>().onClickReset();
