@@ -1,4 +1,6 @@
 public enum BettingType
 {
 	None,
+	Gold,
+	Diamond,
 }

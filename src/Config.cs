@@ -118,6 +118,7 @@ public static class Config
 	public const string URL_PVP_SEARCH = "pvp/search";
 	public const string URL_PVP_CREATE_ROOM = "pvp/room/create";
 	public const string URL_PVP_JOIN_ROOM = "pvp/room/join";
+	public const string URL_PVP_CANCEL_ROOM = "pvp/room/cancel";
 
 	public const string URL_FRIEND_GET_LIST = "friend/list";
 	public const string URL_FRIEND_GET_REQUEST_LIST = "friend/request/list";
@@ -150,5 +151,7 @@ public static class Config
 
 	public const float CHANGE_SLOT_DELAY_SEC = 0.5f;
 	public const int GOLD_DUNGEON_TOWER_MIN_DISPOSITION_DRAGON_COUNT = 1;
+	// The stake of each BettingType: gold for Gold, diamonds for Diamond.
+	public static readonly int[] BETTING_STAKES = { 0, 1000, 100 };
 	public const int SLEEP_MODE_FRAME = 10;
 }

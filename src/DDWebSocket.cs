@@ -197,6 +197,10 @@ public class DDWebSocket : UI_Singleton<DDWebSocket>
 					{
 						UI_Singleton<GameLayer>.Instance.SetMenuBadge(ComposeMenuType.Firend,true);
 					}
+					else if(commonNoticeType.pvpMatch == type)
+					{
+						UI_Singleton<PvpUI>.Instance.OnRoomJoined(json.GetJSONObject("result"));
+					}
 				}
 			}
 		}

@@ -5,7 +5,7 @@ using SA.Common.Pattern;
 
 /// <summary>
 /// Colosseum matchmaking: random match with a bet, or a friendly room by code. A match found by the
-/// server is handed on through OnMatched.
+/// server (for a room's creator, told over the socket) is handed on through OnMatched.
 /// </summary>
 public class PvpUI : UI_Singleton<PvpUI>
 {
@@ -119,7 +119,20 @@ public class PvpUI : UI_Singleton<PvpUI>
     public void onClickCancelRoom()
     {
         SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString());
+        Singleton<DDWWW>.Instance.Post(Config.URL_PVP_CANCEL_ROOM, null, null, true);
         ShowMenuPopup();
+    }
+
+    /// <summary>
+    /// A friend joined the created room: the socket's notice carries the same match.
+    /// </summary>
+    public void OnRoomJoined(JSONObject result)
+    {
+        if (status == Status.CreateRoom)
+        {
+            showRoom(null);
+            matched(result);
+        }
     }
 
     void post(string url, Dictionary<string, object> body, Action<bool> callback)
@@ -127,18 +140,28 @@ public class PvpUI : UI_Singleton<PvpUI>
         Singleton<DDWWW>.Instance.Post(url, body, delegate (DDWWW.HttpStatus httpStatus, JSONObject data)
         {
             bool success = data.GetInt("success") == 1;
-            status = success ? Status.Battle : Status.None;
-            showEmoticon(success);
             if (success)
             {
-                HideMenuPopup();
+                matched(data.GetJSONObject("result"));
             }
-            if (success && OnMatched != null)
+            else
             {
-                OnMatched(data.GetJSONObject("result"));
+                status = Status.None;
+                showEmoticon(false);
             }
             if (callback != null) callback(success);
         }, true);
+    }
+
+    void matched(JSONObject result)
+    {
+        status = Status.Battle;
+        showEmoticon(true);
+        HideMenuPopup();
+        if (OnMatched != null)
+        {
+            OnMatched(result);
+        }
     }
 
     void showEmoticon(bool show)

@@ -1,4 +1,5 @@
 public enum commonNoticeType
 {
 	friend,
+	pvpMatch,
 }

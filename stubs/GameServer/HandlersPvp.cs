@@ -10,6 +10,32 @@ namespace GameServer
 		// BattleStatus values of the record lines (Attacking, Hitted, Dead).
 		const int Attacking = 0, Hitted = 1, Dead = 6;
 
+		// Friendly rooms open for a friend to join, by their creator's id (the room code).
+		static readonly HashSet<int> s_rooms = new HashSet<int>();
+
+		/// <summary>A bet's stake (Config.BETTING_STAKES) is paid when the match starts; one the player can't pay refuses the search.</summary>
+		static bool Stake(Call c)
+		{
+			BettingType bet = (BettingType)c.Request.GetInt("bettingType");
+			if (bet == BettingType.None || c.Player.Pay(bet == BettingType.Gold ? PriceType.gold : PriceType.diamond, Config.BETTING_STAKES[(int)bet])) return true;
+			Refuse(c, bet == BettingType.Gold ? "LackGoldDesc" : "LackDiaDesc");
+			return false;
+		}
+
+		/// <summary>A friend joins an open room, which closes; the room's creator gets the same match over the socket.</summary>
+		static void JoinRoom(Call c)
+		{
+			int room;
+			int.TryParse(c.Request.Text("roomId"), out room);
+			if (room == c.Player.Id || !s_rooms.Remove(room)) { Refuse(c, "no opponent"); return; }
+			PvpMatch(c, Server.ById(room), true);
+			Stomp.ToPlayer(room, Config.STOMP_SUBSCRIBE_COMMON, new Dictionary<string, object>
+			{
+				{ "commonNoticeType", commonNoticeType.pvpMatch.ToString() },
+				{ "result", new Dictionary<string, object> { { "friendly", true }, { "records", c.Result["records"] } } },
+			});
+		}
+
 		class Fighter
 		{
 			public string Team;
@@ -67,6 +93,11 @@ namespace GameServer
 				Score(a, winA, b);
 				Score(b, !winA, a);
 				if (winA) Grant(c, MessageTakeType.gold, 0, 100, 0);
+				// A won bet pays back its stake and 10% (Gold) or 20% (Diamond) more, as BettingResultDesc_1/_2 say; a lost one nothing.
+				BettingType bet = (BettingType)c.Request.GetInt("bettingType");
+				int bonus = bet == BettingType.None ? -1 : winA ? Config.BETTING_STAKES[(int)bet] * (10 + (int)bet) / 10 : 0;
+				if (0 < bonus) Grant(c, bet == BettingType.Gold ? MessageTakeType.gold : MessageTakeType.diamond, 0, bonus, 0);
+				c.Result["bettingBonus"] = bonus;
 			}
 			List<object> records = new List<object>
 			{

@@ -212,13 +212,15 @@ namespace GameServer
 					c.Result["info"] = info;
 				} },
 			{ "URL_PVP_SEARCH", c => PvpMatch(c, Server.Players.Where(x => x != c.Player && x.Nickname.Length > 0).OrderBy(x => Math.Abs(x.PvpPoint - c.Player.PvpPoint)).FirstOrDefault()) },
-			{ "URL_PVP_CREATE_ROOM", c => c.Result["roomId"] = c.Player.Id },
-			{ "URL_PVP_JOIN_ROOM", c => { int room; int.TryParse(c.Request.Text("roomId"), out room); PvpMatch(c, Server.ById(room), true); } },
+			{ "URL_PVP_CREATE_ROOM", c => { s_rooms.Add(c.Player.Id); c.Result["roomId"] = c.Player.Id; } },
+			{ "URL_PVP_JOIN_ROOM", JoinRoom },
+			{ "URL_PVP_CANCEL_ROOM", c => s_rooms.Remove(c.Player.Id) },
 		};
 
 		static void PvpMatch(Call c, Player enemy, bool friendly = false)
 		{
 			if (enemy == null || enemy == c.Player) { Refuse(c, "no opponent"); return; }
+			if (!friendly && !Stake(c)) return;
 			c.Result["enemy"] = enemy.RankingJson(Ranked(x => x.PvpPoint).IndexOf(enemy) + 1);
 			c.Result["enemyUserId"] = enemy.Id;
 			c.Result["dragons"] = enemy.CurrentDragonSlots.Select(s => enemy.Find("dragon", s.Value)).Where(d => d != null).Select(d => (object)enemy.Json(d)).ToList();

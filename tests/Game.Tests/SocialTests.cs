@@ -31,6 +31,23 @@ public class SocialTests : IDisposable
         Until(() => done, "gift received");
     }
 
+    // A second player on the same server, signed in through the server's own requests (a plain JSON body, the reply in
+    // the client's envelope): returns its request sender and its user id.
+    static Func<string, string, JSONObject> SecondPlayer(string name, out int id)
+    {
+        var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = new System.Net.CookieContainer() });
+        Func<string, string, JSONObject> post = (url, body) =>
+        {
+            string reply = http.PostAsync(Config.BASE_URL + url, new System.Net.Http.StringContent(body)).Result.Content.ReadAsStringAsync().Result;
+            byte[] plain;
+            Aes.Decrypt(Convert.FromBase64String(reply), Aes.Type.Default, out plain);
+            return new JSONObject(System.Text.Encoding.UTF8.GetString(plain));
+        };
+        post(Config.URL_USER_LOGIN, "{\"username\":\"" + name + "\",\"userType\":\"guest\",\"version\":\"" + Config.CURRENT_GAME_VERSION + "\"}");
+        id = post(Config.URL_USER_INFO, "{}").GetJSONObject("result").GetJSONObject("user").GetInt("id");
+        return post;
+    }
+
     // Closes every popup and goes back to a normal stage, as a player would before the next job.
     static void Home()
     {
@@ -222,17 +239,22 @@ public class SocialTests : IDisposable
         result.onClickToMain();
         menu = GameSession.WaitPopup<ColosseumMenuPopup>();
 
-        // Friendly: a room is created and cancelled; joining a rival's room replays without points.
+        // Friendly: a room is created and cancelled, and a friend can't join its code; joining the friend's room replays without points.
+        int friendId;
+        var friend = SecondPlayer("joined-friend", out friendId);
         menu.onClickFriendlyMatch();
         Assert.True(menu.m_friendlyObject.activeSelf);
         menu.onClickCreateRoom();
         Until(() => UI_Singleton<PvpUI>.Instance.m_roomObject.activeSelf, "room open");
         Assert.Equal(DDUser.Instance.UserID.ToString(), UI_Singleton<PvpUI>.Instance.m_roomIdLabel.text);
         UI_Singleton<PvpUI>.Instance.onClickCancelRoom();
+        Until(() => !PopupUI.popupStack.Any(p => p is CommonIndicatorPopup), "room closed");
+        Assert.Equal(0, friend(Config.URL_PVP_JOIN_ROOM, "{\"roomId\":\"" + DDUser.Instance.UserID + "\"}").GetInt("success"));
+        Assert.Equal(friendId.ToString(), friend(Config.URL_PVP_CREATE_ROOM, "{}").GetJSONObject("result").GetString("roomId"));
         menu = GameSession.WaitPopup<ColosseumMenuPopup>();
         menu.onClickJoinRoom();
         var join = GameSession.WaitPopup<ColosseumJoinPopup>();
-        join.m_label.text = record.EnemyUserID.ToString();
+        join.m_label.text = friendId.ToString();
         join.onClick();
         GameSession.WaitPopup<ColosseumFriendlyResultPopup>(120).onClickToMain();
         GameSession.WaitPopup<ColosseumMenuPopup>().onClickRanking();
@@ -240,6 +262,84 @@ public class SocialTests : IDisposable
         Assert.Equal(info.currentScore, RankingManager.Instance.MyRankingColosseum.pvpPoint);
         Home();
         Assert.Equal(PvpUI.Status.None, UI_Singleton<PvpUI>.Instance.status);
+    }
+
+    // Job 48: a friend joins the room the game created; the creator is told over the socket and plays the same friendly match.
+    [Fact]
+    public void Colosseum_RoomCreatorPlaysWhenFriendJoins()
+    {
+        int friendId;
+        var friend = SecondPlayer("room-friend", out friendId);
+        Stage.EnterColosseum();
+        var menu = GameSession.WaitPopup<ColosseumMenuPopup>(30);
+        menu.onClickFriendlyMatch();
+        menu.onClickCreateRoom();
+        Until(() => UI_Singleton<PvpUI>.Instance.m_roomObject.activeSelf, "room open");
+        JSONObject joined = friend(Config.URL_PVP_JOIN_ROOM, "{\"roomId\":\"" + UI_Singleton<PvpUI>.Instance.m_roomIdLabel.text + "\"}");
+        Assert.Equal(DDUser.Instance.UserID, joined.GetJSONObject("result").GetInt("enemyUserId"));
+        Until(() => UI_Singleton<PvpUI>.Instance.status == PvpUI.Status.Battle, "the creator matched");
+        Assert.False(UI_Singleton<PvpUI>.Instance.m_roomObject.activeSelf);
+        Assert.Equal(friendId, BattleStage.Instance.recordManager.EnemyUserID);
+        GameSession.WaitPopup<ColosseumFriendlyResultPopup>(120).onClickToMain();
+        GameSession.WaitPopup<ColosseumMenuPopup>();
+    }
+
+    // Job 48: a gold bet's stake is taken when the match starts; won, it pays its bonus and the result shows it; lost
+    // (a lone weak dragon on team preset 3 against the rival's two), the result shows the lost panel.
+    [Fact]
+    public void Colosseum_BetWonPaysBonusLostShowsLostPanel()
+    {
+        int quick = DDUser.Instance.DragonSlotQuickNumber;
+        try
+        {
+            long gold = Wealth.Instance.Gold;
+            var result = Bet();
+            Assert.Equal(PVPResult.win, BattleStage.Instance.recordManager.resultInfo.pvpResult);
+            Assert.True(result.m_winBettingObject.activeSelf);
+            Assert.False(result.m_loseBettingObject.activeSelf);
+            Assert.Equal(LangPack.Get("BettingResultDesc_1"), result.m_bettingWinDescLabel.text);
+            Assert.Equal("1100", result.m_bettingWinValueLabel.text);
+            Assert.Equal(gold - 1000 + 1100 + RewardGold(), Wealth.Instance.Gold);
+            Home();
+
+            var team = Preset(2);
+            team.GetComponentsInChildren<DragonDispositionCell>().First(c => !c.Dragon).onClick();
+            team.GetComponentsInChildren<DragonDispositionHoldCell>().Where(c => c.Data != null && c.Data.Unit).OrderBy(c => c.Data.Unit.Power).First().onClick();
+            team.onClickDisposition();
+            Until(() => DDUser.Instance.GetDispositionDragonCount() == 1, "one dragon placed");
+            Home();
+            gold = Wealth.Instance.Gold;
+            result = Bet();
+            Assert.Equal(PVPResult.lose, BattleStage.Instance.recordManager.resultInfo.pvpResult);
+            Assert.True(result.m_loseBettingObject.activeSelf);
+            Assert.False(result.m_winBettingObject.activeSelf);
+            Assert.Equal(gold - 1000 + RewardGold(), Wealth.Instance.Gold);
+        }
+        finally
+        {
+            Home();
+            Preset(quick - 1);
+            Home();
+        }
+    }
+
+    static ColosseumResultPopup Bet()
+    {
+        Stage.EnterColosseum();
+        GameSession.WaitPopup<ColosseumMenuPopup>(30).onClickRandomMatch();
+        GameSession.WaitPopup<BettingEnterPopup>().onClickBetGold();
+        return GameSession.WaitPopup<ColosseumResultPopup>(120);
+    }
+
+    static int RewardGold() { return BattleStage.Instance.recordManager.resultInfo.rewardInfos.Where(r => r.rewardType == 0).Sum(r => r.rewardQuantity); }
+
+    static DragonDispositionPopup Preset(int index)
+    {
+        UI_Singleton<GameLayer>.Instance.onClickDragonDispositionPopup();
+        var team = GameSession.WaitPopup<DragonDispositionPopup>();
+        team.m_slotMenu.OnChange(index);
+        Until(() => DDUser.Instance.DragonSlotQuickNumber == index + 1 && !PopupUI.popupStack.Any(p => p is CommonIndicatorPopup), "team preset");
+        return team;
     }
 
     [Fact]
