@@ -482,7 +482,8 @@ public class SocialTests : IDisposable
         popup.onClick();
         Assert.Equal(35, TutorialManager.Instance.CurrentTutorialID);
 
-        TutorialManager.Instance.CurrentTutorialID = TutorialManager.END_TUTORIAL_ID;
+        TutorialManager.Instance.CurrentTutorialID = TutorialManager.END_TUTORIAL_ID - 1;
+        TutorialManager.Instance.CompleteTutorial();
         TutorialManager.Instance.ShowTutorialPopup();
         var done = GameSession.WaitPopup<TutorialCompletePopup>();
         Assert.Equal(-1, TutorialManager.Instance.CurrentTutorialID);
