@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the game: the server stand-in on 127.0.0.1:$GAME_SERVER_PORT and the host example against it.
-# Arguments go to the host example (`--script` runs the fixed session and exits).
+# Arguments go to the host example (`--script` runs the fixed session and exits); with one, new accounts skip the tutorial.
 set -euo pipefail
 cd "$(dirname "$0")"
 export GAME_SERVER_PORT="${GAME_SERVER_PORT:-5080}"
@@ -8,7 +8,7 @@ dotnet build Game.slnx -v q -nologo >/dev/null
 # The server keeps its players beside the host's PlayerPrefs, so a saved login finds its account again.
 data="${UNITY_STANDIN_DATA:-${TMPDIR:-/tmp}/unity-standin/Game}"
 mkdir -p "$data"
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --port "$GAME_SERVER_PORT" --state "$data/server-state.json" &
+dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --port "$GAME_SERVER_PORT" --state "$data/server-state.json" ${1:+--tutorial -1} &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
 for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/"$GAME_SERVER_PORT") 2>/dev/null && break; sleep 0.2; done

@@ -50,6 +50,11 @@ namespace GameServer
 			{
 				return;
 			}
+			string guided;
+			if (s_tutorialRequests.TryGetValue(p.TutorialId, out guided) && guided == name)
+			{
+				p.TutorialId++;
+			}
 			if (0 < call.Changes.Count)
 			{
 				call.Result["inventorys"] = call.Changes.Cast<object>().ToList();
@@ -63,6 +68,15 @@ namespace GameServer
 				call.Result["user"] = p.UserJson();
 			}
 		}
+
+		// The request each tutorial step guides (TutorialTouchGuidePopup.onClick; steps 12 and 20 watch a stage to its end):
+		// while the player is at that step, the request moves it on. The client moves the other steps with URL_TUTORIAL.
+		static readonly Dictionary<int, string> s_tutorialRequests = new Dictionary<int, string>
+		{
+			{ 1, "URL_USE_ITEM" }, { 2, "URL_SET_DRAGON_SLOT" }, { 4, "URL_DRAGON_ENCHANT" }, { 5, "URL_SET_DRAGON_SLOT" }, { 7, "URL_DRAGON_ENCHANT" },
+			{ 8, "URL_DRAGON_ENCHANT" }, { 9, "URL_DRAGON_ENCHANT" }, { 10, "URL_DRAGON_ENCHANT" }, { 11, "URL_SET_DRAGON_SLOT" }, { 12, "URL_STAGE_END" },
+			{ 17, "URL_SET_QUICKSLOT" }, { 20, "URL_STAGE_END" }, { 23, "URL_SET_QUICKSLOT" }, { 31, "URL_SET_DRAGON_SLOTS" }, { 37, "URL_PVP_SEARCH" },
+		};
 
 		static void Add(Dictionary<string, Action<Call>> more)
 		{
@@ -91,7 +105,7 @@ namespace GameServer
 		// ---- accounts ----
 
 		public static int NextId = 1;
-		public static int NewTutorialId = -1;
+		public static int NewTutorialId = 1;
 		public static string GameVersion = Config.CURRENT_GAME_VERSION;
 
 		static Player NewPlayer(string username, string userType)
@@ -124,6 +138,20 @@ namespace GameServer
 			if (0 < ItemIdOfType("Enchant"))
 			{
 				p.Add("item", ItemIdOfType("Enchant"), 5).ForEach(scroll => scroll.New = false);
+			}
+			if (0 < NewTutorialId)
+			{
+				// What the tutorial's rows point at: a supply box (slot 5), three dragons to place and enchant (6-8), attack potions (9),
+				// three dragon eggs to hatch (10); scrolls and gold for its five enchants.
+				p.Add("item", ItemIdOfType("LuckyBox"), 1);
+				for (int i = 0; i < 3; i++)
+				{
+					p.Add("dragon", Tables.Id(dragons[i % dragons.Count]), 1);
+				}
+				p.Add("item", ItemIdOfType("SkillUseConsumable"), 5);
+				p.Add("item", ItemIdOfType("DragonEgg"), 3);
+				p.Add("item", ItemIdOfType("Enchant"), 5);
+				p.Gold += 5000;
 			}
 			p.Mails.Add(new Mail { Id = 1, TakeType = MessageTakeType.diamond, TakeNumber = 100, Text = "Welcome" });
 			p.Mails.Add(new Mail { Id = 2, TakeType = MessageTakeType.item, TakeId = 1001, TakeNumber = 10, Text = "Welcome" });

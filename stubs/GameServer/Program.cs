@@ -1,6 +1,6 @@
 // Stand-in for the game's own server: HTTP (the client's AES envelope) and STOMP over WebSocket on 127.0.0.1.
 // Port: --port N, else env GAME_SERVER_PORT, else 5080. Tables come from the repo's Resources/ (--resources DIR to override);
-// --tutorial N: the tutorial step new accounts start at (default -1, tutorial done); --state FILE keeps the players across restarts.
+// --tutorial N: the tutorial step new accounts start at (default 1, its first step; -1: tutorial done); --state FILE keeps the players across restarts.
 // --version V: the client version the server wants (default the client's own; another one makes login answer 504, "update").
 using System;
 using System.Collections.Generic;

@@ -24,7 +24,7 @@ public class GameSession : IDisposable
     {
         EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(SourceDir(), "../../Resources"));
         int port;
-        m_server = StartServer("", out port);
+        m_server = StartServer("--tutorial -1", out port);
         Environment.SetEnvironmentVariable("GAME_SERVER_PORT", port.ToString());
         EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "game-tests-" + port);
         EngineHost.DeviceId = "test-device-" + port;
