@@ -1268,7 +1268,8 @@ namespace Lorneren
         }
 
         /// <summary>
-        /// After the result popup: the enemy team leaves, the player's own dragons come back.
+        /// After the result popup: the enemy team leaves, the player's own dragons come back, and a running tutorial
+        /// shows the step its match moved it to.
         /// </summary>
         public void PVPEnd()
         {
@@ -1276,6 +1277,7 @@ namespace Lorneren
             HideEnemyUnit();
             RespawnPlayerUnit();
             SetStatus(Status.PVPReady);
+            TutorialManager.Instance.ShowTutorialPopup();
         }
 
         #endregion
