@@ -365,29 +365,68 @@ public class SocialTests : IDisposable
         Assert.Equal(0, DDUser.Instance.CurrentStageWave);
     }
 
-    // Job 56: text steps go on with any tap, a guided step ignores a tap beside its target, the last step completes.
-    [Fact]
-    public void Tutorial_StepsAndCompletion()
+    // Waits for what the tutorial step shows, then taps it: a guided step's target (after a tap beside it and the back key,
+    // which change nothing), the description's button, else the text (a tap anywhere).
+    static void TutorialStep(TutorialTouchGuidePopup popup, int step)
     {
-        TutorialManager.Instance.CurrentTutorialID = 32;
-        TutorialManager.Instance.ShowTutorialPopup();
-        var popup = GameSession.WaitPopup<TutorialTouchGuidePopup>();
-        Until(() => popup.m_textLabel.text == TutorialTable.GetData(32).descript, "step 32 text");
-        popup.onClickEmpty();
-        Assert.Equal(33, TutorialManager.Instance.CurrentTutorialID);
-        popup.onClickEmpty();
-        Until(() => popup.m_guideObject.activeSelf, "step 34 guide");
-        popup.onClickEmpty();
-        Assert.Equal(34, TutorialManager.Instance.CurrentTutorialID);
-        popup.onClick();
-        Assert.Equal(35, TutorialManager.Instance.CurrentTutorialID);
+        TutorialData.Type type = TutorialTable.GetData(step).type;
+        bool guided = type == TutorialData.Type.TutorialBox || type == TutorialData.Type.TouchGuide;
+        GameObject shown = guided ? popup.m_guideObject : type == TutorialData.Type.DescPopup ? popup.m_descObject : popup.m_textBoxObject;
+        Until(() => TutorialManager.Instance.CurrentTutorialID == step && shown.activeSelf && popup.m_nextObject.activeSelf == (type == TutorialData.Type.Text),
+            "tutorial step " + step, 60);
+        if (guided)
+        {
+            Assert.True(Program.Tap("Btn_onClickEmpty"));
+            EngineHost.PressKey(KeyCode.Escape);
+            EngineHost.RunFor(0.2f);
+            Assert.True(TutorialManager.Instance.CurrentTutorialID == step && shown.activeSelf && PopupUI.popupStack.Contains(popup), "step " + step + " moved");
+        }
+        Assert.True(Program.Tap(shown == popup.m_textBoxObject ? "Btn_onClickEmpty" : shown.name));
+    }
 
-        TutorialManager.Instance.CurrentTutorialID = TutorialManager.END_TUTORIAL_ID;
-        TutorialManager.Instance.ShowTutorialPopup();
-        var done = GameSession.WaitPopup<TutorialCompletePopup>();
-        Assert.Equal(-1, TutorialManager.Instance.CurrentTutorialID);
-        done.HideUI();
-        EngineHost.RunFor(1);
-        Assert.False(BattleStage.Instance.isOnTutorial);
+    // Job 56: a new account on a server that starts the tutorial is led through every step by its guide (the game's own
+    // notices closed), to the completion popup and attendance; signing in again shows no tutorial.
+    [Fact]
+    public void Tutorial_NewAccountToTheEnd()
+    {
+        int port;
+        var server = GameSession.StartServer("", out port);
+        string url = Config.BASE_URL;
+        try
+        {
+            DDUser.Logout();
+            Until(() => GameSession.Find<TitleUI>() != null, "title");
+            EngineHost.RunFor(1);
+            Config.BASE_URL = "http://127.0.0.1:" + port + "/";
+            GameSession.Find<TitleUI>().onClickGoogleLogin();
+            var nickname = GameSession.WaitPopup<NicknamePopup>(30);
+            nickname.m_input.value = "Pupil";
+            nickname.onClickConfirm();
+            var popup = GameSession.WaitPopup<TutorialTouchGuidePopup>(120);
+            for (int step = 1; step < TutorialManager.END_TUTORIAL_ID; step++)
+            {
+                if (step == 12) continue;   // the placed dragon fights until the stage ends
+                if (step == 36) GameSession.WaitPopup<StageEnterPopup>().OnClickCancel();
+                if (step == 38) GameSession.WaitPopup<ColosseumResultPopup>(60).onClickToMain();
+                TutorialStep(popup, step);
+            }
+            var done = GameSession.WaitPopup<TutorialCompletePopup>();
+            Assert.Equal(-1, TutorialManager.Instance.CurrentTutorialID);
+            done.onClickClose();
+            GameSession.WaitPopup<AttendancePopup>();
+
+            DDUser.GoTitle();
+            GameSession.Current.EnterGame();
+            EngineHost.RunFor(2);
+            Assert.Equal(-1, TutorialManager.Instance.CurrentTutorialID);
+            Assert.DoesNotContain(PopupUI.popupStack, p => p is TutorialTouchGuidePopup);
+        }
+        finally
+        {
+            Config.BASE_URL = url;
+            server.Kill();
+            DDUser.GoTitle();
+        }
+        GameSession.Current.EnterGame();
     }
 }
