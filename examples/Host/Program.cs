@@ -45,11 +45,20 @@ public static class Program
 
     static void Fail(string why) { throw new Exception(why); }
 
-    // What a player can touch: the top popup or, with none, the screen below the popups (the title or the HUD).
+    // What a player sees and touches: the top popup, with the tutorial's guide in front of it while it is open; with no popup,
+    // the title or (none here) the HUD below the popups.
+    static List<Component> Layers()
+    {
+        var layers = new List<Component>(PopupUI.popupStack.OfType<TutorialTouchGuidePopup>());
+        var top = PopupUI.popupStack.LastOrDefault() ?? (Component)UnityEngine.Object.FindObjectOfType<TitleUI>();
+        if (top != null && !layers.Contains(top)) layers.Add(top);
+        return layers;
+    }
+
     static IEnumerable<T> OnScreen<T>() where T : Component
     {
-        Component top = (Component)PopupUI.popupStack.LastOrDefault() ?? UnityEngine.Object.FindObjectOfType<TitleUI>();
-        if (top != null) return top.GetComponentsInChildren<T>();
+        var layers = Layers();
+        if (layers.Count > 0) return layers.SelectMany(l => l.GetComponentsInChildren<T>());
         return UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy && c.GetComponentInParent<PopupUI>() == null);
     }
 
@@ -65,8 +74,8 @@ public static class Program
     // Prints the screen: its name, the texts of its active labels, its buttons and inputs.
     static void Show()
     {
-        Component top = (Component)PopupUI.popupStack.LastOrDefault() ?? UnityEngine.Object.FindObjectOfType<TitleUI>();
-        Console.WriteLine("== " + (top != null ? top.name : "HUD") + " ==");
+        var layers = Layers();
+        Console.WriteLine("== " + (layers.Count > 0 ? string.Join(" + ", layers.Select(l => l.name)) : "HUD") + " ==");
         Console.WriteLine("labels: " + string.Join(" | ", OnScreen<UILabel>().Select(l => (l.text ?? "").Replace('\n', ' ').Trim()).Where(t => t.Length > 0)));
         Console.WriteLine("buttons: " + string.Join(", ", OnScreen<UIButton>().Where(b => b.isEnabled).Select(b => b.name).Distinct()));
         var inputs = OnScreen<UIInput>().Select(i => i.name + " \"" + i.value + "\"").ToList();
