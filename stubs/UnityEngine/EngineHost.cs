@@ -74,9 +74,11 @@ namespace UnityEngine
             for (float t = 0f; t < seconds - dt * 0.5f; t += dt) Frame(dt);
         }
 
+        // Gives up once maxSeconds have passed both in game time and in real time (the server answers in real time).
         public static bool RunUntil(Func<bool> cond, float maxSeconds, float dt = 1f / 30)
         {
-            for (float t = 0f; t < maxSeconds; t += dt)
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (float t = 0f; t < maxSeconds || clock.Elapsed.TotalSeconds < maxSeconds; t += dt)
             {
                 if (cond()) return true;
                 Frame(dt);

@@ -57,10 +57,11 @@ public class BattleHudTests
     // Lets the battle run until cond holds, reviving the team whenever it has fallen.
     static bool Battle(Func<bool> cond, int rounds = 5)
     {
+        Func<bool> fallen = () => !DDUser.Instance.DispositionDragons.Values.Any(u => u && u.lifeStatus != Unit.LifeStatus.dead);
         for (int i = 0; i < rounds; i++)
         {
             Fight();
-            if (Wait(cond, 60)) return true;
+            if (Wait(() => cond() || fallen(), 60) && cond()) return true;
         }
         return false;
     }

@@ -48,7 +48,7 @@ public class GameSession : IDisposable
             server = Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesRoot), "stubs/GameServer/bin/Debug/net10.0/GameServer.dll");
         var process = Process.Start(new ProcessStartInfo("dotnet", "\"" + server + "\" --port " + port + " --resources \"" + EngineHost.ResourcesRoot + "\" " + args)
             { UseShellExecute = false });
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < 600; i++)
         {
             try { using (new TcpClient("127.0.0.1", port)) break; }
             catch (SocketException) { System.Threading.Thread.Sleep(100); }
@@ -66,12 +66,28 @@ public class GameSession : IDisposable
         return (T)Top;
     }
 
-    // Brings the game from the title into the running battle (when it isn't there already).
+    // Lets a closed socket's last events drain before the next sign-in. They come in real time, and the reader of the
+    // old connection would close the next one that the game's socket opens.
+    public static void DrainSocket()
+    {
+        System.Threading.Thread.Sleep(1000);
+        EngineHost.RunFor(3);
+    }
+
+    // Brings the game from the title into the running battle (when it isn't there already). Out of the battle (a title,
+    // a sign-in or session that an earlier test left half-way or broken) it goes back to the title first, as the
+    // reconnect popup's answer does.
     public void EnterGame()
     {
-        if (BattleStage.HasInstance && BattleStage.Instance.stageData != null && !Singleton<DDWWW>.Instance.isLoading) return;
+        if (BattleStage.HasInstance && BattleStage.Instance.stageData != null && !Singleton<DDWWW>.Instance.isLoading && !DDUser.isShowReconnectPopup && DDWebSocket.status == DDWebSocket.Status.Connect) return;
+        if (BattleStage.HasInstance)
+        {
+            DDUser.isShowReconnectPopup = false;
+            PopupUI.HideAllPopup();
+            DDUser.GoTitle();
+        }
         Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() != null, 20), "Lobby never opened");
-        EngineHost.RunFor(3);   // lets a closed socket's last events drain before the next sign-in
+        DrainSocket();
         var title = Find<TitleUI>();
         if (title.m_touchObject.activeSelf) title.onClick();   // a saved login: touch to start
         else

@@ -347,7 +347,7 @@ public class SocialTests : IDisposable
         GameSession.WaitPopup<CommonConfirmPopup>().OnClickOK();
         Until(() => GameSession.Find<TitleUI>() != null && DDWWW.Instance.isLoading, "back at the title");
         Assert.False(PlayerPrefs.HasKey("SavePlatformIDKey"));
-        EngineHost.RunFor(1);
+        GameSession.DrainSocket();
         GameSession.Find<TitleUI>().onClickGoogleLogin();
         Until(() => !DDWWW.Instance.isLoading, "signed in again", 60);
         Assert.Equal(name, DDUser.Instance.NickName);
@@ -356,7 +356,7 @@ public class SocialTests : IDisposable
         GameSession.WaitPopup<SettingPopup>().onClickReset();
         GameSession.WaitPopup<CommonConfirmPopup>().OnClickOK();
         Until(() => GameSession.Find<TitleUI>() != null && DDWWW.Instance.isLoading, "back at the title after reset");
-        EngineHost.RunFor(1);
+        GameSession.DrainSocket();
         GameSession.Find<TitleUI>().onClickGoogleLogin();
         var nickname = GameSession.WaitPopup<NicknamePopup>(30);
         nickname.m_input.value = name;

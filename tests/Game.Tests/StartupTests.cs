@@ -94,7 +94,7 @@ public class StartupTests
         Tap(GameSession.WaitPopup<CommonConfirmPopup>(), "OkObject");
         Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null, 10));
         var title = GameSession.Find<TitleUI>();
-        EngineHost.RunFor(1);
+        GameSession.DrainSocket();
         Assert.True(title.m_loginMenuObject.activeSelf);
         title.onClickFacebookLogin();
         var nickname = GameSession.WaitPopup<NicknamePopup>(30);
@@ -121,6 +121,7 @@ public class StartupTests
             Assert.True(EngineHost.RunUntil(() => title.m_versionLabel.text.Length > 0 && title.m_guestLoginObject.activeSelf, 10));
             Assert.True(title.m_appleLoginObject.activeSelf);
             Assert.False(title.m_googleLoginObject.activeSelf);
+            GameSession.DrainSocket();
             title.onClickGuestLogin();
             GameSession.WaitPopup<NicknamePopup>(30).m_input.value = "Guest";
             ((NicknamePopup)GameSession.Top).onClickConfirm();
@@ -134,7 +135,7 @@ public class StartupTests
 
         DDUser.Logout();
         Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null && GameSession.Find<TitleUI>() != title, 10));
-        EngineHost.RunFor(1);
+        GameSession.DrainSocket();
         GameSession.Find<TitleUI>().onClickGoogleLogin();
         Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120));
         Assert.Equal(oldName, DDUser.Instance.NickName);
