@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using Lorneren;
 using UnityEngine;
@@ -205,24 +207,51 @@ public class BattleHudTests
         }
     }
 
+    // Plays as this account on a server of the test's own, which holds only this player (dragons 101 and 103 placed) at
+    // the given level and exp; then back to the game's server.
+    static void OnOwnServer(int level, long exp, Action play)
+    {
+        string state = Path.Combine(EngineHost.DataRoot, "own-server.json");
+        File.WriteAllText(state, JsonSerializer.Serialize(new[] { new { Id = 1, Username = PlayerPrefs.GetString(DDUser.SAVE_PLATFORMID_KEY),
+            UserType = PlayerPrefs.GetString(DDUser.SAVE_PLATFORMTYPE_KEY), Nickname = DDUser.Instance.NickName, Level = level, Exp = exp, StageId = 1, NextKey = 3,
+            Inventory = new[] { new { Type = "dragon", Key = 1, Id = 101, Slot = 1 }, new { Type = "dragon", Key = 2, Id = 103, Slot = 2 } },
+            DragonSlots = new Dictionary<int, Dictionary<int, int>> { { 1, new Dictionary<int, int> { { 0, 1 }, { 1, 2 } } } } } }));
+        int port;
+        var server = GameSession.StartServer("--state \"" + state + "\"", out port);
+        string url = Config.BASE_URL;
+        try
+        {
+            DDUser.GoTitle();
+            Config.BASE_URL = "http://127.0.0.1:" + port + "/";
+            GameSession.Current.EnterGame();
+            CloseAll();
+            play();
+        }
+        finally
+        {
+            Config.BASE_URL = url;
+            server.Kill();
+        }
+        DDUser.GoTitle();
+        GameSession.Current.EnterGame();
+    }
+
     // Job 15: every tenth level (not on iOS, not yet reviewed) asks for a review; the review is recorded
-    // by the server (50 diamonds) and opens the store page.
+    // by the server (50 diamonds) and opens the store page. The player stands one kill short of level 10.
     [Fact]
     public void TenthLevelAsksForReview()
     {
-        EngineHost.Platform = RuntimePlatform.IPhonePlayer;
-        DDUser.Instance.UpdateUserInfo(new JSONObject("{\"level\":10,\"levelUp\":true}"));
-        EngineHost.Platform = RuntimePlatform.Android;
-        Assert.Null(GameSession.Top);
-        DDUser.Instance.UpdateUserInfo(new JSONObject("{\"level\":11,\"levelUp\":true}"));
-        Assert.Null(GameSession.Top);
-        DDUser.Instance.UpdateUserInfo(new JSONObject("{\"level\":20,\"levelUp\":true}"));
-        Assert.True(Hud.m_levelupSpine.gameObject.activeSelf);
-        long cash = Wealth.Instance.Cash;
-        Popup<ReviewPopup>().onClickReview();
-        Assert.True(Wait(() => Wealth.Instance.Cash == cash + 50), "the review was not rewarded");
-        Assert.Contains(LangPack.Get("ReviewURLAndroid"), EngineHost.OpenedUrls);
-        Assert.True(Wait(() => GameSession.Top == null, 5), "the review popup stayed");
+        OnOwnServer(9, LevelTable.GetData(9).Exp - 1, () =>
+        {
+            Assert.True(Battle(() => GameSession.Top is ReviewPopup), "no review asked");
+            Assert.Equal(10, DDUser.Instance.Level);
+            Assert.True(Hud.m_levelupSpine.gameObject.activeSelf);
+            long cash = Wealth.Instance.Cash;
+            Popup<ReviewPopup>().onClickReview();
+            Assert.True(Wait(() => Wealth.Instance.Cash == cash + 50), "the review was not rewarded");
+            Assert.Contains(LangPack.Get("ReviewURLAndroid"), EngineHost.OpenedUrls);
+            Assert.True(Wait(() => GameSession.Top == null, 5), "the review popup stayed");
+        });
     }
 
     static void UseDragon(Unit unit)
@@ -361,21 +390,25 @@ public class BattleHudTests
     }
 
     // Job 21: the first day's attendance and the connect bonus pop up one after the other with the
-    // server's values (checked again as at the tutorial's end when an earlier test closed them).
+    // server's values on the day's first sign-in (to a server of its own: earlier tests signed in to the game's
+    // server already); checked again as at the tutorial's end, as entering closed them.
     [Fact]
     public void AttendanceAndConnectBonusPopups()
     {
-        Assert.Equal(1, DDUser.Instance.AttendanceCount);
-        Hud.CheckAttendance();
-        var attend = Popup<AttendancePopup>();
-        Assert.Equal(string.Format(LangPack.Get("AttendanceDay"), 1), attend.m_dayLabel.text);
-        Assert.Equal(string.Format(LangPack.Get("MessageDesc_gold"), AttendanceTable.Datas[0].RewardValue), attend.m_rewardLabel.text);
-        attend.OnClickCancel();
-        var bonus = Popup<ConnectBonusPopup>();
-        Assert.Equal(DDUser.Instance.AttendBonusGold.ToString(), bonus.m_goldLabel.text);
-        Assert.Equal(string.Format(LangPack.Get("EmptyTime"), DDUser.Instance.AttendDuration), bonus.m_emptyTimeLabel.text);
-        bonus.onClick();
-        Assert.True(Wait(() => GameSession.Top == null, 5), "the bonus popup stayed");
+        OnOwnServer(1, 0, () =>
+        {
+            Assert.Equal(1, DDUser.Instance.AttendanceCount);
+            Hud.CheckAttendance();
+            var attend = Popup<AttendancePopup>();
+            Assert.Equal(string.Format(LangPack.Get("AttendanceDay"), 1), attend.m_dayLabel.text);
+            Assert.Equal(string.Format(LangPack.Get("MessageDesc_gold"), AttendanceTable.Datas[0].RewardValue), attend.m_rewardLabel.text);
+            attend.OnClickCancel();
+            var bonus = Popup<ConnectBonusPopup>();
+            Assert.Equal(DDUser.Instance.AttendBonusGold.ToString(), bonus.m_goldLabel.text);
+            Assert.Equal(string.Format(LangPack.Get("EmptyTime"), DDUser.Instance.AttendDuration), bonus.m_emptyTimeLabel.text);
+            bonus.onClick();
+            Assert.True(Wait(() => GameSession.Top == null, 5), "the bonus popup stayed");
+        });
     }
 
     // Job 22: the server's events on the HUD calendar and in the calendar popup; the all-day event is on now.
