@@ -231,8 +231,8 @@ public class BattleHudTests
         {
             Config.BASE_URL = url;
             server.Kill();
+            DDUser.GoTitle();
         }
-        DDUser.GoTitle();
         GameSession.Current.EnterGame();
     }
 

@@ -74,29 +74,26 @@ public class GameSession : IDisposable
         EngineHost.RunFor(3);
     }
 
-    // Brings the game from the title into the running battle (when it isn't there already). Out of the battle (a title,
-    // a sign-in or session that an earlier test left half-way or broken) it goes back to the title first, as the
-    // reconnect popup's answer does.
+    // Brings the game from the title into the running battle (when it isn't there already), signed in with Google. Out of
+    // the battle (a title, or a sign-in or session that an earlier test left half-way or broken, maybe on another
+    // account) it signs out first, back to the title.
     public void EnterGame()
     {
-        if (BattleStage.HasInstance && BattleStage.Instance.stageData != null && !Singleton<DDWWW>.Instance.isLoading && !DDUser.isShowReconnectPopup && DDWebSocket.status == DDWebSocket.Status.Connect) return;
+        if (BattleStage.HasInstance && BattleStage.Instance.stageData != null && !Singleton<DDWWW>.Instance.isLoading && !BattleStage.Instance.isPause
+            && !DDUser.isShowReconnectPopup && DDWebSocket.status == DDWebSocket.Status.Connect) return;
         if (BattleStage.HasInstance)
         {
+            DrainSocket();   // what was left going comes to rest first
             DDUser.isShowReconnectPopup = false;
             PopupUI.HideAllPopup();
-            DDUser.GoTitle();
+            DDUser.Logout();
         }
         Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() != null, 20), "Lobby never opened");
         DrainSocket();
-        var title = Find<TitleUI>();
-        if (title.m_touchObject.activeSelf) title.onClick();   // a saved login: touch to start
-        else
-        {
-            title.onClickGoogleLogin();
-            Assert.True(EngineHost.RunUntil(() => Top is NicknamePopup || !Singleton<DDWWW>.Instance.isLoading, 60), "no sign-in");
-            var nickname = Top as NicknamePopup;   // a new account names itself
-            if (nickname != null) { nickname.m_input.value = "Tester"; nickname.onClickConfirm(); }
-        }
+        Find<TitleUI>().onClickGoogleLogin();
+        Assert.True(EngineHost.RunUntil(() => Top is NicknamePopup || !Singleton<DDWWW>.Instance.isLoading, 60), "no sign-in");
+        var nickname = Top as NicknamePopup;   // a new account names itself
+        if (nickname != null) { nickname.m_input.value = "Tester"; nickname.onClickConfirm(); }
         Assert.True(EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 120), "the game never started; " + EngineHost.Errors.LastOrDefault() + ", socket " + DDWebSocket.status + ", top " + Top);
         Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() == null, 5), "the title never slid away");
     }

@@ -72,15 +72,15 @@ public class StartupTests
         Tap(popup, "NoObject");
         Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null, 10));
         var title = GameSession.Find<TitleUI>();
-        EngineHost.RunFor(1);
+        GameSession.DrainSocket();
         Assert.True(title.m_touchObject.activeSelf);
         Assert.False(title.m_loginMenuObject.activeSelf);
         Assert.True(title.m_googleLoginObject.activeSelf);
         Assert.False(title.m_appleLoginObject.activeSelf);
         Assert.Equal("VER." + Config.CURRENT_GAME_VERSION, title.m_versionLabel.text);
         Assert.Equal(team, BattleStage.Instance.playerUnits.Count);   // the saved team stands on the title stage
-        m_game.EnterGame();   // touch to start
-        Assert.True(EngineHost.RunUntil(() => SocketUp && !BattleStage.Instance.isPause, 10));
+        title.onClick();   // touch to start
+        Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading && SocketUp && !BattleStage.Instance.isPause, 120));
     }
 
     // Job 3: after logging out, a new Facebook account must name itself (an empty or taken name is refused), as must a guest
@@ -184,6 +184,7 @@ public class StartupTests
 
         EngineHost.SendApplicationPause(true);
         PlayerPrefsManager.SetCookieInfo("SESSION=expired");
+        GameSession.DrainSocket();
         EngineHost.SendApplicationPause(false);
         Assert.True(EngineHost.RunUntil(() => SocketUp && PlayerPrefsManager.GetCookieInfo() != "SESSION=expired" && !BattleStage.Instance.isPause, 10));
     }
