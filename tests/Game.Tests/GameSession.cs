@@ -66,8 +66,7 @@ public class GameSession : IDisposable
         return (T)Top;
     }
 
-    // Lets a closed socket's last events drain before the next sign-in. They come in real time, and the reader of the
-    // old connection would close the next one that the game's socket opens.
+    // Lets a closed socket's last events drain before the next sign-in (they come in real time).
     public static void DrainSocket()
     {
         System.Threading.Thread.Sleep(1000);
