@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using Lorneren;
 using UnityEngine;
@@ -68,10 +71,11 @@ public class BattleHudTests
     // Lets the battle run until cond holds, reviving the team whenever it has fallen.
     static bool Battle(Func<bool> cond, int rounds = 5)
     {
+        Func<bool> fallen = () => !DDUser.Instance.DispositionDragons.Values.Any(u => u && u.lifeStatus != Unit.LifeStatus.dead);
         for (int i = 0; i < rounds; i++)
         {
             Fight();
-            if (Wait(cond, 60)) return true;
+            if (Wait(() => cond() || fallen(), 60) && cond()) return true;
         }
         return false;
     }
@@ -106,13 +110,36 @@ public class BattleHudTests
         return Battle(() => Stage.wave > wave && Stage.currentStatus == BattleStage.Status.Battle);
     }
 
-    // Job 11: menu buttons open their screens; badges follow the data (hire tickets full, mail opened).
+    static string s_otherSession = string.Empty;
+
+    // Another player's client on the same server: its requests in the game's envelope, under its own session.
+    static JSONObject Other(string url, Dictionary<string, object> body)
+    {
+        byte[] data = Encoding.UTF8.GetBytes(Convert.ToBase64String(Aes.Encrypt(Encoding.UTF8.GetBytes(JSONObject.Serialize(body)), Aes.Type.Default)));
+        var web = new WWW(Config.BASE_URL + url, data, new Dictionary<string, string> { { "COOKIE", s_otherSession } });
+        EngineHost.Step();
+        if (web.responseHeaders.ContainsKey("SET-COOKIE")) s_otherSession = web.responseHeaders["SET-COOKIE"];
+        byte[] plain;
+        Assert.True(Aes.Decrypt(Convert.FromBase64String(web.text), Aes.Type.Default, out plain), url + ": " + web.error);
+        return new JSONObject(Encoding.UTF8.GetString(plain)).GetJSONObject("result");
+    }
+
+    // Job 11: menu buttons open their screens; badges follow the data (hire tickets full, mail arriving, mail opened).
     [Fact]
     public void MenuButtonsOpenScreensAndBadgesFollowData()
     {
         Assert.Equal(Wealth.Instance.isFullInterviewTicket, Hud.m_hireBadgeObject.activeSelf);
-        Hud.SetMenuBadge(ComposeMenuType.Message, true);
-        Assert.True(Hud.m_menuBadgeObject.activeSelf && Hud.m_messageBadgeObject.activeSelf);
+        // another player becomes a friend, sends the day's friendship gold (it arrives as mail) and leaves again
+        Other(Config.URL_USER_LOGIN, new Dictionary<string, object> { { "username", "mailer" }, { "userType", "guest" }, { "version", Config.CURRENT_GAME_VERSION } });
+        int other = Other(Config.URL_USER_INFO, new Dictionary<string, object>()).GetJSONObject("user").GetInt("id");
+        bool asked = false;
+        DDWWW.Instance.Post(Config.URL_FRIEND_REQUEST, new Dictionary<string, object> { { "userId", other } }, (status, json) => asked = true);
+        Assert.True(Wait(() => asked, 10), "no friend request");
+        var me = new Dictionary<string, object> { { "requestId", DDUser.Instance.UserID }, { "friendId", DDUser.Instance.UserID }, { "accept", true } };
+        Other(Config.URL_FRIEND_ACCEPT, me);
+        Other(Config.URL_FRIEND_SEND_POINT, me);
+        Other(Config.URL_FRIEND_DELETE, me);
+        Assert.True(Wait(() => Hud.m_messageBadgeObject.activeSelf, 10) && Hud.m_menuBadgeObject.activeSelf, "no badge for the mail");
         Hud.onClickMessage();
         Popup<MessagePopup>();
         Assert.False(Hud.m_messageBadgeObject.activeSelf);
@@ -191,24 +218,51 @@ public class BattleHudTests
         }
     }
 
+    // Plays as this account on a server of the test's own, which holds only this player (dragons 101 and 103 placed) at
+    // the given level and exp; then back to the game's server.
+    static void OnOwnServer(int level, long exp, Action play)
+    {
+        string state = Path.Combine(EngineHost.DataRoot, "own-server.json");
+        File.WriteAllText(state, JsonSerializer.Serialize(new[] { new { Id = 1, Username = PlayerPrefs.GetString(DDUser.SAVE_PLATFORMID_KEY),
+            UserType = PlayerPrefs.GetString(DDUser.SAVE_PLATFORMTYPE_KEY), Nickname = DDUser.Instance.NickName, Level = level, Exp = exp, StageId = 1, NextKey = 3,
+            Inventory = new[] { new { Type = "dragon", Key = 1, Id = 101, Slot = 1 }, new { Type = "dragon", Key = 2, Id = 103, Slot = 2 } },
+            DragonSlots = new Dictionary<int, Dictionary<int, int>> { { 1, new Dictionary<int, int> { { 0, 1 }, { 1, 2 } } } } } }));
+        int port;
+        var server = GameSession.StartServer("--state \"" + state + "\"", out port);
+        string url = Config.BASE_URL;
+        try
+        {
+            DDUser.GoTitle();
+            Config.BASE_URL = "http://127.0.0.1:" + port + "/";
+            GameSession.Current.EnterGame();
+            CloseAll();
+            play();
+        }
+        finally
+        {
+            Config.BASE_URL = url;
+            server.Kill();
+            DDUser.GoTitle();
+        }
+        GameSession.Current.EnterGame();
+    }
+
     // Job 15: every tenth level (not on iOS, not yet reviewed) asks for a review; the review is recorded
-    // by the server (50 diamonds) and opens the store page.
+    // by the server (50 diamonds) and opens the store page. The player stands one kill short of level 10.
     [Fact]
     public void TenthLevelAsksForReview()
     {
-        EngineHost.Platform = RuntimePlatform.IPhonePlayer;
-        DDUser.Instance.UpdateUserInfo(new JSONObject("{\"level\":10,\"levelUp\":true}"));
-        EngineHost.Platform = RuntimePlatform.Android;
-        Assert.Null(GameSession.Top);
-        DDUser.Instance.UpdateUserInfo(new JSONObject("{\"level\":11,\"levelUp\":true}"));
-        Assert.Null(GameSession.Top);
-        DDUser.Instance.UpdateUserInfo(new JSONObject("{\"level\":20,\"levelUp\":true}"));
-        Assert.True(Hud.m_levelupSpine.gameObject.activeSelf);
-        long cash = Wealth.Instance.Cash;
-        Popup<ReviewPopup>().onClickReview();
-        Assert.True(Wait(() => Wealth.Instance.Cash == cash + 50), "the review was not rewarded");
-        Assert.Contains(LangPack.Get("ReviewURLAndroid"), EngineHost.OpenedUrls);
-        Assert.True(Wait(() => GameSession.Top == null, 5), "the review popup stayed");
+        OnOwnServer(9, LevelTable.GetData(9).Exp - 1, () =>
+        {
+            Assert.True(Battle(() => GameSession.Top is ReviewPopup), "no review asked");
+            Assert.Equal(10, DDUser.Instance.Level);
+            Assert.True(Hud.m_levelupSpine.gameObject.activeSelf);
+            long cash = Wealth.Instance.Cash;
+            Popup<ReviewPopup>().onClickReview();
+            Assert.True(Wait(() => Wealth.Instance.Cash == cash + 50), "the review was not rewarded");
+            Assert.Contains(LangPack.Get("ReviewURLAndroid"), EngineHost.OpenedUrls);
+            Assert.True(Wait(() => GameSession.Top == null, 5), "the review popup stayed");
+        });
     }
 
     static void UseDragon(Unit unit)
@@ -350,20 +404,12 @@ public class BattleHudTests
         Assert.True(Wait(notice, 20), chat.m_logLabel.text);
     }
 
-    // Signs in anew (the saved login) on the server at url; a new account there names itself.
+    // Signs in anew on the server at url; a new account there names itself.
     static void SignIn(string url)
     {
         DDUser.GoTitle();
-        EngineHost.RunFor(1);
         Config.BASE_URL = url;
-        Assert.True(Wait(() => GameSession.Find<TitleUI>() != null, 20), "no title");
-        EngineHost.RunFor(3);
-        var title = GameSession.Find<TitleUI>();
-        if (title.m_touchObject.activeSelf) title.onClick(); else title.onClickGoogleLogin();
-        Assert.True(Wait(() => GameSession.Top is NicknamePopup || !Singleton<DDWWW>.Instance.isLoading, 60), "no sign-in");
-        var nickname = GameSession.Top as NicknamePopup;
-        if (nickname != null) { nickname.m_input.value = "Tomorrow"; nickname.onClickConfirm(); }
-        Assert.True(Wait(() => !Singleton<DDWWW>.Instance.isLoading, 120), "the game never started");
+        GameSession.Current.EnterGame();
     }
 
     // Reports a watched ad as the rewarded-ad service does; the ad's view count afterwards.

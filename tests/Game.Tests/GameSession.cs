@@ -48,7 +48,7 @@ public class GameSession : IDisposable
             server = Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesRoot), "stubs/GameServer/bin/Debug/net10.0/GameServer.dll");
         var process = Process.Start(new ProcessStartInfo("dotnet", "\"" + server + "\" --port " + port + " --resources \"" + EngineHost.ResourcesRoot + "\" " + args)
             { UseShellExecute = false });
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < 600; i++)
         {
             try { using (new TcpClient("127.0.0.1", port)) break; }
             catch (SocketException) { System.Threading.Thread.Sleep(100); }
@@ -66,21 +66,33 @@ public class GameSession : IDisposable
         return (T)Top;
     }
 
-    // Brings the game from the title into the running battle (when it isn't there already).
+    // Lets a closed socket's last events drain before the next sign-in (they come in real time).
+    public static void DrainSocket()
+    {
+        System.Threading.Thread.Sleep(1000);
+        EngineHost.RunFor(3);
+    }
+
+    // Brings the game from the title into the running battle (when it isn't there already), signed in with Google. Out of
+    // the battle (a title, or a sign-in or session that an earlier test left half-way or broken, maybe on another
+    // account) it signs out first, back to the title.
     public void EnterGame()
     {
-        if (BattleStage.HasInstance && BattleStage.Instance.stageData != null && !Singleton<DDWWW>.Instance.isLoading) return;
-        Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() != null, 20), "Lobby never opened");
-        EngineHost.RunFor(3);   // lets a closed socket's last events drain before the next sign-in
-        var title = Find<TitleUI>();
-        if (title.m_touchObject.activeSelf) title.onClick();   // a saved login: touch to start
-        else
+        if (BattleStage.HasInstance && BattleStage.Instance.stageData != null && !Singleton<DDWWW>.Instance.isLoading && !BattleStage.Instance.isPause
+            && !DDUser.isShowReconnectPopup && DDWebSocket.status == DDWebSocket.Status.Connect) return;
+        if (BattleStage.HasInstance)
         {
-            title.onClickGoogleLogin();
-            Assert.True(EngineHost.RunUntil(() => Top is NicknamePopup || !Singleton<DDWWW>.Instance.isLoading, 60), "no sign-in");
-            var nickname = Top as NicknamePopup;   // a new account names itself
-            if (nickname != null) { nickname.m_input.value = "Tester"; nickname.onClickConfirm(); }
+            DrainSocket();   // what was left going comes to rest first
+            DDUser.isShowReconnectPopup = false;
+            PopupUI.HideAllPopup();
+            DDUser.Logout();
         }
+        Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() != null, 20), "Lobby never opened");
+        DrainSocket();
+        Find<TitleUI>().onClickGoogleLogin();
+        Assert.True(EngineHost.RunUntil(() => Top is NicknamePopup || !Singleton<DDWWW>.Instance.isLoading, 60), "no sign-in");
+        var nickname = Top as NicknamePopup;   // a new account names itself
+        if (nickname != null) { nickname.m_input.value = "Tester"; nickname.onClickConfirm(); }
         Assert.True(EngineHost.RunUntil(() => !Singleton<DDWWW>.Instance.isLoading, 120), "the game never started; " + EngineHost.Errors.LastOrDefault() + ", socket " + DDWebSocket.status + ", top " + Top);
         Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() == null, 5), "the title never slid away");
     }

@@ -72,15 +72,15 @@ public class StartupTests
         Tap(popup, "NoObject");
         Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null, 10));
         var title = GameSession.Find<TitleUI>();
-        EngineHost.RunFor(1);
+        GameSession.DrainSocket();
         Assert.True(title.m_touchObject.activeSelf);
         Assert.False(title.m_loginMenuObject.activeSelf);
         Assert.True(title.m_googleLoginObject.activeSelf);
         Assert.False(title.m_appleLoginObject.activeSelf);
         Assert.Equal("VER." + Config.CURRENT_GAME_VERSION, title.m_versionLabel.text);
         Assert.Equal(team, BattleStage.Instance.playerUnits.Count);   // the saved team stands on the title stage
-        m_game.EnterGame();   // touch to start
-        Assert.True(EngineHost.RunUntil(() => SocketUp && !BattleStage.Instance.isPause, 10));
+        title.onClick();   // touch to start
+        Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading && SocketUp && !BattleStage.Instance.isPause, 120));
     }
 
     // Job 3: after logging out, a new Facebook account must name itself (an empty or taken name is refused), as must a guest
@@ -94,7 +94,7 @@ public class StartupTests
         Tap(GameSession.WaitPopup<CommonConfirmPopup>(), "OkObject");
         Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null, 10));
         var title = GameSession.Find<TitleUI>();
-        EngineHost.RunFor(1);
+        GameSession.DrainSocket();
         Assert.True(title.m_loginMenuObject.activeSelf);
         title.onClickFacebookLogin();
         var nickname = GameSession.WaitPopup<NicknamePopup>(30);
@@ -121,6 +121,7 @@ public class StartupTests
             Assert.True(EngineHost.RunUntil(() => title.m_versionLabel.text.Length > 0 && title.m_guestLoginObject.activeSelf, 10));
             Assert.True(title.m_appleLoginObject.activeSelf);
             Assert.False(title.m_googleLoginObject.activeSelf);
+            GameSession.DrainSocket();
             title.onClickGuestLogin();
             GameSession.WaitPopup<NicknamePopup>(30).m_input.value = "Guest";
             ((NicknamePopup)GameSession.Top).onClickConfirm();
@@ -134,7 +135,7 @@ public class StartupTests
 
         DDUser.Logout();
         Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null && GameSession.Find<TitleUI>() != title, 10));
-        EngineHost.RunFor(1);
+        GameSession.DrainSocket();
         GameSession.Find<TitleUI>().onClickGoogleLogin();
         Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120));
         Assert.Equal(oldName, DDUser.Instance.NickName);
@@ -183,6 +184,7 @@ public class StartupTests
 
         EngineHost.SendApplicationPause(true);
         PlayerPrefsManager.SetCookieInfo("SESSION=expired");
+        GameSession.DrainSocket();
         EngineHost.SendApplicationPause(false);
         Assert.True(EngineHost.RunUntil(() => SocketUp && PlayerPrefsManager.GetCookieInfo() != "SESSION=expired" && !BattleStage.Instance.isPause, 10));
     }
