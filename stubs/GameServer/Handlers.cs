@@ -319,8 +319,9 @@ namespace GameServer
 					}
 					Grant(c, type, Tables.Int(row, "RewardId"), Math.Max(1, Tables.Int(row, "RewardValue")), Tables.Int(row, "Reinforcement"));
 				}
+				// Only the day's first visit shows the attendance (the client shows it for a count above 0).
+				c.Result["attendanceCount"] = p.AttendanceCount;
 			}
-			c.Result["attendanceCount"] = p.AttendanceCount;
 		}
 
 		static void Record(Call c)

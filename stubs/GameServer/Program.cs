@@ -13,7 +13,6 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.RegularExpressions;
 using System.Threading;
-using WebSocketSharp.Server;
 
 namespace GameServer
 {
@@ -60,11 +59,31 @@ namespace GameServer
 				Handlers.SeedBots();
 			}
 
-			HttpServer http = new HttpServer(IPAddress.Loopback, port);
-			http.OnPost += (sender, e) => Answer(e);
-			http.OnGet += (sender, e) => Answer(e);
-			http.AddWebSocketService<Stomp>(new Uri(Config.BASE_WEBSOCKET_URL.Replace("ws://", "http://")).AbsolutePath);
+			// .NET's own listener: the socket's path upgrades to the STOMP socket, every other request is answered.
+			HttpListener http = new HttpListener();
+			http.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			http.Start();
+			string socketPath = new Uri(Config.BASE_WEBSOCKET_URL.Replace("ws://", "http://")).AbsolutePath;
+			new Thread(() =>
+			{
+				while (http.IsListening)
+				{
+					HttpListenerContext context;
+					try
+					{
+						context = http.GetContext();
+					}
+					catch (HttpListenerException)
+					{
+						break;
+					}
+					ThreadPool.QueueUserWorkItem(_ =>
+					{
+						if (context.Request.IsWebSocketRequest && context.Request.Url.AbsolutePath == socketPath) Stomp.Run(context).Wait();
+						else Answer(context);
+					});
+				}
+			}) { IsBackground = true }.Start();
 			Console.WriteLine("GameServer listening on http://127.0.0.1:{0}/ (resources: {1}, {2} routes)", port, Tables.Root, s_routes.Count);
 
 			ManualResetEvent stop = new ManualResetEvent(false);
@@ -85,7 +104,7 @@ namespace GameServer
 			return Players.FirstOrDefault(p => p.Username == username);
 		}
 
-		static void Answer(HttpRequestEventArgs e)
+		static void Answer(HttpListenerContext e)
 		{
 			string path = e.Request.Url.AbsolutePath;
 			byte[] reply;

@@ -1,35 +1,84 @@
-// Server stand-in: the STOMP side of the game's chat/notice socket (WebSocketSharp's server, frames via StompHelper).
+// Server stand-in: the STOMP side of the game's chat/notice socket (.NET's WebSocket on the HttpListener, frames via StompHelper).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using StompHelper;
-using WebSocketSharp;
-using WebSocketSharp.Server;
 
 namespace GameServer
 {
-	public class Stomp : WebSocketBehavior
+	public class Stomp
 	{
 		static readonly List<Stomp> s_open = new List<Stomp>();
 		static readonly StompMessageSerializer s_serializer = new StompMessageSerializer();
 		readonly Dictionary<string, string> m_subscriptions = new Dictionary<string, string>();
+		WebSocket m_socket;
 		Player m_player;
 		int m_channel = 1;
 		int m_messageId;
 
-		protected override void OnOpen()
+		/// <summary>Accepts the socket and reads its frames, one text message at a time, until either side closes it.</summary>
+		public static async Task Run(HttpListenerContext context)
 		{
-			lock (s_open) s_open.Add(this);
+			Stomp stomp = new Stomp { m_socket = (await context.AcceptWebSocketAsync(null)).WebSocket };
+			lock (s_open) s_open.Add(stomp);
+			byte[] buffer = new byte[8192];
+			try
+			{
+				while (true)
+				{
+					MemoryStream data = new MemoryStream();
+					WebSocketReceiveResult received;
+					do
+					{
+						received = await stomp.m_socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+						data.Write(buffer, 0, received.Count);
+					}
+					while (!received.EndOfMessage);
+					if (received.MessageType == WebSocketMessageType.Close)
+					{
+						if (stomp.m_socket.State == WebSocketState.CloseReceived)
+						{
+							await stomp.m_socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None);
+						}
+						break;
+					}
+					stomp.OnMessage(Encoding.UTF8.GetString(data.ToArray()));
+				}
+			}
+			catch (WebSocketException)
+			{
+			}
+			finally
+			{
+				lock (s_open) s_open.Remove(stomp);
+				stomp.m_socket.Dispose();
+			}
 		}
 
-		protected override void OnClose(CloseEventArgs e)
+		void Send(string text)
 		{
-			lock (s_open) s_open.Remove(this);
+			try
+			{
+				lock (m_socket)
+				{
+					m_socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(text)), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+				}
+			}
+			catch (Exception e) when (e is AggregateException || e is ObjectDisposedException || e is WebSocketException)
+			{
+				// The socket closed meanwhile: the frame is dropped.
+			}
 		}
 
-		protected override void OnMessage(MessageEventArgs e)
+		void OnMessage(string text)
 		{
-			StompMessage frame = s_serializer.Deserialize(e.Data);
+			StompMessage frame = s_serializer.Deserialize(text);
 			if (frame == null || frame.Command.Length == 0)
 			{
 				return;
@@ -57,7 +106,7 @@ namespace GameServer
 					OnSend(frame["destination"], new JSONObject(frame.Body));
 					break;
 				case "DISCONNECT":
-					Sessions.CloseSession(ID);
+					m_socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).Wait();
 					break;
 			}
 		}
@@ -94,7 +143,7 @@ namespace GameServer
 		void Deliver(string destination, Dictionary<string, object> body)
 		{
 			string id;
-			if (!m_subscriptions.TryGetValue(destination, out id) || State != WebSocketState.Open)
+			if (!m_subscriptions.TryGetValue(destination, out id) || m_socket.State != WebSocketState.Open)
 			{
 				return;
 			}

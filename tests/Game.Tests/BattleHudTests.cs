@@ -431,7 +431,7 @@ public class BattleHudTests
     {
         string state = Path.Combine(Path.GetTempPath(), "next-day-" + Guid.NewGuid() + ".json"), url = Config.BASE_URL;
         int port;
-        var server = GameSession.StartServer("--state \"" + state + "\"", out port);
+        var server = GameSession.StartServer("--tutorial -1 --state \"" + state + "\"", out port);
         try
         {
             SignIn("http://127.0.0.1:" + port + "/");
@@ -455,7 +455,7 @@ public class BattleHudTests
             File.WriteAllText(state, Regex.Replace(File.ReadAllText(state), @"20\d\d-\d\d-\d\dT[\d:.]+Z?",
                 m => DateTime.Parse(m.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind).AddDays(-1).ToString("o")));
 
-            server = GameSession.StartServer("--state \"" + state + "\"", out port);
+            server = GameSession.StartServer("--tutorial -1 --state \"" + state + "\"", out port);
             SignIn("http://127.0.0.1:" + port + "/");
             Assert.Equal(string.Format(LangPack.Get("AttendanceDay"), 2), Popup<AttendancePopup>().m_dayLabel.text);
             GameSession.Top.OnClickCancel();

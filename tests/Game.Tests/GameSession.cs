@@ -66,13 +66,6 @@ public class GameSession : IDisposable
         return (T)Top;
     }
 
-    // Lets a closed socket's last events drain before the next sign-in (they come in real time).
-    public static void DrainSocket()
-    {
-        System.Threading.Thread.Sleep(1000);
-        EngineHost.RunFor(3);
-    }
-
     // Brings the game from the title into the running battle (when it isn't there already), signed in with Google. Out of
     // the battle (a title, or a sign-in or session that an earlier test left half-way or broken, maybe on another
     // account) it signs out first, back to the title.
@@ -82,13 +75,13 @@ public class GameSession : IDisposable
             && !DDUser.isShowReconnectPopup && DDWebSocket.status == DDWebSocket.Status.Connect) return;
         if (BattleStage.HasInstance)
         {
-            DrainSocket();   // what was left going comes to rest first
+            EngineHost.RunFor(3);   // what was left going comes to rest first
             DDUser.isShowReconnectPopup = false;
             PopupUI.HideAllPopup();
             DDUser.Logout();
         }
         Assert.True(EngineHost.RunUntil(() => Find<TitleUI>() != null, 20), "Lobby never opened");
-        DrainSocket();
+        EngineHost.RunFor(3);   // lets a closed socket's last events drain before the next sign-in
         Find<TitleUI>().onClickGoogleLogin();
         Assert.True(EngineHost.RunUntil(() => Top is NicknamePopup || !Singleton<DDWWW>.Instance.isLoading, 60), "no sign-in");
         var nickname = Top as NicknamePopup;   // a new account names itself

@@ -469,18 +469,19 @@ public class SocialTests : IDisposable
         GameSession.WaitPopup<CommonConfirmPopup>().OnClickOK();
         Until(() => GameSession.Find<TitleUI>() != null && DDWWW.Instance.isLoading, "back at the title");
         Assert.False(PlayerPrefs.HasKey("SavePlatformIDKey"));
-        GameSession.DrainSocket();
+        EngineHost.RunFor(1);
         GameSession.Find<TitleUI>().onClickGoogleLogin();
         Until(() => !DDWWW.Instance.isLoading, "signed in again", 60);
         Assert.Equal(name, DDUser.Instance.NickName);
         Assert.Equal(LangPack.LangType.KOR, LangPack.langType);
         Assert.False(PlayerPrefsManager.IsOnServerPush());
 
+        Until(() => GameSession.Find<TitleUI>() == null, "the title slid away");
         Assert.True(Program.Tap("Setting"));
         GameSession.WaitPopup<SettingPopup>().onClickReset();
         GameSession.WaitPopup<CommonConfirmPopup>().OnClickOK();
         Until(() => GameSession.Find<TitleUI>() != null && DDWWW.Instance.isLoading, "back at the title after reset");
-        GameSession.DrainSocket();
+        EngineHost.RunFor(1);
         GameSession.Find<TitleUI>().onClickGoogleLogin();
         var nickname = GameSession.WaitPopup<NicknamePopup>(30);
         nickname.m_input.value = name;

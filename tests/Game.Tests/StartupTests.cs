@@ -72,7 +72,7 @@ public class StartupTests
         Tap(popup, "NoObject");
         Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null, 10));
         var title = GameSession.Find<TitleUI>();
-        GameSession.DrainSocket();
+        EngineHost.RunFor(1);
         Assert.True(title.m_touchObject.activeSelf);
         Assert.False(title.m_loginMenuObject.activeSelf);
         Assert.True(title.m_googleLoginObject.activeSelf);
@@ -94,7 +94,7 @@ public class StartupTests
         Tap(GameSession.WaitPopup<CommonConfirmPopup>(), "OkObject");
         Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null, 10));
         var title = GameSession.Find<TitleUI>();
-        GameSession.DrainSocket();
+        EngineHost.RunFor(1);
         Assert.True(title.m_loginMenuObject.activeSelf);
         title.onClickFacebookLogin();
         var nickname = GameSession.WaitPopup<NicknamePopup>(30);
@@ -121,7 +121,6 @@ public class StartupTests
             Assert.True(EngineHost.RunUntil(() => title.m_versionLabel.text.Length > 0 && title.m_guestLoginObject.activeSelf, 10));
             Assert.True(title.m_appleLoginObject.activeSelf);
             Assert.False(title.m_googleLoginObject.activeSelf);
-            GameSession.DrainSocket();
             title.onClickGuestLogin();
             GameSession.WaitPopup<NicknamePopup>(30).m_input.value = "Guest";
             ((NicknamePopup)GameSession.Top).onClickConfirm();
@@ -135,7 +134,7 @@ public class StartupTests
 
         DDUser.Logout();
         Assert.True(EngineHost.RunUntil(() => GameSession.Find<TitleUI>() != null && GameSession.Find<TitleUI>() != title, 10));
-        GameSession.DrainSocket();
+        EngineHost.RunFor(1);
         GameSession.Find<TitleUI>().onClickGoogleLogin();
         Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading, 120));
         Assert.Equal(oldName, DDUser.Instance.NickName);
@@ -184,7 +183,6 @@ public class StartupTests
 
         EngineHost.SendApplicationPause(true);
         PlayerPrefsManager.SetCookieInfo("SESSION=expired");
-        GameSession.DrainSocket();
         EngineHost.SendApplicationPause(false);
         Assert.True(EngineHost.RunUntil(() => SocketUp && PlayerPrefsManager.GetCookieInfo() != "SESSION=expired" && !BattleStage.Instance.isPause, 10));
     }
