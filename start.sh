@@ -13,6 +13,7 @@ dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --port "$GAME_SERVER_PO
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
 listening=
-for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/"$GAME_SERVER_PORT") 2>/dev/null && { listening=1; break; }; sleep 0.2; done
+# It says when it listens (a connection probe while .NET's HttpListener starts can crash it).
+for _ in $(seq 150); do grep -q "^GameServer listening" "$data/server.log" && { listening=1; break; }; kill -0 $server 2>/dev/null || break; sleep 0.2; done
 [ -n "$listening" ] || { cat "$data/server.log"; echo "start.sh: the server stand-in never listened on 127.0.0.1:$GAME_SERVER_PORT"; exit 1; }
 dotnet examples/Host/bin/Debug/net10.0/Host.dll "$@"

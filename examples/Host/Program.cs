@@ -140,6 +140,8 @@ public static class Program
             }
             else if (!Tap(line)) Console.WriteLine("no active button " + line);
             EngineHost.RunFor(1);
+            // a request still under way shows its loading popup: the screen is shown once it has answered
+            EngineHost.RunUntil(() => !(PopupUI.popupStack.LastOrDefault() is LoadingIndicatorPopup), 30);
             Show();
         }
         return 0;

@@ -21,7 +21,7 @@ namespace GameServer
 
 		static bool Receive(Call c, int messageId)
 		{
-			Mail mail = c.Player.Mails.FirstOrDefault(m => m.Id == messageId);
+			Mail mail = c.Player.Mails.FirstOrDefault(m => m.Id == messageId && m.Kept);
 			if (mail == null)
 			{
 				return false;
@@ -85,7 +85,7 @@ namespace GameServer
 
 		static readonly Dictionary<string, Action<Call>> Social = new Dictionary<string, Action<Call>>
 		{
-			{ "URL_MESSAGE_GET", c => c.Result["messages"] = c.Player.Mails.Select(m => (object)c.Player.MailJson(m)).ToList() },
+			{ "URL_MESSAGE_GET", c => c.Result["messages"] = c.Player.Mails.Where(m => m.Kept).Select(m => (object)c.Player.MailJson(m)).ToList() },
 			{ "URL_MESSAGE_RECEIVE", c => { if (!Receive(c, c.Request.GetInt("messageId"))) Refuse(c, "unknown message"); } },
 			{ "URL_MESSAGE_RECEIVE_ALL", c => c.Result["acceptedMessages"] = c.Request.Ints("messages").Where(id => Receive(c, id)).Cast<object>().ToList() },
 			{ "URL_HIRE_INFO", c => { if (c.Player.Hires.Count == 0) NewHires(c.Player); c.Result["hireInfos"] = HireJson(c.Player); } },

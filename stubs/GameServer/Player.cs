@@ -29,6 +29,10 @@ namespace GameServer
 		public MessageTakeType TakeType;
 		public string Text = string.Empty;
 		public DateTime Created = DateTime.UtcNow;
+
+		/// <summary>A mail is kept 30 days (its dateEnd); after that it leaves the mailbox.</summary>
+		[JsonIgnore]
+		public bool Kept { get { return DateTime.UtcNow < Created.AddDays(30); } }
 	}
 
 	public class HireOffer
@@ -320,6 +324,7 @@ namespace GameServer
 			{
 				{ "id", mail.Id }, { "takeType", mail.TakeType.ToString() }, { "takeId", mail.TakeId }, { "takeNumber", mail.TakeNumber },
 				{ "reinforcement", mail.Reinforcement }, { "text", mail.Text }, { "textEng", mail.Text }, { "textChiT", mail.Text }, { "dateCreated", Date(mail.Created) },
+				{ "dateEnd", Date(mail.Created.AddDays(30)) },
 			};
 		}
 

@@ -366,8 +366,8 @@ public class BattleHudTests
         var wealth = UI_Singleton<WealthUI>.Instance;
         long gold = Wealth.Instance.Gold;
         Assert.True(Battle(() => Wealth.Instance.Gold > gold), "no gold came in");
-        Assert.True(Wait(() => wealth.m_goldValueLabel.text == Wealth.Instance.Gold.ToString(), 5));
-        Assert.Equal(Wealth.Instance.Cash.ToString(), wealth.m_cashValueLabel.text);
+        // both counters roll (the diamonds' maybe still from an earlier change) and come to rest on the wealth
+        Assert.True(Wait(() => wealth.m_goldValueLabel.text == Wealth.Instance.Gold.ToString() && wealth.m_cashValueLabel.text == Wealth.Instance.Cash.ToString(), 5));
         wealth.onClickGold();
         Assert.Equal(ShopPopup.ShopTabMenu.Gold, Popup<ShopPopup>().CurrentTab);
         CloseAll();

@@ -35,7 +35,8 @@ public class GameSession : IDisposable
         Current = this;
     }
 
-    // Starts the server stand-in on a free loopback port (extra arguments after the usual ones) and waits until it listens.
+    // Starts the server stand-in on a free loopback port (extra arguments after the usual ones) and waits until it says it
+    // listens (a connection that arrives while .NET's HttpListener starts can crash it, so there is no probing).
     public static Process StartServer(string args, out int port)
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -46,13 +47,13 @@ public class GameSession : IDisposable
         string server = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../GameServer/debug/GameServer.dll"));
         if (!File.Exists(server))
             server = Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesRoot), "stubs/GameServer/bin/Debug/net10.0/GameServer.dll");
-        var process = Process.Start(new ProcessStartInfo("dotnet", "\"" + server + "\" --port " + port + " --resources \"" + EngineHost.ResourcesRoot + "\" " + args)
-            { UseShellExecute = false });
-        for (int i = 0; i < 600; i++)
-        {
-            try { using (new TcpClient("127.0.0.1", port)) break; }
-            catch (SocketException) { System.Threading.Thread.Sleep(100); }
-        }
+        var listening = new System.Threading.ManualResetEventSlim();
+        var process = new Process { StartInfo = new ProcessStartInfo("dotnet", "\"" + server + "\" --port " + port + " --resources \"" + EngineHost.ResourcesRoot + "\" " + args)
+            { UseShellExecute = false, RedirectStandardOutput = true } };
+        process.OutputDataReceived += (sender, e) => { if (e.Data == null) return; Console.WriteLine(e.Data); if (e.Data.StartsWith("GameServer listening")) listening.Set(); };
+        process.Start();
+        process.BeginOutputReadLine();
+        Assert.True(listening.Wait(TimeSpan.FromSeconds(60)), "the server stand-in never listened");
         return process;
     }
 
