@@ -32,7 +32,10 @@ namespace GameServer
 
 		/// <summary>A mail is kept 30 days (its dateEnd); after that it leaves the mailbox.</summary>
 		[JsonIgnore]
-		public bool Kept { get { return DateTime.UtcNow < Created.AddDays(30); } }
+		public DateTime End { get { return Created.AddDays(30); } }
+
+		[JsonIgnore]
+		public bool Kept { get { return DateTime.UtcNow < End; } }
 	}
 
 	public class HireOffer
@@ -324,7 +327,7 @@ namespace GameServer
 			{
 				{ "id", mail.Id }, { "takeType", mail.TakeType.ToString() }, { "takeId", mail.TakeId }, { "takeNumber", mail.TakeNumber },
 				{ "reinforcement", mail.Reinforcement }, { "text", mail.Text }, { "textEng", mail.Text }, { "textChiT", mail.Text }, { "dateCreated", Date(mail.Created) },
-				{ "dateEnd", Date(mail.Created.AddDays(30)) },
+				{ "dateEnd", Date(mail.End) },
 			};
 		}
 

@@ -8,18 +8,11 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
-	// An argument of the method: an object of the view (a GameObject stands for its component of the parameter's type).
-	[System.Serializable]
-	public class Parameter
-	{
-		public Object obj;
-		public Parameter(Object obj) { this.obj = obj; }
-	}
-
 	public MonoBehaviour target;
 	public string methodName;
 	public bool oneShot;
-	[SerializeField] Parameter[] mParameters = new Parameter[0];
+	// The method's arguments: objects of the view (a GameObject stands for its component of the parameter's type).
+	Object[] mParameters = new Object[0];
 	Callback mCallback;
 
 	public EventDelegate() { }
@@ -28,7 +21,7 @@ public class EventDelegate
 	{
 		this.target = target;
 		this.methodName = methodName;
-		mParameters = System.Array.ConvertAll(parameters, o => new Parameter(o));
+		mParameters = parameters;
 	}
 
 	public bool Execute()
@@ -48,8 +41,8 @@ public class EventDelegate
 				object[] args = new object[types.Length];
 				for (int i = 0; i < args.Length; i++)
 				{
-					GameObject go = mParameters[i].obj as GameObject;
-					args[i] = go != null && typeof(Component).IsAssignableFrom(types[i].ParameterType) ? go.GetComponent(types[i].ParameterType) : (object)mParameters[i].obj;
+					GameObject go = mParameters[i] as GameObject;
+					args[i] = go != null && typeof(Component).IsAssignableFrom(types[i].ParameterType) ? go.GetComponent(types[i].ParameterType) : (object)mParameters[i];
 				}
 				m.Invoke(target, args);
 				return true;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using Lorneren;
@@ -110,35 +109,21 @@ public class BattleHudTests
         return Battle(() => Stage.wave > wave && Stage.currentStatus == BattleStage.Status.Battle);
     }
 
-    static string s_otherSession = string.Empty;
-
-    // Another player's client on the same server: its requests in the game's envelope, under its own session.
-    static JSONObject Other(string url, Dictionary<string, object> body)
-    {
-        byte[] data = Encoding.UTF8.GetBytes(Convert.ToBase64String(Aes.Encrypt(Encoding.UTF8.GetBytes(JSONObject.Serialize(body)), Aes.Type.Default)));
-        var web = new WWW(Config.BASE_URL + url, data, new Dictionary<string, string> { { "COOKIE", s_otherSession } });
-        EngineHost.Step();
-        if (web.responseHeaders.ContainsKey("SET-COOKIE")) s_otherSession = web.responseHeaders["SET-COOKIE"];
-        byte[] plain;
-        Assert.True(Aes.Decrypt(Convert.FromBase64String(web.text), Aes.Type.Default, out plain), url + ": " + web.error);
-        return new JSONObject(Encoding.UTF8.GetString(plain)).GetJSONObject("result");
-    }
-
     // Job 11: menu buttons open their screens; badges follow the data (hire tickets full, mail arriving, mail opened).
     [Fact]
     public void MenuButtonsOpenScreensAndBadgesFollowData()
     {
         Assert.Equal(Wealth.Instance.isFullInterviewTicket, Hud.m_hireBadgeObject.activeSelf);
         // another player becomes a friend, sends the day's friendship gold (it arrives as mail) and leaves again
-        Other(Config.URL_USER_LOGIN, new Dictionary<string, object> { { "username", "mailer" }, { "userType", "guest" }, { "version", Config.CURRENT_GAME_VERSION } });
-        int other = Other(Config.URL_USER_INFO, new Dictionary<string, object>()).GetJSONObject("user").GetInt("id");
+        int other;
+        var mailer = GameSession.SecondPlayer("mailer", out other);
         bool asked = false;
         DDWWW.Instance.Post(Config.URL_FRIEND_REQUEST, new Dictionary<string, object> { { "userId", other } }, (status, json) => asked = true);
         Assert.True(Wait(() => asked, 10), "no friend request");
-        var me = new Dictionary<string, object> { { "requestId", DDUser.Instance.UserID }, { "friendId", DDUser.Instance.UserID }, { "accept", true } };
-        Other(Config.URL_FRIEND_ACCEPT, me);
-        Other(Config.URL_FRIEND_SEND_POINT, me);
-        Other(Config.URL_FRIEND_DELETE, me);
+        string me = "{\"requestId\":" + DDUser.Instance.UserID + ",\"friendId\":" + DDUser.Instance.UserID + ",\"accept\":true}";
+        mailer(Config.URL_FRIEND_ACCEPT, me);
+        mailer(Config.URL_FRIEND_SEND_POINT, me);
+        mailer(Config.URL_FRIEND_DELETE, me);
         Assert.True(Wait(() => Hud.m_messageBadgeObject.activeSelf, 10) && Hud.m_menuBadgeObject.activeSelf, "no badge for the mail");
         Hud.onClickMessage();
         Popup<MessagePopup>();

@@ -57,6 +57,23 @@ public class GameSession : IDisposable
         return process;
     }
 
+    // A second player on the same server, signed in through the server's own requests (a plain JSON body, the reply in
+    // the client's envelope): returns its request sender and its user id.
+    public static Func<string, string, JSONObject> SecondPlayer(string name, out int id)
+    {
+        var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = new System.Net.CookieContainer() });
+        Func<string, string, JSONObject> post = (url, body) =>
+        {
+            string reply = http.PostAsync(Config.BASE_URL + url, new System.Net.Http.StringContent(body)).Result.Content.ReadAsStringAsync().Result;
+            byte[] plain;
+            Aes.Decrypt(Convert.FromBase64String(reply), Aes.Type.Default, out plain);
+            return new JSONObject(System.Text.Encoding.UTF8.GetString(plain));
+        };
+        post(Config.URL_USER_LOGIN, "{\"username\":\"" + name + "\",\"userType\":\"guest\",\"version\":\"" + Config.CURRENT_GAME_VERSION + "\"}");
+        id = post(Config.URL_USER_INFO, "{}").GetJSONObject("result").GetJSONObject("user").GetInt("id");
+        return post;
+    }
+
     public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     public static PopupUI Top { get { return PopupUI.popupStack.Count > 0 ? PopupUI.popupStack[PopupUI.popupStack.Count - 1] : null; } }

@@ -31,23 +31,6 @@ public class SocialTests : IDisposable
         Until(() => done, "gift received");
     }
 
-    // A second player on the same server, signed in through the server's own requests (a plain JSON body, the reply in
-    // the client's envelope): returns its request sender and its user id.
-    static Func<string, string, JSONObject> SecondPlayer(string name, out int id)
-    {
-        var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = new System.Net.CookieContainer() });
-        Func<string, string, JSONObject> post = (url, body) =>
-        {
-            string reply = http.PostAsync(Config.BASE_URL + url, new System.Net.Http.StringContent(body)).Result.Content.ReadAsStringAsync().Result;
-            byte[] plain;
-            Aes.Decrypt(Convert.FromBase64String(reply), Aes.Type.Default, out plain);
-            return new JSONObject(System.Text.Encoding.UTF8.GetString(plain));
-        };
-        post(Config.URL_USER_LOGIN, "{\"username\":\"" + name + "\",\"userType\":\"guest\",\"version\":\"" + Config.CURRENT_GAME_VERSION + "\"}");
-        id = post(Config.URL_USER_INFO, "{}").GetJSONObject("result").GetJSONObject("user").GetInt("id");
-        return post;
-    }
-
     // Closes every popup and goes back to a normal stage, as a player would before the next job.
     static void Home()
     {
@@ -254,7 +237,7 @@ public class SocialTests : IDisposable
 
         // Friendly: a room is created and cancelled, and a friend can't join its code; joining the friend's room replays without points.
         int friendId;
-        var friend = SecondPlayer("joined-friend", out friendId);
+        var friend = GameSession.SecondPlayer("joined-friend", out friendId);
         menu.onClickFriendlyMatch();
         Assert.True(menu.m_friendlyObject.activeSelf);
         menu.onClickCreateRoom();
@@ -282,7 +265,7 @@ public class SocialTests : IDisposable
     public void Colosseum_RoomCreatorPlaysWhenFriendJoins()
     {
         int friendId;
-        var friend = SecondPlayer("room-friend", out friendId);
+        var friend = GameSession.SecondPlayer("room-friend", out friendId);
         Stage.EnterColosseum();
         var menu = GameSession.WaitPopup<ColosseumMenuPopup>(30);
         menu.onClickFriendlyMatch();
