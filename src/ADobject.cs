@@ -236,9 +236,9 @@ public class ADObject : MonoBehaviour
 
 			Debug.Log("track.TrackEnd  : " + track.TrackEnd);
 
-			// Hides when the closing animation's TrackEnd has passed; without a track it hides at
+			// Hides when the closing animation's duration has passed; without a track it hides at
 			// once.
-			StartCoroutine(_delayHide(track != null ? track.TrackEnd : 0));
+			StartCoroutine(_delayHide(track != null && track.Animation != null ? track.Animation.Duration : 0));
 		}
 	}
 

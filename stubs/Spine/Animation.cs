@@ -9,6 +9,8 @@ namespace Spine
 		public float duration;
 		public readonly List<Event> events = new List<Event>();
 
+		public float Duration { get { return duration; } }
+
 		public Animation(string name, float duration)
 		{
 			this.name = name;

@@ -100,7 +100,7 @@ namespace Spine
 				trackIndex = trackIndex,
 				loop = loop,
 				animationEnd = animation.duration,
-				trackEnd = loop ? float.MaxValue : animation.duration,
+				trackEnd = float.MaxValue,
 			};
 		}
 

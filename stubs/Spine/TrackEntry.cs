@@ -17,8 +17,9 @@ namespace Spine
 		public event AnimationState.TrackEntryDelegate Start, End, Complete;
 		public event AnimationState.TrackEntryEventDelegate Event;
 
+		public Animation Animation { get { return animation; } }
 		public float TrackTime { get { return trackTime; } set { trackTime = value; } }
-		// Looping entries never end; the others end with their animation.
+		// float.MaxValue unless set: an entry plays until another replaces it.
 		public float TrackEnd { get { return trackEnd; } set { trackEnd = value; } }
 
 		internal void OnStart() { if (Start != null) Start(this); }

@@ -339,7 +339,10 @@ public class BattleHudTests
         Popup<AdvertisementConfirmPopup>().OnClickOK();
         Assert.True(Wait(() => DDUser.Instance.GetInventoryItemCount(ItemType.LuckyBox) == boxes + 1, 10), "no reward for the ad");
         Assert.Equal(views + 1, DDUser.Instance.GoldEggAdvertisement.viewCount);
-        Assert.True(Wait(() => !Stage.adObj.isShow, 5), "the egg stayed");
+        // the egg leaves after its closing animation, not only when the stage changes (the battle paused)
+        Stage.isPause = true;
+        try { Assert.True(Wait(() => !Stage.adObj.isShow, 3), "the egg stayed"); }
+        finally { Stage.isPause = false; }
         Assert.True(NextBattle());
         Assert.False(Stage.adObj.isShow, "the egg came back within its cool-down");
     }
