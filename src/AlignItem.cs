@@ -112,10 +112,10 @@ public class AlignItem : MonoBehaviour {
             switch (Type)
             {
                 case ItemType.Collider:
-					// The height comes from the collider's world-space bounds, while Width uses
-					// BoxCollider2D size. SpriteTable has no case here, so it falls back to
+					// The height comes from BoxCollider2D size, as Width does. SpriteTable has
+					// no case here, so it falls back to
 					// FixedSize.y.
-					result = colliderCached.bounds.size.y;
+					result = gameObject.GetComponent<BoxCollider2D>().size.y;
                     break;
 
                 case ItemType.Label:
