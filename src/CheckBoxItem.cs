@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class CheckBoxItem : MonoBehaviour {
 	public int Index = -1;
@@ -12,8 +13,13 @@ public class CheckBoxItem : MonoBehaviour {
 		{
 			// Uses the click path, so startup selection also plays the sound and notifies the
 			// group.
-			onClickButton();
+			StartCoroutine(StartCheckNextFrame());
 		}
+	}
+
+	private IEnumerator StartCheckNextFrame () {
+		yield return null;
+		onClickButton();
 	}
 	
 	public void Select(){
