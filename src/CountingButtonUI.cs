@@ -77,9 +77,9 @@ public class CountingButtonUI : MonoBehaviour {
 
     private void minus()
     {
-        // Wraps to Max when the step would reach or pass Min, e.g. Min 1, count 2, Increment 1
-        // goes to Max instead of 1.
-        if (Min >= m_count - Increment)
+        // Wraps to Max only when the count is already at Min, e.g. Min 1, count 2, Increment 1
+        // goes to 1, and the next step goes to Max.
+        if (Min >= m_count)
         { 
             m_count = Max;
         }
@@ -96,9 +96,9 @@ public class CountingButtonUI : MonoBehaviour {
 
     private void plus()
     {
-        // Wraps to Min when the step would reach or pass Max, so with Max 999 the count jumps from
-        // 998 to Min.
-        if (Max <= m_count + Increment)
+        // Wraps to Min only when the count is already at Max, e.g. Max 999, count 998, Increment 1
+        // goes to 999, and the next step goes to Min.
+        if (Max <= m_count)
         {
             m_count = Min;
         }
