@@ -69,19 +69,27 @@ namespace CytaVan
                 case 1:
                     if (typeof(T).Equals(typeof(System.Boolean)))
                         return ConvertBool(acBuff);
+                    else if (typeof(T).Equals(typeof(System.SByte)))
+                        return (T)Convert.ChangeType(unchecked((sbyte)acBuff[0]), typeof(T));
                     else
                         return ConvertInt16(acBuff);
 
                 case 2:
+                    if (typeof(T).Equals(typeof(System.UInt16)) || typeof(T).Equals(typeof(System.Char)))
+                        return (T)Convert.ChangeType(BitConverter.ToUInt16(acBuff, 0), typeof(T));
                     return ConvertInt16(acBuff);
                 case 4:
                     if (typeof(T).Equals(typeof(System.Single)))
                         return ConvertFloat(acBuff);
+                    else if (typeof(T).Equals(typeof(System.UInt32)))
+                        return (T)Convert.ChangeType(BitConverter.ToUInt32(acBuff, 0), typeof(T));
                     else
                         return ConvertInt32(acBuff);
                 case 8:
                     if (typeof(T).Equals(typeof(System.Double)))
                         return ConvertDouble(acBuff);
+                    else if (typeof(T).Equals(typeof(System.UInt64)))
+                        return (T)Convert.ChangeType(BitConverter.ToUInt64(acBuff, 0), typeof(T));
                     else
                         return ConvertInt64(acBuff);
                 default:
@@ -104,6 +112,8 @@ namespace CytaVan
                 acBuff = BitConverter.GetBytes(Convert.ToSingle(value));
             else if (typeof(T).Equals(typeof(System.Double)))
                 acBuff = BitConverter.GetBytes(Convert.ToDouble(value));
+            else if (typeof(T).Equals(typeof(System.UInt64)))
+                acBuff = BitConverter.GetBytes(Convert.ToUInt64(value));
             else
                 acBuff = BitConverter.GetBytes(Convert.ToInt64(value));
 
@@ -328,11 +338,8 @@ namespace CytaVan
 				m_pstStrg[nOldIndex].bActive = false;
 			}
 
-			if (NotifyEvent.bEnable)
-			{
-				// Check data integrity
-				SetIntegrityCheckValue(nIndex);
-			}
+			// Check data integrity
+			SetIntegrityCheckValue(nIndex);
 
 			return true;
 		}
@@ -352,8 +359,8 @@ namespace CytaVan
     }
 
     /// <summary>
-    /// SetCallback turns on integrity checking for every CSecureVar at once. Before that, no check
-    /// value is stored.
+    /// SetCallback turns on integrity checking for every CSecureVar at once. A check value is
+    /// stored on every write, even before that.
     /// </summary>
     internal static class NotifyEvent
     {
