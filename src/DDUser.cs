@@ -1651,7 +1651,7 @@ public class DDUser : Nullable
 			// it is modified would throw.
 			foreach (KeyValuePair<int, Unit> element in this.m_dispositionDragons)
 			{
-				if (element.Value.Key == dragon.Key)
+				if (element.Value != null && element.Value.Key == dragon.Key)
 				{
 					if (PreexistingDragonCallback != null)
 					{
@@ -2503,8 +2503,8 @@ public class DDUser : Nullable
 	}
 
 	/// <summary>
-	/// Builds the same start-of-next-week time as GetRankingResetRemainDateTime and tests whether
-	/// now falls within the four hours after it.
+	/// Builds the start of the current week, seven days before the time from
+	/// GetRankingResetRemainDateTime, and tests whether now falls within the four hours after it.
 	/// </summary>
 	public static bool IsCalculatingRanking()
 	{
@@ -2513,11 +2513,11 @@ public class DDUser : Nullable
 		DayOfWeek firstDayOfWeek = currentCulture.DateTimeFormat.FirstDayOfWeek;
 		DayOfWeek dayOfWeek = currentCulture.Calendar.GetDayOfWeek(dateTime);
 		int num = (int)dayOfWeek - (int)firstDayOfWeek - 7 + 1;
-		DateTime time = dateTime.AddDays((double)(-(double)num + 1));
+		DateTime time = dateTime.AddDays((double)(-(double)num + 1 - 7));
 		time = time.AddHours((double)(-(double)time.Hour));
 		time = time.AddMinutes((double)(-(double)time.Minute));
 		time = time.AddSeconds((double)(-(double)time.Second));
-		return time < Timef.time && time.AddHours(4.0) > Timef.time;
+		return time <= Timef.time && time.AddHours(4.0) > Timef.time;
 	}
 
 	/// <summary>
