@@ -524,11 +524,18 @@ public class DDWWW : SA.Common.Pattern.Singleton<DDWWW>
 
     void Update()
     {
-        // Runs actions queued from other threads on Unity's main thread. Enqueue and Dequeue are
-        // not locked, so the queue must not be filled from two threads at once.
-        while (ExecuteOnMainThread.Count > 0)
+        // Runs actions queued from other threads on Unity's main thread. Dequeue holds a lock on
+        // the queue, so producers must lock the same queue when they enqueue.
+        while (true)
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            System.Action action;
+            lock (ExecuteOnMainThread)
+            {
+                if (ExecuteOnMainThread.Count == 0)
+                    break;
+                action = ExecuteOnMainThread.Dequeue();
+            }
+            action.Invoke();
         }
 
         bool isDelay = false;

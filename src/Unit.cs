@@ -1112,10 +1112,13 @@ public class Unit : InventoryObject
 
         // System.Timers raises Elapsed on a thread-pool thread. Revival touches Unity objects and
         // events, so it is queued for the main thread.
-        DDWWW.ExecuteOnMainThread.Enqueue(() =>
+        lock (DDWWW.ExecuteOnMainThread)
         {
-            onRevival(ReviveType.time, null);
-        });
+            DDWWW.ExecuteOnMainThread.Enqueue(() =>
+            {
+                onRevival(ReviveType.time, null);
+            });
+        }
     }
 
     public void StopRevivalTimer()
