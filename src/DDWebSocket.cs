@@ -97,9 +97,14 @@ public class DDWebSocket : UI_Singleton<DDWebSocket>
 	/// </summary>
 	void Update()
 	{
-		if (0 < m_queue.Count)
+		DDWebSocketMessage msg = null;
+		lock (m_queue)
 		{
-			DDWebSocketMessage msg = m_queue.Dequeue();
+			if (0 < m_queue.Count)
+				msg = m_queue.Dequeue();
+		}
+		if (null != msg)
+		{
 
 			if (QueueCommand.Connected == msg.command)
 			{
@@ -394,7 +399,7 @@ public class DDWebSocket : UI_Singleton<DDWebSocket>
 			if (message.Command == "CONNECTED")
 			{
 				// 처음 연결이 완료된 때
-				m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.Connected, true));
+				lock (m_queue) m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.Connected, true));
 			}
 			else if (message.Command == "MESSAGE")
 			{
@@ -407,23 +412,23 @@ public class DDWebSocket : UI_Singleton<DDWebSocket>
 						if (message.Headers["destination"].Equals(Config.STOMP_SUBSCRIBE_ENTER))
 						{
 							UnityEngine.Debug.Log("channel" + json.GetInt("channel"));
-							m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.ChangeChannel, (int)json.GetInt("channel")));
+							lock (m_queue) m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.ChangeChannel, (int)json.GetInt("channel")));
 						}
 						else if (message.Headers["destination"].Equals(Config.STOMP_SUBSCRIBE_NOTICE))
 						{
-							m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.Noice, message.Body));
+							lock (m_queue) m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.Noice, message.Body));
 						}
 						else if (message.Headers["destination"].Equals(Config.STOMP_SUBSCRIBE_EMOTICON_RECEIVE))
 						{
-							m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.Emoticon, message.Body));
+							lock (m_queue) m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.Emoticon, message.Body));
 						}
 						else if (message.Headers["destination"].Equals(Config.STOMP_SUBSCRIBE_COMMON))
 						{
-							m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.Common, message.Body));
+							lock (m_queue) m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.Common, message.Body));
 						}
 					}
 				}
-				m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.MessageCallback, message));
+				lock (m_queue) m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.MessageCallback, message));
 			}
 
 			UnityEngine.Debug.Log(message);
@@ -433,6 +438,6 @@ public class DDWebSocket : UI_Singleton<DDWebSocket>
 	{
 		UnityEngine.Debug.Log(DateTime.Now.ToString() + " ws_OnError says: " + e.Message.ToString());
 		// An error is reported as a failed connect, so a pending Connect callback receives false.
-		m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.Connected, false));
+		lock (m_queue) m_queue.Enqueue(new DDWebSocketMessage(QueueCommand.Connected, false));
 	}
 }
