@@ -79,7 +79,7 @@ public class DragonCombineCellTypeB : RHMonoBehaviour
             m_useObject.SetActive(isDisposition);
 
         if (m_coverObject)
-            m_coverObject.SetActive(isDisposition || m_mainUnit.enchant < unit.enchant);
+            m_coverObject.SetActive(isDisposition || (m_mainUnit && m_mainUnit.enchant < unit.enchant));
     }
 
     /// <summary>
