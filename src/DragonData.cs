@@ -1,11 +1,12 @@
 /// <summary>
-/// Unlike the other entities, Init is called even when data is null.
+/// As in UnitData, Init is skipped when data is null.
 /// </summary>
 public class DragonData : UnitData
 {
     public DragonData(JSONObject data = null) : base(null)
     {
-        this.Init(data);
+        if (data != null)
+            this.Init(data);
     }
 
     public override UnityEngine.GameObject GetModelPrefab(int enchant = 0)
