@@ -188,10 +188,9 @@ public class DragonDetailInfoPopup : PopupUI
                     {
                         Spirit spirit = m_popupData.dragon.EquipSpirit[i];                        
                         m_spiritSlotCells[i].Show(spirit);
-                        // The flag toggles with each equipped spirit rather than accumulating, so
-                        // it ends true after an odd number of non-null spirits and false after an
-                        // even number.
-                        isExistEmptySlot = !isExistEmptySlot && !(null == spirit);
+                        // The flag becomes true once any equipped spirit is non-null and stays
+                        // true for the remaining slots.
+                        isExistEmptySlot = isExistEmptySlot || !(null == spirit);
                     }
                     else
                     {
@@ -258,7 +257,7 @@ public class DragonDetailInfoPopup : PopupUI
             updateCaptured();
 
             if (m_ascensionButton)
-                m_ascensionButton.Enabled = 0 < m_popupData.dragon.enchant;
+                m_ascensionButton.Enabled = 0 < m_popupData.dragon.enchant && !m_popupData.dragon.Immortality;
 
             if (m_dispositonButton)
                 m_dispositonButton.Enabled = !Lorneren.BattleStage.Instance.isPVPStage;
@@ -283,7 +282,7 @@ public class DragonDetailInfoPopup : PopupUI
                     {
                         Spirit spirit = m_popupData.dragon.EquipSpirit[i];
                         m_spiritSlotCells[i].Show(spirit);
-                        isExistEmptySlot = !isExistEmptySlot && !(null == spirit);
+                        isExistEmptySlot = isExistEmptySlot || !(null == spirit);
                     }
                     else
                     {
