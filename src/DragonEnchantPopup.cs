@@ -627,9 +627,9 @@ public class DragonEnchantPopup : PopupUI
 
         if (m_popupData && m_popupData.dragon)
         {
-            // This lookup omits the enchantType that Refresh passes, so the price checked here can
-            // come from a different row than the one shown.
-            DragonEnchantData enchantData = DragonEnchantTable.GetData(m_popupData.dragon.enchant + 1);
+            // This lookup passes the same enchantType as Refresh, so the price checked here comes
+            // from the same row as the one shown.
+            DragonEnchantData enchantData = DragonEnchantTable.GetData(m_popupData.dragon.enchant + 1, m_popupData.dragon.UnitData.enchantType);
 
             if (enchantData)
             {
