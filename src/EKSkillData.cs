@@ -156,6 +156,8 @@ public class EKSkillData : Entity
 
         public Attribute(string actionKey, int successRate, float power, int applyPower, EKApplyType applyType, EKTargetGroup targetGroup = EKTargetGroup.Enemy, EKTargetType targetType = EKTargetType.Random, int targetCount = 1, string hitEffect = "", string hitSound = "") : base(null)
         {
+            m_desc = new string[(int)LangPack.LangType.OutOfIndex];
+            for (int i = 0; i < m_desc.Length; ++i) m_desc[i] = string.Empty;
             this.actionKey = actionKey;
             this.successRate = successRate;
             this.power = power;
