@@ -80,12 +80,13 @@ public class EKUnitStatus
         }
 
         var statusData = new EKUnitStatusData(attribute);
-        // The first entry for a skill id runs _Start, which resets power to 0. This relies on
+        // The first entry added to an empty map runs _Start, which resets power to 0. This relies on
         // subclasses adding power only in _Apply.
         if (!mAttributeDic.ContainsKey(skillId))
         {
             mAttributeDic.Add(skillId, statusData);
-            _Start();
+            if (mAttributeDic.Count == 1)
+                _Start();
             _Apply(statusData);
         }
         else
