@@ -107,7 +107,8 @@ public class FBManager
 			else
 			{
 				process = false;
-				callBack(true, string.Empty);
+				if (callBack != null)
+					callBack(true, string.Empty);
 			}
 		}
 		else
@@ -127,7 +128,7 @@ public class FBManager
 		{
 			process = false;
 			// On a null result the flag is cleared but the callback is never invoked.
-			if (result != null)
+			if (result != null && Callback != null)
 			{
 				Callback(string.IsNullOrEmpty(result.Error), result.Error);
 			}
