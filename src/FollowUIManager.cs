@@ -11,6 +11,7 @@ public class FollowUIManager : UI_Singleton<FollowUIManager>
     public int cacheCount = 10;
 
     List<HUDLabel> mLabelPool = new List<HUDLabel>();
+    List<HUDLabel> mActiveLabels = new List<HUDLabel>();
     Camera mMainCamera;
     Camera mUICamera;
 
@@ -84,7 +85,7 @@ public class FollowUIManager : UI_Singleton<FollowUIManager>
 
     public void HideAllLabel()
     {
-        List<HUDLabel> labelList = new List<HUDLabel>(mLabelPool);
+        List<HUDLabel> labelList = new List<HUDLabel>(mActiveLabels);
         for (int i = 0; i < labelList.Count; ++i)
         {
             labelList[i].HideObject();
@@ -97,10 +98,15 @@ public class FollowUIManager : UI_Singleton<FollowUIManager>
         {
             mLabelPool.Remove(label);
         }
+        if (!mActiveLabels.Contains(label))
+        {
+            mActiveLabels.Add(label);
+        }
     }
 
     public void DeactiveUnit(HUDLabel label)
     {
+        mActiveLabels.Remove(label);
         _AddLabel(label);
     }
 
