@@ -68,7 +68,7 @@ public class Friend : Nullable
         // Otherwise allowed after 4:00 local time on the day following the last send; a send at
         // 23:00 unlocks at 4:00 the next morning.
         DateTime restPoint = new DateTime(lastFriendShip.Year, lastFriendShip.Month, lastFriendShip.Day, 4, 0, 0).AddDays(1.0);
-        if (restPoint < Timef.time) return true;
+        if (restPoint < Timef.time.ToLocalTime()) return true;
         return false;
     }
 
