@@ -45,6 +45,7 @@ public class GameLayer : UI_Singleton<GameLayer>
 
 
     bool m_init = false;
+    bool m_wasInit = false;
 
     private PopupUI m_goldDungeonMenuPopup = null;
     private PopupUI m_infinityTowerPopup = null;
@@ -84,14 +85,15 @@ public class GameLayer : UI_Singleton<GameLayer>
     #region initialize
 
     /// <summary>
-    /// Subscribes only once per instance. OnDisable unsubscribes but does not clear m_init, so
-    /// after a disable/enable cycle Init will not subscribe again.
+    /// Subscribes only once while enabled. OnDisable unsubscribes and clears m_init, so
+    /// after a disable/enable cycle Init subscribes again.
     /// </summary>
     public void Init()
     {
         if (!m_init)
         {
             m_init = true;
+            m_wasInit = true;
             BattleStage.Instance.OnStageEnd += Instance_OnStageEnd;
             BattleStage.Instance.OnChangeStatus += Instance_OnChangeStatus;
             BattleStage.Instance.OnStageChangeComplete += Instance_OnStageChangeComplete;
@@ -122,6 +124,15 @@ public class GameLayer : UI_Singleton<GameLayer>
     }
 
     /// <summary>
+    /// Subscribes again when enabled after a disable; nothing happens before the first Init.
+    /// </summary>
+    private void OnEnable()
+    {
+        if (m_wasInit)
+            Init();
+    }
+
+    /// <summary>
     /// Checks HasInstance first so shutdown does not create the singletons just to unsubscribe.
     /// </summary>
     private void OnDisable()
@@ -138,6 +149,8 @@ public class GameLayer : UI_Singleton<GameLayer>
         {
             UI_Singleton<StageUI>.Instance.OnChangeStage -= StageUIOnChangeStage;
         }
+
+        m_init = false;
     }
 
     /// <summary>
@@ -198,10 +211,12 @@ public class GameLayer : UI_Singleton<GameLayer>
         // can open again after it closes some other way.
         if (null == m_goldDungeonMenuPopup)
         {
-            m_goldDungeonMenuPopup = PopupUI.ShowPopup(PopupType.GoldDungeonMenuPopup, null, null, null); //골드 던전 메뉴
-            m_goldDungeonMenuPopup.onDestoryCallback = (() =>
+            var popup = PopupUI.ShowPopup(PopupType.GoldDungeonMenuPopup, null, null, null); //골드 던전 메뉴
+            m_goldDungeonMenuPopup = popup;
+            popup.onDestoryCallback = (() =>
             {
-                m_goldDungeonMenuPopup = null;
+                if (m_goldDungeonMenuPopup == popup)
+                    m_goldDungeonMenuPopup = null;
             });
         }
     }
@@ -220,10 +235,12 @@ public class GameLayer : UI_Singleton<GameLayer>
     {
         if (null == m_infinityTowerPopup)
         {
-            m_infinityTowerPopup = PopupUI.ShowPopup(PopupType.InfinityTowerMenuPopup, null, null, null); //무한탑 메뉴
-            m_infinityTowerPopup.onDestoryCallback = (() =>
+            var popup = PopupUI.ShowPopup(PopupType.InfinityTowerMenuPopup, null, null, null); //무한탑 메뉴
+            m_infinityTowerPopup = popup;
+            popup.onDestoryCallback = (() =>
             {
-                m_infinityTowerPopup = null;
+                if (m_infinityTowerPopup == popup)
+                    m_infinityTowerPopup = null;
             });
         }
     }
