@@ -51,6 +51,7 @@ public class GenericSwitchScrollView : MonoBehaviour {
     {
     
         m_dataCount = dataCount;
+        m_pivot = 0;
 
         for (int i = 0; i < m_cells.Length; ++i)
         {
@@ -111,7 +112,7 @@ public class GenericSwitchScrollView : MonoBehaviour {
 
     public void Left()
     {
-        if(!validMove)
+        if(!validMove || !m_tempCell)
         {
             return;
         }
@@ -149,7 +150,7 @@ public class GenericSwitchScrollView : MonoBehaviour {
     }
     public void Right()
     {
-        if(!validMove)
+        if(!validMove || !m_tempCell)
         {
             return;
         }
