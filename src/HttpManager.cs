@@ -222,7 +222,19 @@ public class HttpManager : MonoBehaviour
         WWW www;
         // The byte constructor sets bytes, the dictionary one sets param; paramBytes is never set
         // by either.
-        if (queue.param != null || queue.paramBytes != null || queue.bytes != null)
+        if (queue.Method == Method.Get)
+        {
+            string query = string.Empty;
+            if (queue.param != null)
+            {
+                foreach (KeyValuePair<string, string> _param in queue.param)
+                {
+                    query += (query.Length == 0 ? (url.Contains("?") ? "&" : "?") : "&") + WWW.EscapeURL(_param.Key) + "=" + WWW.EscapeURL(_param.Value);
+                }
+            }
+            www = new WWW(url + query, null, GetHeader());
+        }
+        else if (queue.param != null || queue.paramBytes != null || queue.bytes != null)
         {
             WWWForm wwwForm = new WWWForm();
             if (queue.paramBytes != null)
@@ -320,7 +332,8 @@ public class HttpManager : MonoBehaviour
         object data = null;
         if (queue.callBackByte != null)
         {
-            data = www.bytes;
+            if (!isTimeout)
+                data = www.bytes;
             queue.callBackByte(status, (byte[])data);
         }
         else if (queue.callBackString != null)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -91,6 +92,8 @@ namespace UnityEngine
             responseHeaders = m_resultHeaders ?? new Dictionary<string, string>();
             m_done = true;
         }
+
+        public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 
         // Called at the start of each frame: waits for the requests in flight, then marks them done.
         internal static void CompletePending()
