@@ -42,8 +42,8 @@ public class InventoryCell : AbstractInventoryCell
 		DDUser.Instance.OnChangeDispositionDragon += (index, unit) => { Refresh(); };
 		// Only the cell whose stored data key matches the quick-slot data refreshes; an empty cell
 		// (no Data.Data) ignores the event.
-		UI_Singleton<QuickSlotUI>.Instance.OnEquipQuickSlot += data => { if(Data.Data && data.Key == Data.Data.Key) Refresh(); };
-		UI_Singleton<QuickSlotUI>.Instance.OnUnequipQuickSlot += data => { if(Data.Data && data.Key == Data.Data.Key) Refresh(); };
+		UI_Singleton<QuickSlotUI>.Instance.OnEquipQuickSlot += data => { if(Data && Data.Data && data.Key == Data.Data.Key) Refresh(); };
+		UI_Singleton<QuickSlotUI>.Instance.OnUnequipQuickSlot += data => { if(Data && Data.Data && data.Key == Data.Data.Key) Refresh(); };
     }
 	
     public void SetIndex(int index)
@@ -92,7 +92,7 @@ public class InventoryCell : AbstractInventoryCell
             m_useObject.SetActive(IsSelect && VisibleUseButton);
 
         if(m_enchantObject)
-            m_enchantObject.SetActive(IsSelect && Data && (Data.Unit || Data.Spirit));
+            m_enchantObject.SetActive(IsSelect && m_enchantObject.activeSelf);
         if(m_elementalSprite)
         {
             Elemental elemental = Elemental.None;

@@ -218,6 +218,12 @@ public class SocialTests : IDisposable
         Until(() => BattleStage.Instance.recordManager != null && BattleStage.Instance.currentStatus == BattleStage.Status.PVPBattle, "replay");
         RecordManager record = BattleStage.Instance.recordManager;
         Assert.Equal(DDUser.Instance.NickName, record.playerInfo.nickName);
+        // during the match a placed dragon's slot offers no enchant
+        var placed = DDUser.Instance.InventoryDatas.Values.First(d => d.Unit && DDUser.Instance.isDispositionDragon(d.Unit)).InventoryCell as InventoryCell;
+        placed.onClick();
+        Assert.True(placed.IsSelect);
+        Assert.False(placed.m_enchantObject.activeSelf);
+        placed.onClick();
         Assert.StartsWith("Rival", record.enemyInfo.nickName);
 
         // Emoticons: mine shows at once, the rival's answer arrives over the socket.
