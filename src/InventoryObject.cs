@@ -88,7 +88,7 @@ public class InventoryObject : Nullable{
     /// </summary>
     public int GetEmptyCount()
     {
-        return isMaxCount ? MaxCount : (MaxCount - count);
+        return isMaxCount ? 0 : (MaxCount - count);
     }
 
     public event System.Action OnChange;
