@@ -96,10 +96,11 @@ public class ItemDetailInfoPopup : PopupUI
 		if( m_allUseObject )
 		{
 			// Use-all is offered only for these consumable types.
-			m_allUseObject.SetActive( data.inventoryData.Item.ItemData.itemType == ItemType.DragonEgg ||
+			m_allUseObject.SetActive( data &&
+									  ( data.inventoryData.Item.ItemData.itemType == ItemType.DragonEgg ||
 									  data.inventoryData.Item.ItemData.itemType == ItemType.GatchaCharm ||
 									  data.inventoryData.Item.ItemData.itemType == ItemType.SoulTicket ||
-									  data.inventoryData.Item.ItemData.itemType == ItemType.LuckyBox );
+									  data.inventoryData.Item.ItemData.itemType == ItemType.LuckyBox ) );
 		}
 		if( m_menuGrid )
 		{
