@@ -73,17 +73,20 @@ public class JSONObject
 				int dummyInt = 0;
 				float dummyFloat = 0;
 				bool dummyBool = false;
-				// A field such as 3, 2.5 or True is written unquoted; bool.TryParse accepts True,
-				// which is not valid JSON text.
+				// A field such as 3, 2.5 or True is written unquoted; True is written as true, since
+				// JSON booleans are lower case.
 				if (int.TryParse(fields[f], out dummyInt) || float.TryParse(fields[f], out dummyFloat) || bool.TryParse(fields[f], out dummyBool))
 				{
-					jsonStringBuilder.Append(fields[f]);
+					jsonStringBuilder.Append(bool.TryParse(fields[f], out dummyBool) ? (dummyBool ? "true" : "false") : fields[f].Trim().TrimStart('+'));
 				}
 				else
 				{
-					// Field text is written as it stands, so quotes inside it are not escaped
-					// here, unlike in TsvToJson.
-					jsonStringBuilder.Append(string.Format("\"{0}\"", fields[f]));
+					// Outer quotes of a quoted field are removed and "" becomes a quote, then
+					// backslashes and quotes are escaped for JSON.
+					string field = fields[f];
+					if (field.Length >= 2 && field[0] == '"' && field[field.Length - 1] == '"')
+						field = field.Substring(1, field.Length - 2).Replace("\"\"", "\"");
+					jsonStringBuilder.Append(string.Format("\"{0}\"", field.Replace("\\", "\\\\").Replace("\"", "\\\"")));
 				}
 
 				if (f < fields.Length - 1)
@@ -142,7 +145,7 @@ public class JSONObject
 				bool dummyBool = false;
 				if (int.TryParse(fields[f], out dummyInt) || float.TryParse(fields[f], out dummyFloat) || bool.TryParse(fields[f], out dummyBool))
 				{
-					jsonStringBuilder.Append(fields[f]);
+					jsonStringBuilder.Append(bool.TryParse(fields[f], out dummyBool) ? (dummyBool ? "true" : "false") : fields[f].Trim().TrimStart('+'));
 				}
 				else
 				{
