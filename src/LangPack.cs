@@ -241,6 +241,7 @@ public static class LangPack
 		{
 			LoadFont();
 		}
+        if (mDictionary == null) { mDictionary = new Dictionary<string, string>(); }
         mDictionary.Clear(); 
         LoadLocalData(fileName);
         // The header is dropped so the next load must start again with its own header row.
@@ -301,6 +302,7 @@ public static class LangPack
         {
             LoadFont();
         }
+        if (mDictionary == null) { mDictionary = new Dictionary<string, string>(); }
         mDictionary.Clear();
         LoadFile(fileName); 
         _Header = null;          
