@@ -37,9 +37,9 @@ public class LangPackUI : MonoBehaviour
             return fonts[(int)LangPack.langType];
         }
         
-        // Throws KeyNotFoundException unless LangPack.fonts holds a "Title" entry, and no entry of
+        // Uses the "Title" entry of LangPack.fonts only when present; no entry of
         // that name is added in LoadFont.
-        if (isChangeUpper)
+        if (isChangeUpper && LangPack.fonts.ContainsKey("Title"))
             return LangPack.fonts["Title"];
             
         return LangPack.GetFont();
