@@ -84,7 +84,7 @@ namespace Lorneren
 		{
 			// Restarts the remembered animation from its beginning with the same loop flag and
 			// base speed.
-			PlayAnimation(currentAnimationType, isLoop, animationSpeed);
+			PlayAnimation(currentAnimationType, isLoop, m_animationSpeed);
 		}
 
 		/// <param name="isLoop">해당 액션에 루프 옵션 기본 값은 false, 만일 해당 액션에 루프 옵션이 무시 되어야 한다면 true</param>
