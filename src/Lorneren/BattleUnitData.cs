@@ -343,8 +343,8 @@ namespace Lorneren
 		{
 			get
 			{	
-				// Buff power is not divided by 100 here, unlike the other percentage stats.
-				return GetCharmValue(EKUnitStatusType.speed_up) * (1 + GetBuffPower(EKUnitStatusType.speed_up));
+				// Buff power is a percentage here, as in the other multiplied stats.
+				return GetCharmValue(EKUnitStatusType.speed_up) * (1 + GetBuffPower(EKUnitStatusType.speed_up) / 100);
 			}
 		}
 
