@@ -66,8 +66,11 @@ namespace Lorneren
 				}
 			}
 
-			// Unlike the checks above, this line reads skill.name without checking skill for null.
-			ownerUnit.ShowTextBox(ownerUnit.currentAction.skill.name, 0.4f);
+			// Like the checks above, the skill name is shown only when a skill is set.
+			if(ownerUnit.currentAction.skill != null)
+			{
+				ownerUnit.ShowTextBox(ownerUnit.currentAction.skill.name, 0.4f);
+			}
 
 			ownerUnit.SetDefaultMoveDir();
 
@@ -108,7 +111,7 @@ namespace Lorneren
 							showActionObject = false;
 						});
 					}
-					else if(ownerUnit.targetUnit != null && !String.IsNullOrEmpty(ownerUnit.currentAction.skill.actionObject))
+					else if(ownerUnit.targetUnit != null && ownerUnit.currentAction.skill != null && !String.IsNullOrEmpty(ownerUnit.currentAction.skill.actionObject))
 					{
 						Singleton<EffectObjectPool>.Instance.ShowObject(ownerUnit.currentAction.skill.actionObject, BattleStage.Instance.Stage, ownerUnit.objectSize.ActionPointTransform != null ? ownerUnit.objectSize.ActionPointTransform.position : ownerUnit.centerPos, true);
 					}
