@@ -1547,19 +1547,22 @@ namespace Lorneren
             if (!string.IsNullOrEmpty(attribute.hitEffect))
             {
                 EffectObject effect = Singleton<EffectObjectPool>.Instance.ShowObject(attribute.hitEffect);
-                effect.cachedTransform.parent = BattleStage.Instance.Stage;
-
-
-                effect.cachedTransform.position = objectSize.CenterTransform != null ? objectSize.CenterTransform.position : centerPos;
-
-                Vector3 scale = effect.cachedTransform.localScale;
-                // Effects are mirrored on player units so they face the other way.
-                scale.x *= (int)currentCamp == (int)CampType.Player ? -1 : 1;
-                effect.cachedTransform.localScale = scale;
-
-                if (effect is SpineEffect)
+                if (effect != null)
                 {
-                    ((SpineEffect)effect).PlayAnimation("animation", false, true);
+                    effect.cachedTransform.parent = BattleStage.Instance.Stage;
+
+
+                    effect.cachedTransform.position = objectSize.CenterTransform != null ? objectSize.CenterTransform.position : centerPos;
+
+                    Vector3 scale = effect.cachedTransform.localScale;
+                    // Effects are mirrored on player units so they face the other way.
+                    scale.x *= (int)currentCamp == (int)CampType.Player ? -1 : 1;
+                    effect.cachedTransform.localScale = scale;
+
+                    if (effect is SpineEffect)
+                    {
+                        ((SpineEffect)effect).PlayAnimation("animation", false, true);
+                    }
                 }
             }
 
@@ -1754,16 +1757,19 @@ namespace Lorneren
                 if (!String.IsNullOrEmpty(hitEffectID))
                 {
                     EffectObject effectObject = Singleton<EffectObjectPool>.Instance.ShowObject(hitEffectID);
-                    effectObject.cachedTransform.parent = BattleStage.Instance.Stage;
-                    effectObject.cachedTransform.position = objectSize.CenterTransform != null ? objectSize.CenterTransform.position : centerPos;
-
-                    Vector3 scale = effectObject.cachedTransform.localScale;
-                    scale.x *= (int)currentCamp == (int)CampType.Player ? -1 : 1;
-                    effectObject.cachedTransform.localScale = scale;
-
-                    if (effectObject is SpineEffect)
+                    if (effectObject != null)
                     {
-                        ((SpineEffect)effectObject).PlayAnimation("animation", false, true);
+                        effectObject.cachedTransform.parent = BattleStage.Instance.Stage;
+                        effectObject.cachedTransform.position = objectSize.CenterTransform != null ? objectSize.CenterTransform.position : centerPos;
+
+                        Vector3 scale = effectObject.cachedTransform.localScale;
+                        scale.x *= (int)currentCamp == (int)CampType.Player ? -1 : 1;
+                        effectObject.cachedTransform.localScale = scale;
+
+                        if (effectObject is SpineEffect)
+                        {
+                            ((SpineEffect)effectObject).PlayAnimation("animation", false, true);
+                        }
                     }
                 }
             }
@@ -1841,19 +1847,22 @@ namespace Lorneren
             if (!string.IsNullOrEmpty(hitEffectID))
             {
                 EffectObject effect = Singleton<EffectObjectPool>.Instance.ShowObject(hitEffectID, true);
-                effect.isAutoDestory = false;
-
-                effect.cachedTransform.parent = BattleStage.Instance.Stage;
-
-                effect.cachedTransform.position = objectSize.CenterTransform != null ? objectSize.CenterTransform.position : centerPos;
-
-                Vector3 scale = effect.cachedTransform.localScale;
-                scale.x *= (int)currentCamp == (int)CampType.Player ? -1 : 1;
-                effect.cachedTransform.localScale = scale;
-
-                if (effect is SpineEffect)
+                if (effect != null)
                 {
-                    ((SpineEffect)effect).PlayAnimation("animation", false, true);
+                    effect.isAutoDestory = false;
+
+                    effect.cachedTransform.parent = BattleStage.Instance.Stage;
+
+                    effect.cachedTransform.position = objectSize.CenterTransform != null ? objectSize.CenterTransform.position : centerPos;
+
+                    Vector3 scale = effect.cachedTransform.localScale;
+                    scale.x *= (int)currentCamp == (int)CampType.Player ? -1 : 1;
+                    effect.cachedTransform.localScale = scale;
+
+                    if (effect is SpineEffect)
+                    {
+                        ((SpineEffect)effect).PlayAnimation("animation", false, true);
+                    }
                 }
             }
 
@@ -1993,19 +2002,22 @@ namespace Lorneren
             if (!string.IsNullOrEmpty(hitEffectID))
             {
                 EffectObject effect = Singleton<EffectObjectPool>.Instance.ShowObject(hitEffectID, true);
-                effect.isAutoDestory = false;
-                effect.cachedTransform.parent = BattleStage.Instance.Stage;
-
-
-                effect.cachedTransform.position = objectSize.CenterTransform != null ? objectSize.CenterTransform.position : centerPos;
-
-                Vector3 scale = effect.cachedTransform.localScale;
-                scale.x *= (int)currentCamp == (int)CampType.Player ? -1 : 1;
-                effect.cachedTransform.localScale = scale;
-
-                if (effect is SpineEffect)
+                if (effect != null)
                 {
-                    ((SpineEffect)effect).PlayAnimation("animation", false, true);
+                    effect.isAutoDestory = false;
+                    effect.cachedTransform.parent = BattleStage.Instance.Stage;
+
+
+                    effect.cachedTransform.position = objectSize.CenterTransform != null ? objectSize.CenterTransform.position : centerPos;
+
+                    Vector3 scale = effect.cachedTransform.localScale;
+                    scale.x *= (int)currentCamp == (int)CampType.Player ? -1 : 1;
+                    effect.cachedTransform.localScale = scale;
+
+                    if (effect is SpineEffect)
+                    {
+                        ((SpineEffect)effect).PlayAnimation("animation", false, true);
+                    }
                 }
             }
 

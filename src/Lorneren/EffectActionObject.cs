@@ -74,7 +74,7 @@ namespace Lorneren
                 // campType 0 keeps a scale of 1. Any other camp mirrors a Spine effect on x.
                 effectObject.cachedTransform.localScale = new Vector3((int)battleAction.campType == 0 ? 1 : -1, 1.0f, 1.0f);
             }
-            else
+            else if (effectObject != null)
             {
                 // A non-Spine effect is turned instead: 180 degrees are added on y for campType 0.
                 effectObject.cachedTransform.rotation = Quaternion.Euler(new Vector3(effectRotation.x, effectRotation.y + (int)((int)battleAction.campType == 0 ? 180 : 0), effectRotation.z));
@@ -84,11 +84,16 @@ namespace Lorneren
             // seconds.
             if (hitTime > 0.0f)
             {
-                hitCoroutine = StartCoroutine(_Hit());
+                hitCoroutine = StartCoroutine(_Hit(effectObject == null));
             }
             else
             {
                 Hit(1);
+                // Without an effect no end callback comes, so the action ends after its hit.
+                if (effectObject == null)
+                {
+                    EndAction();
+                }
             }
         }
 
@@ -122,10 +127,15 @@ namespace Lorneren
             hitCoroutine = null;
         }
 
-        private IEnumerator _Hit()
+        private IEnumerator _Hit(bool endAfterHit)
         {
             yield return new WaitForSeconds(hitTime);
             Hit(1);
+            if (endAfterHit)
+            {
+                hitCoroutine = null;
+                EndAction();
+            }
         }
     }
 
