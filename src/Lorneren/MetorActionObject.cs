@@ -70,9 +70,9 @@ namespace Lorneren
 			}
 			
 			startPos = areaStartPos.position.x + (areaGap / 3);
-			// This pass has one more iteration and reuses the low indices of the first pass;
-			// ShowObject restarts those meteors rather than adding new ones.
-			for (int i = 0; i < Mathf.FloorToInt(metorObjects.Count / 3) + 1; i++) {
+			// This pass uses the second third of the meteors, so it does not restart those of the
+			// first pass.
+			for (int i = Mathf.FloorToInt(metorObjects.Count / 3); i < Mathf.FloorToInt(metorObjects.Count / 3) * 2; i++) {
 				float downTime = defaultDownTime + Util.Rand(0, Mathf.FloorToInt(defaultDownTime * 2)) / 10f + ((i + 1) % 3) * (defaultDownTime * 0.1f);
 				float startTime = Util.RandFloat(10f, 11) + ((i + 1) % 3) * 2;
 				float cross = isCross ? startTime : 0;
@@ -93,7 +93,7 @@ namespace Lorneren
 			}
 			
 			startPos = areaStartPos.position.x - (areaGap / 3);
-			for (int i = Mathf.FloorToInt(metorObjects.Count / 3) + 1; i < metorObjects.Count; i++) {
+			for (int i = Mathf.FloorToInt(metorObjects.Count / 3) * 2; i < metorObjects.Count; i++) {
 				float downTime = defaultDownTime + Util.Rand(0, Mathf.FloorToInt(defaultDownTime * 2)) / 10f + ((i + 2) % 3) * (defaultDownTime * 0.1f);
 				float startTime = Util.RandFloat(10f, 11) + ((i + 2) % 3) * 2;
 				float cross = isCross ? startTime : 0;
