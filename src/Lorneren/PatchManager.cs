@@ -35,8 +35,10 @@ namespace Lorneren
                 if (fileInfo != null && fileInfo.Exists)
                 {
                     // The file is opened twice, once for the log and once for parsing.
-                    Debug.Log("text : " + fileInfo.OpenText().ReadToEnd());
-                    this.Import(new JSONObject(fileInfo.OpenText().ReadToEnd()));
+                    using (System.IO.StreamReader reader = fileInfo.OpenText())
+                        Debug.Log("text : " + reader.ReadToEnd());
+                    using (System.IO.StreamReader reader = fileInfo.OpenText())
+                        this.Import(new JSONObject(reader.ReadToEnd()));
                 }
             }
             else
