@@ -91,7 +91,7 @@ namespace Lorneren
 					// 던지기 액션
 					for (int j = 0; j < battleAction.caster.targetUnits.Count; j++) {
 						if (j < bulletObjects.Count) {
-							if (j != battleAction.caster.targetUnits.Count - 1) {
+							if (j != Mathf.Min(battleAction.caster.targetUnits.Count, bulletObjects.Count) - 1) {
 								bulletObjects[j].ThrowWeapon(
 									battleAction.caster.objectSize.ActionPointTransform != null ? battleAction.caster.objectSize.ActionPointTransform.position : battleAction.caster.centerPos, 
 									battleAction.caster.targetUnits[j], 
@@ -193,7 +193,7 @@ namespace Lorneren
 					// 타겟 pos에서 터지기 액션
 					for (int j = 0; j < battleAction.caster.targetUnits.Count; j++) {
 						if (j < bulletObjects.Count) {
-							if (j != battleAction.caster.targetUnits.Count - 1) {
+							if (j != Mathf.Min(battleAction.caster.targetUnits.Count, bulletObjects.Count) - 1) {
 								bulletObjects[j].ShowWeapon(
 									battleAction.caster.targetUnits[j].centerPos, 
 									battleAction.caster.targetUnits[j], 
