@@ -152,12 +152,15 @@ namespace Lorneren {
 
 
             frontModelSkeleton.skeletonDataAsset = ResourcesManager.LoadAsset<Spine.Unity.SkeletonDataAsset>(AssetManager.AssetBundleType.None, string.Format("DragonFront/{0}_front/skeleton_SkeletonData", modelName));
-            // The front asset is optional; if it does not load, the front layer is left without
-            // data.
+            // The front asset is optional; if it does not load, the front layer is cleared so the
+            // previous model's front is not kept.
             if (frontModelSkeleton.skeletonDataAsset) {
                 frontModelSkeleton.initialSkinName = string.Format("{0}_front", skin);
                 frontModelSkeleton.Initialize(true);
                 frontModelSkeleton.state.SetAnimation(0, "idle", true);
+            }
+            else {
+                frontModelSkeleton.Initialize(true);
             }
 
 
@@ -168,11 +171,16 @@ namespace Lorneren {
                 var hpTextPrefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.None, "DD/Battle/DebugHP");
                 var hpTextObj = hpTextPrefab != null ? Instantiate(hpTextPrefab) : new GameObject("DebugHP");
                 hpText = hpTextObj.GetComponent<tk2dTextMesh>();
-                hpText.transform.parent = cachedTransform;
-                Vector3 hpTextPos = objectSize.TopTransform != null ? objectSize.TopTransform.position : cachedTransform.position;
-                hpTextPos.y += 0.08f;
-                hpText.transform.position = hpTextPos;
-                hpText.transform.localScale = Vector3.one;
+                if (hpText == null) {
+                    Destroy(hpTextObj);
+                }
+                else {
+                    hpText.transform.parent = cachedTransform;
+                    Vector3 hpTextPos = objectSize.TopTransform != null ? objectSize.TopTransform.position : cachedTransform.position;
+                    hpTextPos.y += 0.08f;
+                    hpText.transform.position = hpTextPos;
+                    hpText.transform.localScale = Vector3.one;
+                }
             }
             else {
                 Vector3 hpTextPos = objectSize.TopTransform != null ? objectSize.TopTransform.position : cachedTransform.position;
@@ -203,13 +211,18 @@ namespace Lorneren {
                 var particlePrefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.None, "DD/Battle/run_effect");
                 var particleObj = particlePrefab != null ? Instantiate(particlePrefab) : new GameObject("run_effect");
                 runParticle = particleObj.GetComponent<ParticleSystem>();
-                runParticle.transform.parent = cachedTransform;
-                runParticle.transform.localPosition = Vector3.zero;
-                if (currentMoveDir == MoveDir.Left) {
-                    runParticle.transform.localRotation = Quaternion.Euler(new Vector3(0, 90, 0));
+                if (runParticle == null) {
+                    Destroy(particleObj);
                 }
                 else {
-                    runParticle.transform.localRotation = Quaternion.Euler(new Vector3(0, -90, 0));
+                    runParticle.transform.parent = cachedTransform;
+                    runParticle.transform.localPosition = Vector3.zero;
+                    if (currentMoveDir == MoveDir.Left) {
+                        runParticle.transform.localRotation = Quaternion.Euler(new Vector3(0, 90, 0));
+                    }
+                    else {
+                        runParticle.transform.localRotation = Quaternion.Euler(new Vector3(0, -90, 0));
+                    }
                 }
             }
 
