@@ -34,8 +34,8 @@ public class PackageNormalCell : RHMonoBehaviour {
                      m_enchantLabel.text = string.Format("+{0}", data.Enchant);
                 }
             }
-            // Unlike the labels above, the spine setup is not guarded by the unitData check.
-            if (m_spine) {
+            // Like the labels above, the spine setup is guarded by the unitData check.
+            if (m_spine && unitData != null) {
                 Util.SetSpineDepth(m_spine, depth + 1);
                 m_spine.skeletonDataAsset = unitData.GetSpineData_Front();
                 if (m_spine.skeletonDataAsset) {
@@ -44,7 +44,7 @@ public class PackageNormalCell : RHMonoBehaviour {
                     m_spine.state.SetAnimation(0, "idle", true);
                 }
             }
-            if (m_auraSpine) {
+            if (m_auraSpine && unitData != null) {
                 Util.SetSpineDepth(m_auraSpine, depth);
                 // Grade 1 hides the aura; grade N plays aura animation index N-1.
                 m_auraSpine.gameObject.SetActive(1 < unitData.grade);
