@@ -32,7 +32,8 @@ public class AdvertisementData : RHEntity
 	public AdvertisementData(JSONObject data = null)
 		: base(null)
 	{
-		Init(data);
+		if (data != null)
+			Init(data);
 	}
 	public int CoolTime { get; protected set; }
 	public int limitCount { get; protected set; }

@@ -9,7 +9,8 @@ public class AttendanceData : InventoryEntity
 	public AttendanceData(JSONObject data = null)
 		: base(null)
 	{
-		Init(data);
+		if (data != null)
+			Init(data);
 	}
 
 	public MessageTakeType TakeType { get; protected set; }

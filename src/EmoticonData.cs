@@ -5,7 +5,8 @@ public class EmoticonData : RHEntity
 {
     public EmoticonData(JSONObject data = null) : base(null)
     {
-        this.Init(data);
+        if (data != null)
+            this.Init(data);
     }
 
     public string IconFileName

@@ -5,7 +5,8 @@ public class LevelData : InventoryEntity
 {
     public LevelData(JSONObject data = null) : base(null)
     {
-        this.Init(data);
+        if (data != null)
+            this.Init(data);
     }
 
     public long Exp

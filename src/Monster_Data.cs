@@ -8,7 +8,8 @@ public class MonsterData : UnitData
 {
     public MonsterData(JSONObject data = null) : base(null)
     {
-        Init(data);
+        if (data != null)
+            Init(data);
     }
 
     public override GameObject GetModelPrefab(int enchant = 0)

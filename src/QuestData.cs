@@ -9,8 +9,8 @@ public class QuestData : InventoryEntity
 
     public QuestData(JSONObject data = null) : base(null)
     {
-        // Unlike the package row, a null data here goes straight to Init.
-        Init(data);
+        if (data != null)
+            Init(data);
     }
 
     public override void Init(JSONObject data)

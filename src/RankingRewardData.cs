@@ -9,7 +9,8 @@ public class RankingRewardData : InventoryEntity
     public int diamond { get; protected set; }
     public RankingRewardData(JSONObject data = null) : base(null)
     {
-        Init(data);
+        if (data != null)
+            Init(data);
     }
 
     public override void Init(JSONObject data)

@@ -17,7 +17,8 @@ public class SpiritData : InventoryEntity
 
     public SpiritData(JSONObject data = null) : base(null)
     {
-        Init(data);
+        if (data != null)
+            Init(data);
     }
 
     public override void Init(JSONObject data)

@@ -12,7 +12,8 @@ public class SpiritEnchantData : RHEntity
 
     public SpiritEnchantData(JSONObject data = null) : base(null)
     {
-        Init(data);
+        if (data != null)
+            Init(data);
     }
 
     public override void Init(JSONObject data)

@@ -10,7 +10,8 @@ public class SpiritGachaData : RHEntity
 
     public SpiritGachaData(JSONObject data = null) : base(null)
     {
-        Init(data);
+        if (data != null)
+            Init(data);
     }
 
     public override void Init(JSONObject data)

@@ -12,7 +12,8 @@ public class SpiritGrowthData : RHEntity
 
     public SpiritGrowthData(JSONObject data = null) : base(null)
     {
-        Init(data);
+        if (data != null)
+            Init(data);
     }
 
     public override void Init(JSONObject data)

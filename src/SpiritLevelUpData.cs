@@ -11,7 +11,8 @@ public class SpiritLevelUpData : RHEntity
 
     public SpiritLevelUpData(JSONObject data = null) : base(null)
     {
-        Init(data);
+        if (data != null)
+            Init(data);
     }
 
     public override void Init(JSONObject data)
