@@ -111,7 +111,8 @@ public class ShopData : RHEntity
 
     public ShopData(JSONObject data = null) : base(null)
     {
-        Init(data);
+        if (data != null)
+            Init(data);
     }
 
     public override void Init(JSONObject data)
