@@ -38,7 +38,7 @@ public class SlerpObject : RHMonoBehaviour {
             var sunMid = (sunrise + sunset) * 0.5f;
             // Lowering the centre by 1 to 2 units bends the path upward, and the random depth
             // varies each arc.
-            sunMid -= m_centerRand;
+            sunMid += m_centerRand;
 
             var dawnRelVec = sunrise - sunMid;
             var sunsetRelVec = sunset - sunMid;
