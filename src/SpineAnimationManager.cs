@@ -250,11 +250,10 @@ public class SpineAnimationManager : MonoBehaviour
 		}
 		if(m_isStop || m_isPause)
 		{
-			Play(1f);
+			Play(speed);
 		}
-		// The delay is what remains of the last entry, TrackEnd minus TrackTime, or 0 when nothing
-		// has played yet.
-		m_currentTrack = spineAnimationState.AddAnimation(track, animationName, loop, (m_currentTrack != null) ? m_currentTrack.TrackEnd - m_currentTrack.TrackTime : 0f);
+		// The delay is passed to Spine as given; 0 or less queues it after the last entry ends.
+		m_currentTrack = spineAnimationState.AddAnimation(track, animationName, loop, delay);
 		
 		return true;
 	}
