@@ -211,8 +211,8 @@ public class SpiritEvolvePopup : PopupUI
     {
         SoundManager.instance.PlaySound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString());
         Spirit main = m_popupData ? m_popupData.spirit : null;
-        // Requires a chosen material spirit as well as the validity computed by Refresh.
-        if ( m_valid && main && m_selectSpirit )
+        // Requires a chosen material spirit; the request itself also needs the validity computed by Refresh.
+        if ( main && m_selectSpirit )
         {
             SpiritMaterialData smd = SpiritMaterialTable.GetData(SpiritMaterialData.Type.Evolution, main.SpiritData.grade + 1);
             if (smd)
@@ -232,7 +232,7 @@ public class SpiritEvolvePopup : PopupUI
                         });
                     }, null);
                 }
-                else
+                else if (m_valid)
                 {
                     // Cleared before posting so repeated taps cannot send a second evolve request
                     // while the first is pending.

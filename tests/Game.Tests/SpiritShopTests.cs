@@ -308,10 +308,21 @@ public class SpiritShopTests : IDisposable
         CellOf(pairs[0]).onClickUse();
         var levelUp = Popup<SpiritLevelUpPopup>();
         Assert.True(levelUp.m_spiritInfoUI.m_evolveButtonObject.activeSelf);
+        // opened short of gold (the rest held back here), the tap offers the gold shop; back from it, gold is counted again
+        long held = Wealth.Instance.Gold;
+        Wealth.Instance.SetGold(4999);
         levelUp.m_spiritInfoUI.onClickEvolve();
         var evolve = Popup<SpiritEvolvePopup>();
         Assert.Equal("5000", evolve.m_button.m_valueLabel.text);
         evolve.m_switchScrollView.m_cells.First(c => c.gameObject.activeSelf && ((SwitchScrollSpiritCell)c).m_spiritInfoUI.gameObject.activeSelf).onClick();
+        evolve.onClick();
+        var confirm = Popup<CommonConfirmPopup>();
+        Assert.Equal(LangPack.Get("LackGoldDesc"), confirm.m_descLabel.text);
+        confirm.OnClickOK();
+        Assert.Equal(ShopPopup.ShopTabMenu.Gold, Popup<ShopPopup>().CurrentTab);
+        Wealth.Instance.SetGold((int)held);
+        GameSession.Top.HideUI();
+        Assert.True(Wait(() => GameSession.Top == evolve && evolve.m_button.ValueEnabled), "the price stayed short of gold");
         int eggs = ItemCount(ItemType.EggPiece), stones = ItemCount(ItemType.DivineStone), count = SpiritCount;
         long gold = Wealth.Instance.Gold;
         Elemental elemental = pairs[0].Elemental;
