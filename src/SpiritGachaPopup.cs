@@ -58,10 +58,11 @@ public class SpiritGachaPopup : PopupUI
     private void draw(int id)
     {
         // All buttons stay locked until the ready animation raises its "end" event; if no effect
-        // plays they stay locked.
+        // plays they are unlocked once the response is handled.
         Lock(true);
         DDUser.Instance.SynchronizationPost(Config.URL_SOUL_DRAW, new Dictionary<string, object>() { { "slotMachineId", id } }, (DDWWW.HttpStatus httpStatus, JSONObject data) =>
         {
+            bool played = false;
             if( data.GetInt("success") == 1)
             {
                 // 결과 가져왔을 때 액션
@@ -95,6 +96,7 @@ public class SpiritGachaPopup : PopupUI
                         Spine.Unity.SkeletonAnimation ske = m_readyEffects[id_];
                         if (ske)
                         {
+                            played = true;
                             ske.Initialize(true);
                             ske.state.SetAnimation(0, "animation", false);
                             // A handler is added per draw on a reused skeleton, so earlier
@@ -113,6 +115,10 @@ public class SpiritGachaPopup : PopupUI
                         }
                     }
                 }
+            }
+            if (!played)
+            {
+                Lock(false);
             }
         }, true);
     }
