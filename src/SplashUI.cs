@@ -55,6 +55,7 @@ public class SplashUI : MonoBehaviour
 			w /= 1000;
 			x = (1-w) / 2.0f;
 		}
+		uiCamera.rect = new Rect(x, y, w, h);
 	}
 
 	// Use this for initialization
