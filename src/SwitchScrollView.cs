@@ -50,6 +50,10 @@ public class SwitchScrollView : MonoBehaviour
     public void Set(List<Unit> list, Unit mainUnit)
     {
         m_data = list;
+        if (m_data != null)
+        {
+            m_pivot = Mathf.Min(m_pivot, Mathf.Max(0, m_data.Count - 2));
+        }
         m_mainUnit = mainUnit;
         m_selectUnit = null;
 
