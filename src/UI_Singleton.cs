@@ -83,9 +83,8 @@ public abstract class UI_Singleton<T> : MonoBehaviour where T : MonoBehaviour {
 
 	public virtual void HideUI ()
 	{
-        // This destroys the object of the static instance, not necessarily this component's
-        // object.
-        Destroy(_instance.gameObject);
+        // This destroys this component's object.
+        Destroy(gameObject);
 	}
 
 	public virtual void Refresh ()
