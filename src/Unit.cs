@@ -1019,6 +1019,7 @@ public class Unit : InventoryObject
                 if (data.GetInt("success") == 1)
                 {
                     m_currenthp = HP;
+                    lifeStatus = LifeStatus.alive;
 
                     if (OnRevival != null)
                         OnRevival();
@@ -1069,9 +1070,9 @@ public class Unit : InventoryObject
                 }
                 else
                 {
-                    // Offline, the death moment is stored as m_reviveTime, which startRevivalTimer
-                    // counts down from.
-                    m_reviveTime = Timef.time;
+                    // Offline, the moment REVIVAL_SEC after death is stored as m_reviveTime, which
+                    // startRevivalTimer counts down to.
+                    m_reviveTime = Timef.time.AddSeconds(REVIVAL_SEC);
                     if (OnDeath != null)
                         OnDeath();
                 }
