@@ -173,9 +173,12 @@ public class Wealth : Nullable
                 }
                 else
                 {
-                    // When success is not 1, this posts again at once with the same callback, with
-                    // no delay or limit. A non-Ok status returns without calling back.
-                    UpdateServerWealth(finishedCallback);
+                    // When success is not 1, the callback is told false. A non-Ok status returns
+                    // without calling back.
+                    if (finishedCallback != null)
+                    {
+                        finishedCallback(success);
+                    }
                 }
             }
         }
