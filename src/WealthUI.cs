@@ -62,7 +62,7 @@ public class WealthUI : UI_Singleton<WealthUI>
 			
 			// The sign of the gap picks the direction of the test, so losses also stop at the
 			// target without overshooting.
-			if ((0 < toGold ? m_incrementGold < toGold : toGold < m_incrementGold))
+			if (toGold != 0 && (0 < toGold ? m_incrementGold < toGold : toGold < m_incrementGold))
             {
                 if(m_goldValueLabel)
                 {
@@ -92,7 +92,7 @@ public class WealthUI : UI_Singleton<WealthUI>
             // Same rate and stop rule as the gold counter.
             m_incrementCash += toCash * 0.75f * RealTime.deltaTime;
 			
-			if ((0 < toCash ? m_incrementCash < toCash : toCash < m_incrementCash))
+			if (toCash != 0 && (0 < toCash ? m_incrementCash < toCash : toCash < m_incrementCash))
             {
                 if(m_cashValueLabel)
                 {

@@ -356,6 +356,17 @@ public class BattleHudTests
         Assert.True(Battle(() => Wealth.Instance.Gold > gold), "no gold came in");
         // both counters roll (the diamonds' maybe still from an earlier change) and come to rest on the wealth
         Assert.True(Wait(() => wealth.m_goldValueLabel.text == Wealth.Instance.Gold.ToString() && wealth.m_cashValueLabel.text == Wealth.Instance.Cash.ToString(), 5));
+        // a gain spent again while the counter rolls: it still comes to rest (the battle paused, so no gold comes in)
+        Stage.isPause = true;
+        try
+        {
+            gold = Wealth.Instance.Gold;
+            Wealth.Instance.SetGold((int)gold + 1000);
+            EngineHost.RunFor(0.3f);
+            Wealth.Instance.SetGold((int)gold);
+            Assert.True(Wait(() => wealth.m_goldValueLabel.text == gold.ToString(), 5), "the gold counter froze mid-roll");
+        }
+        finally { Stage.isPause = false; }
         wealth.onClickGold();
         Assert.Equal(ShopPopup.ShopTabMenu.Gold, Popup<ShopPopup>().CurrentTab);
         CloseAll();
