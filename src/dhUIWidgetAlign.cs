@@ -19,7 +19,7 @@ public class dhUIWidgetAlign : MonoBehaviour {
 		}
 		
 		if(m_count != 1 && m_count > count) {
-			for(int i=m_count-count-1;i>=0;i--) {
+			for(int i=m_count-Mathf.Max(count,1)-1;i>=0;i--) {
 				GameObject.DestroyImmediate(m_objects[i].gameObject);
 				m_objects.RemoveAt(i);
 			}
@@ -27,9 +27,9 @@ public class dhUIWidgetAlign : MonoBehaviour {
 		}
 		
 		if(1 < count) {
-            // If the template sits under the grid, the existing entries are kept and only the
+            // The existing entries are kept and only the
             // missing ones are cloned.
-            int j = m_item.transform.parent == m_grid.transform ? m_count : 1;
+            int j = Mathf.Max(m_count, 1);
             for (int i = j; i < count; i++) {
 				UIWidget inst = GameObject.Instantiate(m_item) as UIWidget;
 				if(inst){
