@@ -91,6 +91,11 @@ public class dhUIWidgetLimitPosition : MonoBehaviour {
 		// Only x moves, and it is clamped to [minX, maxX]. maxX defaults to 0.
 		cachedTransform.localPosition = new Vector3(Mathf.Clamp(cachedTransform.localPosition.x + m_moveSpeed.x,minX,maxX), cachedTransform.localPosition.y, cachedTransform.localPosition.z);
 
+		if(this.isPressed)
+		{
+			m_moveSpeed = Vector2.zero;
+		}
+
 	}
 
 	void OnPress (bool isPressed) 
