@@ -9,7 +9,7 @@ using Lorneren;
 using UnityEngine;
 using Xunit;
 
-// Jobs 11–22: the main HUD over the running battle, from the entered game on (the account starts with
+// The main HUD over the running battle, from the entered game on (the account starts with
 // Fire Drake 101 and Gale Wyvern 103 placed, so team bonus 1 "Bond of Flame" is on).
 [Collection("game")]
 public class BattleHudTests
@@ -109,7 +109,7 @@ public class BattleHudTests
         return Battle(() => Stage.wave > wave && Stage.currentStatus == BattleStage.Status.Battle);
     }
 
-    // Job 11: menu buttons open their screens; badges follow the data (hire tickets full, mail arriving, mail opened).
+    // Menu buttons open their screens; badges follow the data (hire tickets full, mail arriving, mail opened).
     [Fact]
     public void MenuButtonsOpenScreensAndBadgesFollowData()
     {
@@ -141,7 +141,7 @@ public class BattleHudTests
         Assert.False(Hud.m_alertDispositionDragon.activeSelf, "dragons are placed: no placement alert");
     }
 
-    // Job 12: the placed dragons fight the server's wave; the cleared wave is reported and the server's
+    // The placed dragons fight the server's wave; the cleared wave is reported and the server's
     // reward comes back into the wealth, the exp and the wave count.
     [Fact]
     public void AutoBattleClearsWaveForServerReward()
@@ -156,7 +156,7 @@ public class BattleHudTests
         Assert.True(Stage.playerUnits.Values.All(u => u.battleUnitData.CurrentHP > 0));
     }
 
-    // Job 19: a kill quest the server reports done flies its coins to the gold counter and claims the
+    // A kill quest the server reports done flies its coins to the gold counter and claims the
     // reward; the server then counts the quest again from zero, still asking for 3 kills.
     [Fact]
     public void FinishedQuestFliesCoinsAndClaimsReward()
@@ -170,7 +170,7 @@ public class BattleHudTests
         Assert.Equal(string.Format(LangPack.Get("QuestDesc_1"), MonsterTable.GetData(done.monsterId).name, 3), cell.m_descLabel.text);   // asks for 3 again
     }
 
-    // Job 12: the speed check compares game time with real time over each stage; at real speed nothing
+    // The speed check compares game time with real time over each stage; at real speed nothing
     // happens, the tenth stage run more than 1.2x too fast quits the game.
     [Fact]
     public void SpeedCheckQuitsOnTenthFastStage()
@@ -232,7 +232,7 @@ public class BattleHudTests
         GameSession.Current.EnterGame();
     }
 
-    // Job 15: every tenth level (not on iOS, not yet reviewed) asks for a review; the review is recorded
+    // Every tenth level (not on iOS, not yet reviewed) asks for a review; the review is recorded
     // by the server (50 diamonds) and opens the store page. The player stands one kill short of level 10.
     [Fact]
     public void TenthLevelAsksForReview()
@@ -257,7 +257,7 @@ public class BattleHudTests
         Assert.True(Wait(() => DDUser.Instance.GetDispositionDragonCount() != count, 10), "placement not answered");
     }
 
-    // Job 13 (+ the alerts of job 11): a stage chosen in the drop-down runs and the server's stage is saved;
+    // A stage chosen in the drop-down runs and the server's stage is saved;
     // on the Fire-only stage the dragons (eggs below +4) sit out. Taking every dragon off the field raises
     // the placement alert; placing them back warns of the element, then shows a tip.
     [Fact]
@@ -291,7 +291,7 @@ public class BattleHudTests
         }
     }
 
-    // Job 14: a net bought in the shop, used from the inventory on the wild dragon of the wave: the server
+    // A net bought in the shop, used from the inventory on the wild dragon of the wave: the server
     // rolls the catch; the effect tells it and a caught dragon joins the inventory after the animation.
     // Used with no wild dragon ready, the net does nothing (harmless mistake).
     [Fact]
@@ -317,7 +317,7 @@ public class BattleHudTests
         if (caught) Assert.Contains(DDUser.Instance.InventoryDatas.Values, d => d.Unit && d.Unit.CapturedStageID == Stage.stageData.id);
     }
 
-    // Job 16: the gold egg floats in on a battle (cool-down over), a mouse press on it (not beside it) asks to watch the ad;
+    // The gold egg floats in on a battle (cool-down over), a mouse press on it (not beside it) asks to watch the ad;
     // declined, the egg stays; the watched ad is rewarded by the server (a supply box); the egg then stays away for the cool-down.
     [Fact]
     public void GoldEggAdRewardsSupplyBox()
@@ -347,7 +347,7 @@ public class BattleHudTests
         Assert.False(Stage.adObj.isShow, "the egg came back within its cool-down");
     }
 
-    // Job 17: the counters roll to the new wealth; the gold and diamond buttons open the shop on their tab.
+    // The counters roll to the new wealth; the gold and diamond buttons open the shop on their tab.
     [Fact]
     public void WealthCountersFollowWealthAndOpenShop()
     {
@@ -374,7 +374,7 @@ public class BattleHudTests
         Assert.Equal(ShopPopup.ShopTabMenu.Dia, Popup<ShopPopup>().CurrentTab);
     }
 
-    // Job 18: the team bonus of the placed dragons shows as a buff cell; the detail list names the bonus.
+    // The team bonus of the placed dragons shows as a buff cell; the detail list names the bonus.
     [Fact]
     public void TeamBonusShowsInBuffHud()
     {
@@ -389,7 +389,7 @@ public class BattleHudTests
         Assert.Empty(Hud.BuffUI.m_buffDetailUI.GetComponentsInChildren<BuffDetailCell>().Where(c => c.gameObject.activeInHierarchy));
     }
 
-    // Job 20: own gains are chat lines; an enchant is broadcast by the server and comes back as a notice line.
+    // Own gains are chat lines; an enchant is broadcast by the server and comes back as a notice line.
     [Fact]
     public void ChatShowsGainsAndServerNotices()
     {
@@ -421,7 +421,7 @@ public class BattleHudTests
         return DDUser.Instance.GetAdvertisement(adId).viewCount;
     }
 
-    // Jobs 21, 42, 43 over two days, on a server of the test's own that keeps its players in a state file: moving every
+    // Attendance, the monthly package and the gold-egg ad over two days, on a server of the test's own that keeps its players in a state file: moving every
     // time stored there a day back moves the server's clock a day on. A new account attends day 1 with no connect bonus,
     // sees a second gold-egg ad inside its cool time refused and takes the monthly package's reward once; the next day
     // it attends day 2, gets the bonus for the minutes away, views the ad again from a count of 0 and takes the reward again.
@@ -485,7 +485,7 @@ public class BattleHudTests
         GameSession.Current.EnterGame();
     }
 
-    // Job 22: the server's events on the HUD calendar and in the calendar popup; the all-day event is on now.
+    // The server's events on the HUD calendar and in the calendar popup; the all-day event is on now.
     [Fact]
     public void CalendarShowsServerEvents()
     {

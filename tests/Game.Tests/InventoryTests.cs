@@ -5,7 +5,7 @@ using Lorneren;
 using UnityEngine;
 using Xunit;
 
-// Jobs 23–35: the inventory, team placement and the dragon/item popups, tapped as the player would, against the server stand-in.
+// The inventory, team placement and the dragon/item popups, tapped as the player would, against the server stand-in.
 // The battle is paused while a test runs, so stage rewards don't move the wealth the test checks.
 [Collection("game")]
 public class InventoryTests : IDisposable
@@ -93,7 +93,7 @@ public class InventoryTests : IDisposable
 
     static int Notices(string line) { return Chat.Split('\n').Count(l => l == line); }
 
-    // Job 23: select an item, read its detail, "use all" spends the stack through the server.
+    // Select an item, read its detail, "use all" spends the stack through the server.
     [Fact]
     public void InventoryCellSelectDetailAndUseAll()
     {
@@ -124,7 +124,7 @@ public class InventoryTests : IDisposable
         Assert.Null(UI_Singleton<InventoryUI>.Instance.SelectInventoryData);
     }
 
-    // Job 24: buying slots costs diamonds and adds a row; moved or sorted slots reach the server before the next guarded request.
+    // Buying slots costs diamonds and adds a row; moved or sorted slots reach the server before the next guarded request.
     [Fact]
     public void InventorySlotPurchaseAndSwapSync()
     {
@@ -171,7 +171,7 @@ public class InventoryTests : IDisposable
             j => j.GetInt("inventorySlotIndex"));
     }
 
-    // Job 25: the placement popup places a held dragon in a slot, releases it, switches presets, and shows a slot's dragon.
+    // The placement popup places a held dragon in a slot, releases it, switches presets, and shows a slot's dragon.
     [Fact]
     public void TeamPlacementPlaceReleaseAndPresets()
     {
@@ -210,7 +210,7 @@ public class InventoryTests : IDisposable
         PopupUI.HideAllPopup();
     }
 
-    // Job 23/25: the inventory's use button places a dragon that isn't on the team and releases one that is.
+    // The inventory's use button places a dragon that isn't on the team and releases one that is.
     [Fact]
     public void InventoryUsePlacesAndReleasesDragon()
     {
@@ -228,7 +228,7 @@ public class InventoryTests : IDisposable
         Assert.False(DDUser.Instance.isDispositionDragon(dragon));
     }
 
-    // Job 26: the dragon detail shows the dragon and its buttons follow its state; each opens its popup.
+    // The dragon detail shows the dragon and its buttons follow its state; each opens its popup.
     [Fact]
     public void DragonDetailShowsDragonAndOpensItsPopups()
     {
@@ -249,7 +249,7 @@ public class InventoryTests : IDisposable
         PopupUI.HideAllPopup();
     }
 
-    // Job 27: each enchant spends gold and scrolls and the dragon's level follows the server's roll; a fail pays egg pieces;
+    // Each enchant spends gold and scrolls and the dragon's level follows the server's roll; a fail pays egg pieces;
     // when gold or scrolls run short the tap offers the shop instead and spends nothing.
     [Fact]
     public void DragonEnchantUntilScrollsRunOut()
@@ -298,7 +298,7 @@ public class InventoryTests : IDisposable
         PopupUI.HideAllPopup();
     }
 
-    // Job 27: the watched ad grants a rate-up ticket, shown as a bonus on the success rate (unless inside its cool time).
+    // The watched ad grants a rate-up ticket, shown as a bonus on the success rate (unless inside its cool time).
     [Fact]
     public void DragonEnchantAdBonus()
     {
@@ -318,7 +318,7 @@ public class InventoryTests : IDisposable
         PopupUI.HideAllPopup();
     }
 
-    // Job 28: ascension consumes an enchanted dragon for the egg pieces the popup announces.
+    // Ascension consumes an enchanted dragon for the egg pieces the popup announces.
     [Fact]
     public void DragonAscensionGivesEggPieces()
     {
@@ -338,7 +338,7 @@ public class InventoryTests : IDisposable
         Assert.DoesNotContain(dragon, Dragons(101));
     }
 
-    // Job 29: fusion takes a second +4 copy, gold and element stones, and the detail popup shows the stronger dragon.
+    // Fusion takes a second +4 copy, gold and element stones, and the detail popup shows the stronger dragon.
     [Fact]
     public void DragonFusionWithSecondCopy()
     {
@@ -364,7 +364,7 @@ public class InventoryTests : IDisposable
         PopupUI.HideAllPopup();
     }
 
-    // Job 30: a zimon dragon's stat rises with crystals; without enough crystals the tap offers the shop and sends nothing.
+    // A zimon dragon's stat rises with crystals; without enough crystals the tap offers the shop and sends nothing.
     [Fact]
     public void ZimonStatUpgradeWithCrystals()
     {
@@ -393,7 +393,7 @@ public class InventoryTests : IDisposable
         PopupUI.HideAllPopup();
     }
 
-    // Job 31: a recipe item opens the craft popup from the inventory's use button and produces its dragon.
+    // A recipe item opens the craft popup from the inventory's use button and produces its dragon.
     [Fact]
     public void DragonCraftFromRecipe()
     {
@@ -419,7 +419,7 @@ public class InventoryTests : IDisposable
         PopupUI.HideAllPopup();
     }
 
-    // Job 32: combining spends the material and gold (or an ad view instead of gold); the result shows and goes to chat.
+    // Combining spends the material and gold (or an ad view instead of gold); the result shows and goes to chat.
     [Fact]
     public void ItemCombineWithGoldAndWithAd()
     {
@@ -452,7 +452,7 @@ public class InventoryTests : IDisposable
         PopupUI.HideAllPopup();
     }
 
-    // Job 33: release a quick slot, equip an item by tapping the slot then the item; in battle a hurt dragon drinks the
+    // Release a quick slot, equip an item by tapping the slot then the item; in battle a hurt dragon drinks the
     // slotted potion by itself, and the potion then cools down.
     [Fact]
     public void QuickSlotsEquipReleaseAndUseInBattle()
@@ -487,7 +487,7 @@ public class InventoryTests : IDisposable
         Assert.Null(used);
     }
 
-    // Job 34: a dragon that dies is marked dead on its team slot and waits for the revive timer; from its detail the revival
+    // A dragon that dies is marked dead on its team slot and waits for the revive timer; from its detail the revival
     // popup revives it with a scroll, or once with gold; a timer revival before its time is refused.
     [Fact]
     public void DragonDeathAndRevival()
@@ -535,7 +535,7 @@ public class InventoryTests : IDisposable
         PopupUI.HideAllPopup();
     }
 
-    // Job 35: the inventory's action menu offers the selected stack for sale; the popup shows the price and "Sell" is paid in gold.
+    // The inventory's action menu offers the selected stack for sale; the popup shows the price and "Sell" is paid in gold.
     [Fact]
     public void SellFromActionMenu()
     {

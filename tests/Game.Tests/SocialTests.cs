@@ -5,7 +5,7 @@ using Lorneren;
 using UnityEngine;
 using Xunit;
 
-// Jobs 45–59: friends, collection, rankings, colosseum and its replay, emoticons, gold dungeon, infinity tower,
+// Friends, collection, rankings, colosseum and its replay, emoticons, gold dungeon, infinity tower,
 // settings, language, player record, tutorial, team bonus and the stage-enter notice, from the HUD's own handlers.
 [Collection("game")]
 public class SocialTests : IDisposable
@@ -136,7 +136,7 @@ public class SocialTests : IDisposable
         }
         Assert.Equal(CollectionRewardUI.Animation.complete, popup.m_rewardEnchant4UI.animation);
 
-        // Job 57: a team-bonus thumbnail opens the list with that bonus marked.
+        // A team-bonus thumbnail opens the list with that bonus marked.
         var thumb = popup.m_teamBonusThumbnailUIs.First(t => t.gameObject.activeSelf);
         thumb.onClick();
         var bonus = GameSession.WaitPopup<TeamBonusPopup>();
@@ -145,7 +145,7 @@ public class SocialTests : IDisposable
         Assert.Equal(thumb.m_nameLabel.text, cells.Single(c => c.m_selectObject.activeSelf).m_nameLabel.text);
     }
 
-    // Job 47 (with a ranked match played through the server's own request): tiers follow the rank, each row holds that
+    // With a ranked match played through the server's own request: tiers follow the rank, each row holds that
     // player's own last result, the history holds the matches stored (no previous season on this server).
     [Fact]
     public void Rankings_ListsLogsHistoryAndTables()
@@ -206,7 +206,7 @@ public class SocialTests : IDisposable
         Assert.Equal(top.fullName, GameSession.WaitPopup<RankingTowerLogPopup>().m_nickNameLabel.text);
     }
 
-    // Jobs 48–50: the colosseum menu, a ranked match replayed from the server's record with emoticons, then a friendly room.
+    // The colosseum menu, a ranked match replayed from the server's record with emoticons, then a friendly room.
     [Fact]
     public void Colosseum_RandomMatchReplayResultAndFriendlyRoom()
     {
@@ -266,7 +266,7 @@ public class SocialTests : IDisposable
         Assert.Equal(PvpUI.Status.None, UI_Singleton<PvpUI>.Instance.status);
     }
 
-    // Job 48: a friend joins the room the game created; the creator is told over the socket and plays the same friendly match.
+    // A friend joins the room the game created; the creator is told over the socket and plays the same friendly match.
     [Fact]
     public void Colosseum_RoomCreatorPlaysWhenFriendJoins()
     {
@@ -286,7 +286,7 @@ public class SocialTests : IDisposable
         GameSession.WaitPopup<ColosseumMenuPopup>();
     }
 
-    // Job 48: a gold bet's stake is taken when the match starts; won, it pays its bonus and the result shows it; lost
+    // A gold bet's stake is taken when the match starts; won, it pays its bonus and the result shows it; lost
     // (a lone weak dragon on team preset 3 against the rival's two), the result shows the lost panel.
     [Fact]
     public void Colosseum_BetWonPaysBonusLostShowsLostPanel()
@@ -402,7 +402,7 @@ public class SocialTests : IDisposable
         Assert.Equal("attribute_" + encounter.UseElemental.ToString().ToLower() + "_on", notice.m_iconSprite.spriteName);
     }
 
-    // Jobs 53–55: the HUD's setting button, the switches, the language tabs and the account record.
+    // The HUD's setting button, the switches, the language tabs and the account record.
     [Fact]
     public void Settings_SwitchesLanguageAndRecord()
     {
@@ -443,7 +443,7 @@ public class SocialTests : IDisposable
         Assert.Equal(string.Format(LangPack.Get("Record_totalWave"), DDUser.Instance.CurrentStageWave), info.m_recordLabels[0].text);
     }
 
-    // Jobs 53, 54: logout keeps the account (touch to start signs in again) and the choices made in the settings (Korean,
+    // Logout keeps the account (touch to start signs in again) and the choices made in the settings (Korean,
     // push off); reset deletes it (a new nickname is asked).
     [Fact]
     public void Settings_LogoutThenReset()
@@ -498,7 +498,7 @@ public class SocialTests : IDisposable
         Assert.True(Program.Tap(shown == popup.m_textBoxObject ? "Btn_onClickEmpty" : shown.name));
     }
 
-    // Job 56: a new account on a server that starts the tutorial is led through every step by its guide (the game's own
+    // A new account on a server that starts the tutorial is led through every step by its guide (the game's own
     // notices closed), to the completion popup and attendance; signing in again shows no tutorial.
     [Fact]
     public void Tutorial_NewAccountToTheEnd()

@@ -5,7 +5,7 @@ using Lorneren;
 using UnityEngine;
 using Xunit;
 
-// Jobs 36–44: spirit summon, level-up and exp feeding, enchant and point feeding, evolution, equipment; recruit; shop and
+// Spirit summon, level-up and exp feeding, enchant and point feeding, evolution, equipment; recruit; shop and
 // in-app purchases; rewarded ads; mail. Wealth comes the player's way: a paid store purchase (set by the billing stand-in's
 // test hook), then the shop.
 // The auto battle is held still while a test runs, so only the job under test moves wealth and items.
@@ -165,7 +165,7 @@ public class SpiritShopTests : IDisposable
 
     static string Lack(string what) { return string.Format(LangPack.Get("LackDesc"), LangPack.Get(what)); }
 
-    // Job 36: premium x10 summon → ready effect → results one by one and all at once; then a summon the
+    // Premium x10 summon → ready effect → results one by one and all at once; then a summon the
     // diamonds can't pay → shop prompt → diamond tab. Help pages.
     [Fact]
     public void SpiritSummon()
@@ -209,7 +209,7 @@ public class SpiritShopTests : IDisposable
         Assert.Equal("soul_tutorial_circle_on", help.m_dotSprits[1].spriteName);
     }
 
-    // Job 37: level-up refused while exp points are short (LackDesc), exp fed from two spirits (egg pieces paid),
+    // Level-up refused while exp points are short (LackDesc), exp fed from two spirits (egg pieces paid),
     // then the level-up takes exp points, egg pieces and gold.
     [Fact]
     public void SpiritLevelUpAndExpFeeding()
@@ -248,7 +248,7 @@ public class SpiritShopTests : IDisposable
         Assert.True(Wait(() => levelUp.m_levelUI.m_levelLabel.text.Contains("2"), 5));
     }
 
-    // Job 38: enchant points fed from three spirits (a scroll and an egg piece each), the +1 enchant (100% in the
+    // Enchant points fed from three spirits (a scroll and an egg piece each), the +1 enchant (100% in the
     // table) and its chat line; the ad turns into a rate-up ticket and counts against the daily limit.
     [Fact]
     public void SpiritEnchantAndPointFeeding()
@@ -291,7 +291,7 @@ public class SpiritShopTests : IDisposable
         Assert.True(Wait(() => UI_Singleton<ChatUI>.Instance.m_logLabel.text.Contains(line), 5));
     }
 
-    // Job 39: from the level-up screen's evolve button, an identical spirit plus egg pieces, divine stones and gold
+    // From the level-up screen's evolve button, an identical spirit plus egg pieces, divine stones and gold
     // turn a grade-1 spirit into the next grade of its element.
     [Fact]
     public void SpiritEvolution()
@@ -336,7 +336,7 @@ public class SpiritShopTests : IDisposable
         Assert.Equal(gold - 5000, Wealth.Instance.Gold);
     }
 
-    // Job 40: a spirit equipped in a slot of a +4 dragon (the starter package's, bought with the test's own paid purchase)
+    // A spirit equipped in a slot of a +4 dragon (the starter package's, bought with the test's own paid purchase)
     // from the dragon detail popup, shown on the dragon in battle; then taken off again.
     [Fact]
     public void SpiritEquipOnDragon()
@@ -385,7 +385,7 @@ public class SpiritShopTests : IDisposable
         return ((Dictionary<SpiritCell, Spirit>)typeof(SpiritDispositionPopup).GetField("m_cellSpirits", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(popup))[cell];
     }
 
-    // Job 41: recruit cards — persuade after an ad (counted against the ad's daily limit), persuade without, buy one
+    // Recruit cards — persuade after an ad (counted against the ad's daily limit), persuade without, buy one
     // with diamonds, refresh with a ticket.
     [Fact]
     public void Recruit()
@@ -436,7 +436,7 @@ public class SpiritShopTests : IDisposable
         }
     }
 
-    // Job 42: gold bought with diamonds (PurchaseConfirmPopup); a store product unpaid grants nothing, paid (the test's
+    // Gold bought with diamonds (PurchaseConfirmPopup); a store product unpaid grants nothing, paid (the test's
     // own purchase) is granted by the server; the package popups; buying gold without the diamonds → diamond tab.
     [Fact]
     public void ShopAndPurchases()
@@ -515,7 +515,7 @@ public class SpiritShopTests : IDisposable
         Assert.Equal(cash, Wealth.Instance.Cash);
     }
 
-    // Job 43: the rewarded-ad service — the ad plays to the end, each reward is reported to the server and counted
+    // The rewarded-ad service — the ad plays to the end, each reward is reported to the server and counted
     // up to the table's daily limit; past it the server refuses and the count stays.
     [Fact]
     public void RewardedAdDailyLimit()
@@ -535,7 +535,7 @@ public class SpiritShopTests : IDisposable
         }
     }
 
-    // Job 44: mail — the item mail claimed alone, the ad mail after its ad, then claim all empties the box.
+    // Mail — the item mail claimed alone, the ad mail after its ad, then claim all empties the box.
     [Fact]
     public void MailClaimOneAdAndAll()
     {

@@ -17,7 +17,7 @@ public class StartupTests
 
     static bool SocketUp { get { return DDWebSocket.status == DDWebSocket.Status.Connect && DDWebSocket.Instance.socket.IsAlive; } }
 
-    // Jobs 1, 4, 5, 6: splash → title → sign-in → static data → socket → player data → battle.
+    // Splash → title → sign-in → static data → socket → player data → battle.
     [Fact]
     public void SplashToBattle()
     {
@@ -37,7 +37,7 @@ public class StartupTests
         Assert.All(BattleStage.Instance.playerUnits.Values, u => Assert.True(DDUser.Instance.isDispositionDragon(u.unit)));
     }
 
-    // Job 7 with jobs 2 and 3: an expired session signs in again unseen; an expired session with a request waiting, or a
+    // An expired session signs in again unseen; an expired session with a request waiting, or a
     // lost connection, asks to quit or reconnect; reconnecting goes back to the title, which offers touch-to-start.
     [Fact]
     public void SessionRecovery()
@@ -83,7 +83,7 @@ public class StartupTests
         Assert.True(EngineHost.RunUntil(() => !SA.Common.Pattern.Singleton<DDWWW>.Instance.isLoading && SocketUp && !BattleStage.Instance.isPause, 120));
     }
 
-    // Job 3: after logging out, a new Facebook account must name itself (an empty or taken name is refused), as must a guest
+    // After logging out, a new Facebook account must name itself (an empty or taken name is refused), as must a guest
     // on an iPhone; signing in with Google again finds the old account and goes straight into the game.
     [Fact]
     public void NewAccountNamesItself()
@@ -140,7 +140,7 @@ public class StartupTests
         Assert.Equal(oldName, DDUser.Instance.NickName);
     }
 
-    // Job 3: a server that wants a newer client answers the login with "update"; the popup sends the player to the store.
+    // A server that wants a newer client answers the login with "update"; the popup sends the player to the store.
     [Fact]
     public void OldClientIsToldToUpdate()
     {
@@ -169,7 +169,7 @@ public class StartupTests
         m_game.EnterGame();
     }
 
-    // Job 8: leaving the app drops the socket; coming back checks the session and rebuilds the socket. A session that
+    // Leaving the app drops the socket; coming back checks the session and rebuilds the socket. A session that
     // expired meanwhile is signed in again first.
     [Fact]
     public void PauseAndResume()
@@ -193,7 +193,7 @@ public class StartupTests
         EngineHost.RunFor(0.2f);
     }
 
-    // Job 9: the back key closes the top popup, else asks to quit; quitting drops the socket first.
+    // The back key closes the top popup, else asks to quit; quitting drops the socket first.
     [Fact]
     public void BackKey()
     {
@@ -217,7 +217,7 @@ public class StartupTests
         Assert.True(EngineHost.RunUntil(() => SocketUp, 10));
     }
 
-    // Job 10: a socket that drops after login is rebuilt five seconds later and logs in again.
+    // A socket that drops after login is rebuilt five seconds later and logs in again.
     [Fact]
     public void SocketReconnects()
     {
