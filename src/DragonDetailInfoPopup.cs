@@ -153,7 +153,7 @@ public class DragonDetailInfoPopup : PopupUI
                     m_teamBonusThumbnailUIs[i].Hide();
             }
 
-            bool isExistEmptySlot = false;
+            bool hasEquippedSpirit = false;
             // Cells at index SoulMax and above are hidden. For example, with SoulMax 2 and four
             // cells, cells 2 and 3 are inactive and keep whatever they last showed.
             for (int i = 0; i < m_spiritSlotCells.Length; i++)
@@ -190,7 +190,7 @@ public class DragonDetailInfoPopup : PopupUI
                         m_spiritSlotCells[i].Show(spirit);
                         // The flag becomes true once any equipped spirit is non-null and stays
                         // true for the remaining slots.
-                        isExistEmptySlot = isExistEmptySlot || !(null == spirit);
+                        hasEquippedSpirit = hasEquippedSpirit || !(null == spirit);
                     }
                     else
                     {
@@ -200,7 +200,7 @@ public class DragonDetailInfoPopup : PopupUI
             }
 
             if (m_spiritEmptyArrow)
-                m_spiritEmptyArrow.SetActive(!isExistEmptySlot && 0 < m_popupData.dragon.UnitData.SoulMax);
+                m_spiritEmptyArrow.SetActive(!hasEquippedSpirit && 0 < m_popupData.dragon.UnitData.SoulMax);
         }
 
         base.SetPopupInfo(popupType, popupData, okAction, cancelAction, param);
@@ -273,7 +273,7 @@ public class DragonDetailInfoPopup : PopupUI
                 m_awakenObject.SetActive(4 <= m_popupData.dragon.enchant && m_popupData.dragon.enchant < 10);
             }
 
-            bool isExistEmptySlot = false;
+            bool hasEquippedSpirit = false;
             for (int i = 0; i < m_spiritSlotCells.Length; i++)
             {
                 if (m_popupData.dragon.UnitData.SoulMax > i)
@@ -282,7 +282,7 @@ public class DragonDetailInfoPopup : PopupUI
                     {
                         Spirit spirit = m_popupData.dragon.EquipSpirit[i];
                         m_spiritSlotCells[i].Show(spirit);
-                        isExistEmptySlot = isExistEmptySlot || !(null == spirit);
+                        hasEquippedSpirit = hasEquippedSpirit || !(null == spirit);
                     }
                     else
                     {
@@ -292,7 +292,7 @@ public class DragonDetailInfoPopup : PopupUI
             }
 
             if (m_spiritEmptyArrow)
-                m_spiritEmptyArrow.SetActive(!isExistEmptySlot);
+                m_spiritEmptyArrow.SetActive(!hasEquippedSpirit);
         }
     }
 
