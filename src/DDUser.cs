@@ -762,9 +762,9 @@ public class DDUser : Nullable
 				{
 					if (element.Value.Data.type == type && element.Value.Data.Data.id == id && !element.Value.Data.isMaxCount)
 					{
-						int num = Mathf.Min(count, element.Value.Data.GetEmptyCount());
-						element.Value.Data.Add(num);
-						count -= num;
+						int addedCount = Mathf.Min(count, element.Value.Data.GetEmptyCount());
+						element.Value.Data.Add(addedCount);
+						count -= addedCount;
 						if (0 >= count)
 						{
 							this.SaveInventoryDatas();
@@ -864,43 +864,43 @@ public class DDUser : Nullable
 	public int GetInventoryDataCount(InventoryObject.Type type, int id)
 	{
 		List<InventoryData> inventoryDatas = this.GetInventoryDatas(type, id);
-		int num = 0;
+		int totalCount = 0;
 		for (int i = 0; i < inventoryDatas.Count; i++)
 		{
-			num += inventoryDatas[i].Data.count;
+			totalCount += inventoryDatas[i].Data.count;
 		}
-		return num;
+		return totalCount;
 	}
 
 	public int GetInventoryItemCount(ItemType type)
 	{
-		int num = 0;
+		int totalCount = 0;
 		foreach (KeyValuePair<int, InventoryData> element in this.InventoryDatas)
 		{
 			if (element.Value.Item)
 			{
 				if (element.Value.Item.ItemData.itemType == type)
 				{
-					num += element.Value.Item.count;
+					totalCount += element.Value.Item.count;
 				}
 			}
 		}
-		return num;
+		return totalCount;
 	}
 
 	public int GetInventoryDataCount(InventoryObject.Type type, ItemType itemType)
 	{
-		int num = 0;
+		int totalCount = 0;
 		ItemData data = ItemTable.GetData(itemType);
 		if (data)
 		{
 			List<InventoryData> inventoryDatas = this.GetInventoryDatas(type, data.id);
 			for (int i = 0; i < inventoryDatas.Count; i++)
 			{
-				num += inventoryDatas[i].Data.count;
+				totalCount += inventoryDatas[i].Data.count;
 			}
 		}
-		return num;
+		return totalCount;
 	}
 
 	public InventoryData GetInventoryData(InventoryObject.Type type, int key)
@@ -996,16 +996,16 @@ public class DDUser : Nullable
 		if (value <= this.GetInventoryDataCount(type, id))
 		{
 			List<InventoryData> inventoryDatas = this.GetInventoryDatas(type, id);
-			int num = value;
+			int remainingCount = value;
 			for (int i = inventoryDatas.Count - 1; i >= 0; i--)
 			{
-				int num2 = Mathf.Min(inventoryDatas[i].Data.count, num);
-				if (num2 <= 0)
+				int useCount = Mathf.Min(inventoryDatas[i].Data.count, remainingCount);
+				if (useCount <= 0)
 				{
 					break;
 				}
-				num -= num2;
-				(inventoryDatas[i].Data as Item).Use(num2, null);
+				remainingCount -= useCount;
+				(inventoryDatas[i].Data as Item).Use(useCount, null);
 			}
 			return inventoryDatas[0];
 		}
@@ -1219,7 +1219,7 @@ public class DDUser : Nullable
 			foreach (Dictionary<string, object> dictionary in list)
 			{
 				// MiniJSON returns whole numbers as long, so they are cast down to int.
-				int num = (int)((long)dictionary["Index"]);
+				int index = (int)((long)dictionary["Index"]);
 				InventoryObject.Type type = InventoryObject.Type.None;
 				if (dictionary.ContainsKey("Type"))
 				{
@@ -1236,15 +1236,15 @@ public class DDUser : Nullable
 				{
 					data = new Item(Json.Deserialize((string)dictionary["Item"]) as Dictionary<string, object>);
 				}
-				if (this.m_inventoryDatas.ContainsKey(num))
+				if (this.m_inventoryDatas.ContainsKey(index))
 				{
-					this.m_inventoryDatas[num].Data = data;
+					this.m_inventoryDatas[index].Data = data;
 				}
 				else
 				{
-					InventoryData inventoryData = new InventoryData(num);
+					InventoryData inventoryData = new InventoryData(index);
 					inventoryData.Data = data;
-					this.m_inventoryDatas.Add(num, inventoryData);
+					this.m_inventoryDatas.Add(index, inventoryData);
 				}
 			}
 		}
@@ -1400,48 +1400,48 @@ public class DDUser : Nullable
 	{
 		get
 		{
-			float num = 0f;
+			float totalPower = 0f;
 			foreach (KeyValuePair<int, Unit> element in this.DispositionDragons)
 			{
 				if (element.Value)
 				{
-					float num2 = element.Value.InherentHP;
-					float num3 = element.Value.InherentAttack * 4f;
-					float num4 = element.Value.InherentDefence * 4f;
+					float hpPower = element.Value.InherentHP;
+					float attackPower = element.Value.InherentAttack * 4f;
+					float defencePower = element.Value.InherentDefence * 4f;
 					if (DDUser.Instance.BuffPool.Buffs.ContainsKey(BuffType.HP))
 					{
-						num2 += DDUser.Instance.BuffPool.Buffs[BuffType.HP].value;
+						hpPower += DDUser.Instance.BuffPool.Buffs[BuffType.HP].value;
 					}
 					if (DDUser.Instance.BuffPool.TeamBuffs.ContainsKey(BuffType.TeamHP))
 					{
-						num2 *= 1f + DDUser.Instance.BuffPool.TeamBuffs[BuffType.TeamHP].value / 100f;
+						hpPower *= 1f + DDUser.Instance.BuffPool.TeamBuffs[BuffType.TeamHP].value / 100f;
 					}
 					if (DDUser.Instance.BuffPool.Buffs.ContainsKey(BuffType.Attack))
 					{
-						num3 += DDUser.Instance.BuffPool.Buffs[BuffType.Attack].value * 4f;
+						attackPower += DDUser.Instance.BuffPool.Buffs[BuffType.Attack].value * 4f;
 					}
 					if (DDUser.Instance.BuffPool.TeamBuffs.ContainsKey(BuffType.TeamAttack))
 					{
-						num3 *= 1f + DDUser.Instance.BuffPool.TeamBuffs[BuffType.TeamAttack].value / 100f;
+						attackPower *= 1f + DDUser.Instance.BuffPool.TeamBuffs[BuffType.TeamAttack].value / 100f;
 					}
 					if (DDUser.Instance.BuffPool.Buffs.ContainsKey(BuffType.Defence))
 					{
-						num4 += DDUser.Instance.BuffPool.Buffs[BuffType.Defence].value * 4f;
+						defencePower += DDUser.Instance.BuffPool.Buffs[BuffType.Defence].value * 4f;
 					}
 					if (DDUser.Instance.BuffPool.TeamBuffs.ContainsKey(BuffType.TeamDefence))
 					{
-						num4 *= 1f + DDUser.Instance.BuffPool.TeamBuffs[BuffType.TeamDefence].value / 100f;
+						defencePower *= 1f + DDUser.Instance.BuffPool.TeamBuffs[BuffType.TeamDefence].value / 100f;
 					}
 					// Spirit bonuses are computed from the already buffed values, so they come
 					// after every buff step.
-					num2 += element.Value.SpiritHP(num2);
-					num3 += element.Value.SpiritAttack(num3, 4f);
-					num4 += element.Value.SpiritDefence(num4, 4f);
+					hpPower += element.Value.SpiritHP(hpPower);
+					attackPower += element.Value.SpiritAttack(attackPower, 4f);
+					defencePower += element.Value.SpiritDefence(defencePower, 4f);
 
-					num += num2 + num3 + num4;
+					totalPower += hpPower + attackPower + defencePower;
 				}
 			}
-			return (float)Mathf.FloorToInt(num);
+			return (float)Mathf.FloorToInt(totalPower);
 		}
 	}
 
@@ -1449,15 +1449,15 @@ public class DDUser : Nullable
 	{
 		get
 		{
-			int num = 0;
+			int totalHP = 0;
 			foreach (KeyValuePair<int, Unit> element in this.DispositionDragons)
 			{
 				if (element.Value)
 				{
-					num += (int)element.Value.HP;
+					totalHP += (int)element.Value.HP;
 				}
 			}
-			return num;
+			return totalHP;
 		}
 	}
 
@@ -1505,7 +1505,7 @@ public class DDUser : Nullable
 	public void SetEmptyDispositionDragons(Action finishedCallback)
 	{
 		List<int> list = new List<int>();
-		int num = 10 - DDUser.Instance.GetDispositionDragonCount();
+		int emptySlotCount = 10 - DDUser.Instance.GetDispositionDragonCount();
 		foreach (KeyValuePair<int, InventoryData> element in DDUser.Instance.InventoryDatas)
 		{
 			if (element.Value)
@@ -1515,11 +1515,11 @@ public class DDUser : Nullable
 					if (element.Value.Data.type == InventoryObject.Type.Dragon && !DDUser.Instance.isDispositionDragon(element.Value.Unit))
 					{
 						list.Add(element.Value.Data.Key);
-						num--;
+						emptySlotCount--;
 					}
 				}
 			}
-			if (0 >= num)
+			if (0 >= emptySlotCount)
 			{
 				break;
 			}
@@ -1732,15 +1732,15 @@ public class DDUser : Nullable
 
 	public int GetDispositionDragonCount()
 	{
-		int num = 0;
+		int dragonCount = 0;
 		foreach (KeyValuePair<int, Unit> element in this.m_dispositionDragons)
 		{
 			if (element.Value != null)
 			{
-				num++;
+				dragonCount++;
 			}
 		}
-		return num;
+		return dragonCount;
 	}
 
 	public bool isDeathDispositionDragon()
@@ -1808,14 +1808,14 @@ public class DDUser : Nullable
 			List<object> list = Json.Deserialize(@string) as List<object>;
 			foreach (Dictionary<string, object> dictionary in list)
 			{
-				int num = (int)((long)dictionary["Index"]);
-				int num2 = (int)((long)dictionary["DragonKey"]);
-				string text = (string)dictionary["Dragon"];
-				Dictionary<string, object> data = Json.Deserialize(text) as Dictionary<string, object>;
+				int index = (int)((long)dictionary["Index"]);
+				int dragonKey = (int)((long)dictionary["DragonKey"]);
+				string dragonJson = (string)dictionary["Dragon"];
+				Dictionary<string, object> data = Json.Deserialize(dragonJson) as Dictionary<string, object>;
 				Unit unit = new Unit(data);
 				if (unit != null)
 				{
-					BattleStage.Instance.RespawnPlayerBattleUnit(num, unit);
+					BattleStage.Instance.RespawnPlayerBattleUnit(index, unit);
 				}
 			}
 		}
@@ -2148,10 +2148,10 @@ public class DDUser : Nullable
 			// server is on.
 			if (httpStatus == DDWWW.HttpStatus.Ok)
 			{
-				bool obj = 1 == data.GetInt("success");
+				bool success = 1 == data.GetInt("success");
 				if (finishedCallback != null)
 				{
-					finishedCallback(obj);
+					finishedCallback(success);
 				}
 			}
 			else if (finishedCallback != null)
@@ -2269,23 +2269,23 @@ public class DDUser : Nullable
 	/// </summary>
 	public void CheckDispositionDragon()
 	{
-		bool flag = false;
+		bool hasAliveDragon = false;
 		foreach (KeyValuePair<int, Unit> element in this.DispositionDragons)
 		{
 			if (element.Value)
 			{
 				if (element.Value.lifeStatus == Unit.LifeStatus.alive)
 				{
-					flag = true;
+					hasAliveDragon = true;
 					break;
 				}
 			}
 		}
-		if (!flag)
+		if (!hasAliveDragon)
 		{
 			UI_Singleton<GameLayer>.Instance.ShowAlertDispositionDragon();
 		}
-		else if (flag)
+		else if (hasAliveDragon)
 		{
 			UI_Singleton<GameLayer>.Instance.HideAlertDispositionDragon();
 		}
@@ -2295,7 +2295,7 @@ public class DDUser : Nullable
 	{
 		Singleton<DDWWW>.Instance.Post(Config.URL_GET_RECORD, null, delegate(DDWWW.HttpStatus httpStatus, JSONObject data)
 		{
-			bool flag = false;
+			bool popupShown = false;
 			if (data.GetInt("success") == 1)
 			{
 				JSONObject jsonobject = data.GetJSONObject("result");
@@ -2316,11 +2316,11 @@ public class DDUser : Nullable
 							}
 						};
 						popupUI.onDestoryCallback = finishedCallback;
-						flag = true;
+						popupShown = true;
 					}
 				}
 			}
-			if (!flag && finishedCallback != null)
+			if (!popupShown && finishedCallback != null)
 			{
 				finishedCallback();
 			}
@@ -2490,16 +2490,16 @@ public class DDUser : Nullable
 	/// </summary>
 	public static TimeSpan GetRankingResetRemainDateTime()
 	{
-		DateTime dateTime = Timef.time;
+		DateTime now = Timef.time;
 		CultureInfo currentCulture = Thread.CurrentThread.CurrentCulture;
 		DayOfWeek firstDayOfWeek = currentCulture.DateTimeFormat.FirstDayOfWeek;
-		DayOfWeek dayOfWeek = currentCulture.Calendar.GetDayOfWeek(dateTime);
-		int num = (int)dayOfWeek - (int)firstDayOfWeek - 7 + 1;
-		DateTime dateTime2 = dateTime.AddDays((double)(-(double)num + 1));
-		dateTime2 = dateTime2.AddHours((double)(-(double)dateTime2.Hour));
-		dateTime2 = dateTime2.AddMinutes((double)(-(double)dateTime2.Minute));
-		dateTime2 = dateTime2.AddSeconds((double)(-(double)dateTime2.Second));
-		return dateTime2 - dateTime;
+		DayOfWeek dayOfWeek = currentCulture.Calendar.GetDayOfWeek(now);
+		int dayOffsetFromWeekEnd = (int)dayOfWeek - (int)firstDayOfWeek - 7 + 1;
+		DateTime resetTime = now.AddDays(-dayOffsetFromWeekEnd + 1);
+		resetTime = resetTime.AddHours(-resetTime.Hour);
+		resetTime = resetTime.AddMinutes(-resetTime.Minute);
+		resetTime = resetTime.AddSeconds(-resetTime.Second);
+		return resetTime - now;
 	}
 
 	/// <summary>
@@ -2508,15 +2508,15 @@ public class DDUser : Nullable
 	/// </summary>
 	public static bool IsCalculatingRanking()
 	{
-		DateTime dateTime = Timef.time;
+		DateTime now = Timef.time;
 		CultureInfo currentCulture = Thread.CurrentThread.CurrentCulture;
 		DayOfWeek firstDayOfWeek = currentCulture.DateTimeFormat.FirstDayOfWeek;
-		DayOfWeek dayOfWeek = currentCulture.Calendar.GetDayOfWeek(dateTime);
-		int num = (int)dayOfWeek - (int)firstDayOfWeek - 7 + 1;
-		DateTime time = dateTime.AddDays((double)(-(double)num + 1 - 7));
-		time = time.AddHours((double)(-(double)time.Hour));
-		time = time.AddMinutes((double)(-(double)time.Minute));
-		time = time.AddSeconds((double)(-(double)time.Second));
+		DayOfWeek dayOfWeek = currentCulture.Calendar.GetDayOfWeek(now);
+		int dayOffsetFromWeekEnd = (int)dayOfWeek - (int)firstDayOfWeek - 7 + 1;
+		DateTime time = now.AddDays(-dayOffsetFromWeekEnd + 1 - 7);
+		time = time.AddHours(-time.Hour);
+		time = time.AddMinutes(-time.Minute);
+		time = time.AddSeconds(-time.Second);
 		return time <= Timef.time && time.AddHours(4.0) > Timef.time;
 	}
 
@@ -2618,16 +2618,16 @@ public class DDUser : Nullable
 
 	public void UpdateDragonCollectBadge()
 	{
-		bool flag = false;
+		bool hasReward = false;
 		foreach (KeyValuePair<int, DragonCollect> element in this.DragonCollects)
 		{
 			if (element.Value.ValidReward())
 			{
-				flag = true;
+				hasReward = true;
 				break;
 			}
 		}
-		UI_Singleton<GameLayer>.Instance.SetMenuBadge(ComposeMenuType.Collect, flag);
+		UI_Singleton<GameLayer>.Instance.SetMenuBadge(ComposeMenuType.Collect, hasReward);
 	}
 
 	public static PopupUI ShopPopup
