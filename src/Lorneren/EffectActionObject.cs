@@ -77,7 +77,7 @@ namespace Lorneren
             else if (effectObject != null)
             {
                 // A non-Spine effect is turned instead: 180 degrees are added on y for campType 0.
-                effectObject.cachedTransform.rotation = Quaternion.Euler(new Vector3(effectRotation.x, effectRotation.y + (int)((int)battleAction.campType == 0 ? 180 : 0), effectRotation.z));
+                effectObject.cachedTransform.rotation = Quaternion.Euler(new Vector3(effectRotation.x, effectRotation.y + ((int)battleAction.campType == 0 ? 180 : 0), effectRotation.z));
             }
             
             // A hitTime of 0 or less hits immediately. Otherwise the hit is delayed by that many
