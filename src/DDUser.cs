@@ -1212,10 +1212,10 @@ public class DDUser : Nullable
 
 	public void LoadLocalInventoryDatas()
 	{
-		string @string = PlayerPrefs.GetString(DDUser.SAVE_INVENTORY_DATA_KEY, string.Empty);
-		if (0 < @string.Length)
+		string savedJson = PlayerPrefs.GetString(DDUser.SAVE_INVENTORY_DATA_KEY, string.Empty);
+		if (0 < savedJson.Length)
 		{
-			List<object> list = Json.Deserialize(@string) as List<object>;
+			List<object> list = Json.Deserialize(savedJson) as List<object>;
 			foreach (Dictionary<string, object> dictionary in list)
 			{
 				// MiniJSON returns whole numbers as long, so they are cast down to int.
@@ -1333,11 +1333,11 @@ public class DDUser : Nullable
 
 	public void UpdateAllDispositionDragon(JSONObject json)
 	{
-		int inteer = json.GetInt("slotIndex");
-		int inteer2 = json.GetInt("hasDragonId");
-		int inteer3 = json.GetInt("quickNumber");
-		Unit dragon = this.GetDragon(inteer2);
-		this.UpdateAllDispositionDragon(inteer, inteer3, dragon);
+		int slotIndex = json.GetInt("slotIndex");
+		int dragonId = json.GetInt("hasDragonId");
+		int quickNumber = json.GetInt("quickNumber");
+		Unit dragon = this.GetDragon(dragonId);
+		this.UpdateAllDispositionDragon(slotIndex, quickNumber, dragon);
 	}
 
 	public void UpdateAllDispositionDragon(int slotIndex, int quickNumber, Unit unit)
@@ -1592,14 +1592,14 @@ public class DDUser : Nullable
 					{
 						if (DDUser.Instance.DragonSlotQuickNumber == list[j].GetInt("quickNumber"))
 						{
-							int inteer = list[j].GetInt("slotIndex");
-							int inteer2 = list[j].GetInt("quickNumber");
-							this.UpdateDispositionDragon(inteer, null);
+							int slotIndex = list[j].GetInt("slotIndex");
+							int quickNumber = list[j].GetInt("quickNumber");
+							this.UpdateDispositionDragon(slotIndex, null);
 							if (PreexistingDragonCallback != null)
 							{
-								PreexistingDragonCallback(inteer);
+								PreexistingDragonCallback(slotIndex);
 							}
-							this.UpdateAllDispositionDragon(inteer, inteer2, null);
+							this.UpdateAllDispositionDragon(slotIndex, quickNumber, null);
 						}
 					}
 				}
@@ -1615,12 +1615,12 @@ public class DDUser : Nullable
 
 	public void UpdateDispositionDragon(JSONObject json)
 	{
-		int inteer = json.GetInt("slotIndex");
-		int inteer2 = json.GetInt("hasDragonId");
-		int inteer3 = json.GetInt("quickNumber");
-		Unit dragon = this.GetDragon(inteer2);
-		this.UpdateDispositionDragon(inteer, dragon);
-		this.UpdateAllDispositionDragon(inteer, inteer3, dragon);
+		int slotIndex = json.GetInt("slotIndex");
+		int dragonId = json.GetInt("hasDragonId");
+		int quickNumber = json.GetInt("quickNumber");
+		Unit dragon = this.GetDragon(dragonId);
+		this.UpdateDispositionDragon(slotIndex, dragon);
+		this.UpdateAllDispositionDragon(slotIndex, quickNumber, dragon);
 	}
 
 	public void UpdateDispositionDragon(int index, Unit unit)
@@ -1802,10 +1802,10 @@ public class DDUser : Nullable
 	/// </summary>
 	public void LoadLocalDispositionDragonData()
 	{
-		string @string = PlayerPrefs.GetString(DDUser.SAVE_DISPOSITION_DRAGON_KEY, string.Empty);
-		if (0 < @string.Length)
+		string savedJson = PlayerPrefs.GetString(DDUser.SAVE_DISPOSITION_DRAGON_KEY, string.Empty);
+		if (0 < savedJson.Length)
 		{
-			List<object> list = Json.Deserialize(@string) as List<object>;
+			List<object> list = Json.Deserialize(savedJson) as List<object>;
 			foreach (Dictionary<string, object> dictionary in list)
 			{
 				int index = (int)((long)dictionary["Index"]);
@@ -1900,17 +1900,17 @@ public class DDUser : Nullable
 			{
 				if (list[j].GetBoolean("isDel"))
 				{
-					int inteer = list[j].GetInt("slotIndex");
-					this.UpdateQuickSlot(inteer, null);
+					int slotIndex = list[j].GetInt("slotIndex");
+					this.UpdateQuickSlot(slotIndex, null);
 				}
 			}
 			else if (list[j].Get("hasItemId") != null)
 			{
-				int inteer2 = list[j].GetInt("slotIndex");
+				int slotIndex = list[j].GetInt("slotIndex");
 				InventoryData typedObj = this.GetInventoryDataWithItemKey(list[j].GetInt("hasItemId"));
 				if (typedObj)
 				{
-					this.UpdateQuickSlot(inteer2, typedObj.Data);
+					this.UpdateQuickSlot(slotIndex, typedObj.Data);
 				}
 			}
 		}
@@ -2179,14 +2179,14 @@ public class DDUser : Nullable
 
 	public void UpdateProduct(JSONObject obj)
 	{
-		int inteer = obj.GetInt("productId");
-		if (this.Products.ContainsKey(inteer))
+		int productId = obj.GetInt("productId");
+		if (this.Products.ContainsKey(productId))
 		{
-			this.Products[inteer].Update(obj);
+			this.Products[productId].Update(obj);
 		}
 		else
 		{
-			this.Products.Add(inteer, new Product(obj));
+			this.Products.Add(productId, new Product(obj));
 		}
 	}
 
@@ -2244,14 +2244,14 @@ public class DDUser : Nullable
 
 	public void UpdateSubProductInfo(JSONObject obj)
 	{
-		int inteer = obj.GetInt("productId");
-		if (this.SubProducts.ContainsKey(inteer))
+		int productId = obj.GetInt("productId");
+		if (this.SubProducts.ContainsKey(productId))
 		{
-			this.SubProducts[inteer].Update(obj);
+			this.SubProducts[productId].Update(obj);
 		}
 		else
 		{
-			this.SubProducts.Add(inteer, new SubProductInfo(obj));
+			this.SubProducts.Add(productId, new SubProductInfo(obj));
 		}
 	}
 
@@ -2456,14 +2456,14 @@ public class DDUser : Nullable
 	{
 		if (data.Get("index") != null)
 		{
-			int inteer = data.GetInt("index");
-			if (this.m_hireDict.ContainsKey(inteer))
+			int index = data.GetInt("index");
+			if (this.m_hireDict.ContainsKey(index))
 			{
-				this.m_hireDict[inteer].Update(data);
+				this.m_hireDict[index].Update(data);
 			}
 			else
 			{
-				this.m_hireDict.Add(inteer, new Hire(data));
+				this.m_hireDict.Add(index, new Hire(data));
 			}
 		}
 	}
@@ -2603,14 +2603,14 @@ public class DDUser : Nullable
 	{
 		for (int j = 0; j < list.Count; j++)
 		{
-			int inteer = list[j].GetInt("dragonId");
-			if (this.DragonCollects.ContainsKey(inteer))
+			int dragonId = list[j].GetInt("dragonId");
+			if (this.DragonCollects.ContainsKey(dragonId))
 			{
-				this.DragonCollects[inteer].Update(list[j]);
+				this.DragonCollects[dragonId].Update(list[j]);
 			}
 			else
 			{
-				this.DragonCollects.Add(inteer, new DragonCollect(list[j]));
+				this.DragonCollects.Add(dragonId, new DragonCollect(list[j]));
 			}
 		}
 		this.UpdateDragonCollectBadge();
@@ -2777,14 +2777,14 @@ public class DDUser : Nullable
 
 	public void UpdateAdvertisement(JSONObject json)
 	{
-		int inteer = json.GetInt("id");
-		if (this.Advertisements.ContainsKey(inteer))
+		int id = json.GetInt("id");
+		if (this.Advertisements.ContainsKey(id))
 		{
-			this.Advertisements[inteer].Update(json);
+			this.Advertisements[id].Update(json);
 		}
 		else
 		{
-			this.Advertisements.Add(inteer, new Advertisement(json));
+			this.Advertisements.Add(id, new Advertisement(json));
 		}
 	}
 
@@ -3010,15 +3010,15 @@ public class DDUser : Nullable
 								InventoryObject.Type type = InventoryObject.ParseType(jsonlist[i].GetString("type"));
 								if (type == InventoryObject.Type.Item)
 								{
-									int inteer = jsonlist[i].GetInt("itemId");
+									int itemId = jsonlist[i].GetInt("itemId");
 									// Each important item id plays the gain effect only once per
 									// response, however many entries carry it.
-									if (!dictionary2.ContainsKey(inteer))
+									if (!dictionary2.ContainsKey(itemId))
 									{
-										ItemData data2 = ItemTable.GetData(inteer);
+										ItemData data2 = ItemTable.GetData(itemId);
 										if (data2.Important)
 										{
-											dictionary2.Add(inteer, inteer);
+											dictionary2.Add(itemId, itemId);
 											UI_Singleton<GainEffectManager>.Instance.Show(data2);
 										}
 									}
