@@ -13,10 +13,10 @@ public class buff_Speed_up : EKUnitStatus
     {
         base._Apply(attribute);
         owner.statusMessage.ShowMessage(EKUnitStatusMessage.MessageType.buff_Speed_up);
-        // Animation speed is reapplied so the change shows on the unit. It runs before power is
-        // added.
-        owner.animator.ApplyAnimationSpeed();//버프//디버프//스테이터스 이펙트 관련.
         power += attribute.power;
+        // Animation speed is reapplied so the change shows on the unit. It runs after power is
+        // added, as the speed reads it.
+        owner.animator.ApplyAnimationSpeed();//버프//디버프//스테이터스 이펙트 관련.
     }
 
     protected override void _Clear(EKUnitStatusData attribute)

@@ -13,10 +13,10 @@ public class debuff_Speed_down : EKUnitStatus
     {
         base._Apply(attribute);
         owner.statusMessage.ShowMessage(EKUnitStatusMessage.MessageType.debuff_Speed_down);
-        // Animation speed is reapplied so the slow shows on the unit. It runs before power is
-        // added.
-        owner.animator.ApplyAnimationSpeed();//버프//디버프//스테이터스 이펙트 관련.
         power += attribute.power;
+        // Animation speed is reapplied so the slow shows on the unit. It runs after power is
+        // added, as the speed reads it.
+        owner.animator.ApplyAnimationSpeed();//버프//디버프//스테이터스 이펙트 관련.
     }
 
     protected override void _Clear(EKUnitStatusData attribute)

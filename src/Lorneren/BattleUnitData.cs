@@ -155,9 +155,7 @@ namespace Lorneren
 				if (m_unit == null)
 					return 0;
 
-				// Here only the charm part is scaled by the buff; Attack and Defence scale base
-				// plus charm together.
-				return m_unit.HP + GetCharmValue(EKUnitStatusType.hp_up) * (1 + GetBuffPower(EKUnitStatusType.hp_up) / 100);
+				return (m_unit.HP + GetCharmValue(EKUnitStatusType.hp_up)) * (1 + GetBuffPower(EKUnitStatusType.hp_up) / 100);
 			}
 		}
 

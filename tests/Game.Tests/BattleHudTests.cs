@@ -374,7 +374,8 @@ public class BattleHudTests
         Assert.Equal(ShopPopup.ShopTabMenu.Dia, Popup<ShopPopup>().CurrentTab);
     }
 
-    // The team bonus of the placed dragons shows as a buff cell; the detail list names the bonus.
+    // The team bonus of the placed dragons shows as a buff cell; the detail list names the bonus. Bonuses and
+    // buffs reach the battle's stats.
     [Fact]
     public void TeamBonusShowsInBuffHud()
     {
@@ -387,6 +388,19 @@ public class BattleHudTests
         Assert.Contains(names, n => n.Contains(TeamBuffTable.GetData(1).name));
         Hud.BuffUI.ToggleDetailUI();
         Assert.Empty(Hud.BuffUI.m_buffDetailUI.GetComponentsInChildren<BuffDetailCell>().Where(c => c.gameObject.activeInHierarchy));
+
+        // In battle a team HP bonus scales the whole HP, as the Attack bonus does ("Bond of the Sea": HP +5%).
+        BattleUnit member = Stage.playerUnits.Values.First(u => u.unit != null);
+        float charm = member.battleUnitData.GetCharmValue(EKUnitStatusType.hp_up);
+        DDUser.Instance.BuffPool.UpdateTeamBuffs(new List<int> { 2 });
+        Assert.Equal((member.unit.HP + charm) * 1.05f, member.battleUnitData.HP, 1);
+        DDUser.Instance.BuffPool.UpdateTeamBuffs(new List<int> { 1 });
+
+        // A skill's speed buff shows at once in the animation speed (an attack speed charm on).
+        DDUser.Instance.BuffPool.Updates(new JSONObject("{\"AttackSpeed\": {\"value\": 10}}"));
+        member.ApplyStatus("wind_slash", EKSkillTable.GetSkillData("wind_slash").attributes.First(a => a.actionData.statusType == EKUnitStatusType.speed_up));
+        Assert.Equal(member.animator.animationSpeed, member.modelSkeleton.timeScale);
+        DDUser.Instance.BuffPool.Updates(new JSONObject("{\"AttackSpeed\": {\"value\": 0}}"));
     }
 
     // Own gains are chat lines; an enchant is broadcast by the server and comes back as a notice line.
